@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members; everything it has comes from Singleton&lt;AnimationBase&gt;.
+/// </summary>
+public class AnimationBase : Singleton<AnimationBase>
+{
+	
+}

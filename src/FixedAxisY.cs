@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the world rotation this object had when Start ran, so a rotating parent cannot turn it;
+/// position still follows the parent.
+/// </summary>
+public class FixedAxisY : MonoBehaviour
+{
+    private Quaternion identityRotate;
+
+    // Use this for initialization
+    void Start()
+    {
+        identityRotate = transform.rotation;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        transform.rotation = identityRotate;
+    }
+}
