@@ -1,0 +1,45 @@
+// Stand-in for NGUI's TweenAlpha (Tasharen NGUI 3.x): tweens the alpha of the widget (or else the
+// panel) on its object.
+using UnityEngine;
+
+public class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+
+	public float value
+	{
+		get
+		{
+			UIWidget widget = GetComponent<UIWidget>();
+			if (widget != null) return widget.alpha;
+			UIPanel panel = GetComponent<UIPanel>();
+			return panel != null ? panel.alpha : 1f;
+		}
+		set
+		{
+			UIWidget widget = GetComponent<UIWidget>();
+			if (widget != null)
+			{
+				widget.alpha = value;
+				return;
+			}
+			UIPanel panel = GetComponent<UIPanel>();
+			if (panel != null) panel.alpha = value;
+		}
+	}
+
+	protected override void OnUpdate(float factor)
+	{
+		value = Mathf.Lerp(from, to, factor);
+	}
+
+	// Tweens from the current alpha to alpha over duration seconds.
+	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
+	{
+		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
+		comp.from = comp.value;
+		comp.to = alpha;
+		return comp;
+	}
+}

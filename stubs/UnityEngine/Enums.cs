@@ -1,0 +1,14 @@
+// Stand-ins for small UnityEngine enums (Unity 4 engine): SendMessageOptions, Space,
+// ScreenOrientation, RuntimePlatform, NetworkReachability.
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public enum Space { World, Self }
+
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+}
