@@ -85,7 +85,7 @@ public class AssetManager {
             AssetBase asset = new AssetBase();
             asset.name = arrCar[i].carCode;
             asset.nameFull = asset.name + "all.unity3d";
-            asset.type = arrCar[i].needDownload ? AssetType.Local : AssetType.Server;
+            asset.type = arrCar[i].needDownload ? AssetType.Server : AssetType.Local;
             asset.Init();
 
             // Duplicate car codes keep the first entry.

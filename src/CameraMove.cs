@@ -57,6 +57,7 @@ public class CameraMove : MonoBehaviour {
 	}
 	
 	void Awake(){
+		FingerGestures.GlobalTouchFilter=ShouldProcessTouch;
 		cameraMoveTween=GetComponent<MoveTween>();
 		cameraMoveTween.SetOnFinished(new EventDelegate(CameraMoveEnd));
 		if(cameraFadeShader){

@@ -312,6 +312,10 @@ public class FileDecompress
     }
     public void DecompressFileLZMA()
     {
-
+        DoDecompress(null, null);
+        if (Finish != null)
+        {
+            Finish(isOk);
+        }
     }
 }

@@ -821,6 +821,10 @@ public class GamePreferences
             PlayerPrefs.SetInt("UserCarIndex", value);
         }
     }
+    public int GetCarIndex()
+    {
+        return UserCarIndex;
+    }
 
     public int SeasonIndex
     {

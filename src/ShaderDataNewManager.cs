@@ -264,6 +264,7 @@ public class ShaderDataNewManager
 
 	bool XSaveToFile(string filePath)
 	{
+		File.WriteAllText(filePath, setupFileText);
 		return true;
 	}
 }

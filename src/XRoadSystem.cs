@@ -687,7 +687,7 @@ public class XRoadSystem : MonoBehaviour {
         pathNodes[pathNodesLength - 1] = pathNode;
         pathNode.index = pathNodesLength - 1;
 
-        if (pathNodes.Length > 2)
+        if (pathNodes.Length > 1)
         {
             pathNodes[pathNodesLength - 1].SetPreNode(pathNodes[pathNodesLength - 2]);
         }

@@ -1,0 +1,8 @@
+/// <summary>
+/// Outcome of a download.
+/// </summary>
+public enum ErrorCode
+{
+	OK,
+	Failed
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Controller of the menu scene: points the menu camera at the UI states, opens the main menu,
+/// shows the feature view once a session and the daily bonus when one is waiting, and loads the
+/// garage car.
+/// </summary>
+public class SceneMainMenu : MonoBehaviour
+{
+	// Cleared when a new GamePreferences instance starts a session.
+	public static bool isFeatureViewShowed = false;
+
+	public CameraMove cameraMove;
+
+	void Start()
+	{
+		UIStateManager manager = Singleton<UIStateManager>.Instance;
+		if (cameraMove != null)
+		{
+			manager.onStateChange += cameraMove.ChangeState;
+		}
+		manager.ChangeState(UIMainMenuState.StateName, false);
+
+		if (!isFeatureViewShowed)
+		{
+			isFeatureViewShowed = true;
+			Platform.ShowFeatureView();
+		}
+		// -1 means today's bonus is already claimed.
+		if (Platform.GetBonusCount() != -1)
+		{
+			manager.ShowDialog(DailyBonusManager.DialogName);
+		}
+
+		StartCoroutine(XGameConfigs.instance.LoadingMenuSceneCar(GamePreferences.Instance.UserCarIndex));
+	}
+}
