@@ -86,7 +86,7 @@ public class UIStateManager : Singleton<UIStateManager>
 	/// A shown dialog takes the key: it closes if it is cancellable and otherwise keeps it. With no
 	/// dialog the current state gets it, unless it is still changing.
 	/// </summary>
-	public void HandleKeyUp(KeyCode keyCode)
+	void HandleKeyUp(KeyCode keyCode)
 	{
 		if (shownDialogs.Count > 0)
 		{

@@ -43,7 +43,7 @@ namespace UnityEngine
 
 			RunStarts();
 			fixedAccumulator += frameDelta;
-			while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0)
+			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.fixedDeltaTime > 0)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
@@ -58,18 +58,17 @@ namespace UnityEngine
 			RunInvokes();
 			Broadcast("LateUpdate");
 
-			foreach (KeyValuePair<Object, float> d in pendingDestroys.ToArray())
-				if (d.Value <= Time.time)
-				{
-					pendingDestroys.Remove(d);
-					Object.DestroyImmediate(d.Key);
-				}
+			List<KeyValuePair<Object, float>> due = pendingDestroys.FindAll(d => d.Value <= Time.time);
+			pendingDestroys.RemoveAll(d => d.Value <= Time.time);
+			foreach (KeyValuePair<Object, float> d in due)
+				Object.DestroyImmediate(d.Key);
 			Input.EndFrame();
 		}
 
 		public static void Run(float seconds, float dt)
 		{
-			for (float t = 0; t < seconds - dt * 0.001f; t += dt)
+			int steps = (int)Math.Ceiling(seconds / dt - 1e-3);
+			for (int i = 0; i < steps; i++)
 				Step(dt);
 		}
 

@@ -2,7 +2,6 @@
 // scene with a Transform and components; activation runs the components' lifecycle messages.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -99,7 +98,7 @@ namespace UnityEngine
 
 		// Components named by [RequireComponent] are added first; on a live object the new
 		// component gets Awake then OnEnable.
-		public Component AddComponent(Type type)
+		internal Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(r.requiredComponent) == null)

@@ -12,8 +12,6 @@ namespace UnityEngine
 		static Dictionary<string, int> layers;
 		int mask;
 
-		public int value { get { return mask; } set { mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m = new LayerMask(); m.mask = intVal; return m; }
 

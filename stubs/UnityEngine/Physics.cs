@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Physics (Unity 4 engine): raycasts against collider bounds (nearest hit on an active object in the layer mask), and the
-// fixed step that moves rigidbodies and reports their overlaps as trigger/collision messages.
+// Stand-in for UnityEngine.Physics (Unity 4 engine): raycasts against collider bounds (the nearest
+// hit on an active object in the layer mask), and the fixed step that moves rigidbodies and
+// reports their overlaps as trigger/collision messages.
 using System.Collections.Generic;
 
 namespace UnityEngine

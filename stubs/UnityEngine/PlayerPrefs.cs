@@ -15,7 +15,7 @@ namespace UnityEngine
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
-		// One line a key: type letter (i, f, s), tab, key, tab, value; \ escapes tab, newline, \.
+		// One line a key: type letter (i int, s string), tab, key, tab, value; \ escapes tab, newline, \.
 		static Dictionary<string, object> Values()
 		{
 			if (values != null && loadedFrom == FilePath)
@@ -31,22 +31,19 @@ namespace UnityEngine
 					string key = Unescape(f[1]), v = Unescape(f[2]);
 					if (f[0] == "i")
 						values[key] = int.Parse(v, CultureInfo.InvariantCulture);
-					else if (f[0] == "f")
-						values[key] = float.Parse(v, CultureInfo.InvariantCulture);
 					else
 						values[key] = v;
 				}
 			return values;
 		}
 
-		public static void Save()
+		static void Save()
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> kv in Values())
 			{
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string v = kv.Value is float fl ? fl.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
-				sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
+				string v = System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				sb.Append(kv.Value is int ? "i" : "s").Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
 			}
 			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
 			File.WriteAllText(FilePath, sb.ToString());
@@ -89,8 +86,6 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 

@@ -32,11 +32,5 @@ namespace UnityEngine
 		{
 			return max > min ? rng.Next(min, max) : min;
 		}
-
-		// max is included.
-		public static float Range(float min, float max)
-		{
-			return min + (max - min) * value;
-		}
 	}
 }

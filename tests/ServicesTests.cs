@@ -1,0 +1,229 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 2 (progress store), 16 (quality grade), 18 (music), 19 (utilities), and the rules of the
+/// platform services under them.
+/// </summary>
+public class ServicesTests : GameTest
+{
+	public ServicesTests()
+	{
+		Platform.dayOffset = 0;
+		Platform.billingPaid = false;
+		Platform.purchaseListener = null;
+		Platform.serviceCalls.Clear();
+		GamePreferences.Destroy();
+	}
+
+	/// <summary>
+	/// Quits the way the game does (DownloadManager saves the play time on quit) and starts again:
+	/// PlayerPrefs are read back from their file.
+	/// </summary>
+	void Restart()
+	{
+		new GameObject("downloader").AddComponent<DownloadManager>();
+		Application.Quit();
+		EngineLoop.Reset();
+		Application.persistentDataPath = dataPath;
+	}
+
+	[Fact]
+	public void ProgressStoreSurvivesARestart()
+	{
+		GamePreferences prefs = GamePreferences.Instance;
+		int coinsShown = 0;
+		prefs.coinAddListener += (count, animate) => coinsShown = count;
+		prefs.SaveMoney(1, 50);
+		prefs.SaveMoney(2, 3);
+		prefs.IsSoundOn = false;
+		prefs.ControlType = 1;
+		prefs.InitUserCarData();
+		prefs.BuyCar(3);
+		prefs.UpgradeCarParts(3, 2, 1, 0, 0);
+		prefs.SetLevelFinished(2, 15);
+		prefs.SetLevelStar(2, 15, 3);
+		prefs.SetLevelRank(2015, 1);
+		long offer = prefs.GetSpecialOfferTime(0);
+		Assert.Equal(150, coinsShown);
+		PlayerPrefs.DeleteKey("OnlineTime" + DateTime.Now.ToShortDateString());
+
+		Restart();
+
+		prefs = GamePreferences.Instance;
+		Assert.Equal(150, prefs.GetMoney(1));
+		Assert.Equal(5, prefs.GetMoney(2));
+		Assert.False(prefs.IsSoundOn);
+		Assert.Equal(1, prefs.ControlType);
+		Assert.Equal(DataLoader.GetCarDataArray().Length, prefs.GetUserCarList().Count);
+		Assert.True(prefs.IsCarOwned(0));
+		Assert.True(prefs.IsCarOwned(3));
+		Assert.False(prefs.IsCarOwned(2));
+		Assert.Equal(2, prefs.GetUserCarData(3).engineLevel);
+		Assert.True(prefs.GetLevelFinished(2015));
+		Assert.Equal(3, prefs.GetLevelStar(2, 15));
+		Assert.Equal(1, prefs.GetLevelRank(2, 15));
+		Assert.InRange(prefs.GetSpecialOfferTime(0), offer - 5, offer);
+		Assert.False(prefs.IsFirstOpen);
+		Assert.True(PlayerPrefs.HasKey("OnlineTime" + DateTime.Now.ToShortDateString()));
+	}
+
+	[Fact]
+	public void QualityGradeFollowsTheDevice()
+	{
+		Screen.width = 320;
+		Screen.height = 240;
+		GlobalDefine.init(true);
+		Assert.True(GlobalDefine.IsGalaxyY());
+		Assert.False(GlobalDefine.IsGoodPhone());
+		Assert.Equal(GlobalDefine.QualityGrade_ONE, GlobalDefine.GetQualityGrade());
+		Assert.False(GlobalDefine.GetEffectEnable(GlobalDefine.EFFECT_SkidSmoke));
+		Assert.True(GlobalDefine.GetEffectEnable(GlobalDefine.EFFECT_CarShadow));
+		Assert.Equal(0, QualitySettings.antiAliasing);
+
+		Screen.width = 800;
+		Screen.height = 480;
+		GlobalDefine.init(true);
+		Assert.False(GlobalDefine.IsGalaxyY());
+		Assert.True(GlobalDefine.IsGoodPhone());
+		Assert.Equal(1f, GlobalDefine.screenScale.x);
+	}
+
+	[Fact]
+	public void MusicPlaysTheSceneTrackAndPauses()
+	{
+		Application.loadedLevelName = GameHelper.SCENE_GARAGE;
+		GameObject go = new GameObject("music");
+		AudioSource source = go.AddComponent<AudioSource>();
+		go.AddComponent<MusicManager>();
+
+		MusicManager.SetMusicOn(true);
+		Assert.True(source.isPlaying);
+		Assert.Equal("menu", source.clip.name);
+
+		MusicManager.PauseMusic(true);
+		Assert.False(source.isPlaying);
+		MusicManager.PauseMusic(false);
+		Assert.True(source.isPlaying);
+
+		Application.loadedLevelName = GameHelper.SCENE_GAME_RIO_DAY;
+		MusicManager.SetMusicOn(true);
+		Assert.Equal("game", source.clip.name);
+		Assert.True(source.isPlaying);
+
+		MusicManager.SetMusicOn(false);
+		Assert.False(source.isPlaying);
+		GamePreferences.Instance.IsMusicOn = false;
+		MusicManager.PauseMusic(false);
+		Assert.False(source.isPlaying);
+	}
+
+	[Fact]
+	public void UtilitiesDoTheirSums()
+	{
+		Assert.Equal("Unlimited NOS", Var.GetRaceName(Var.RACE_TYPE_NOS));
+		Assert.True(Var.IsSceneGame(GameHelper.SCENE_GAME_NEWYORK_DAY));
+		Assert.False(Var.IsSceneGame(GameHelper.SCENE_GARAGE));
+
+		Interpolator lerp = Interpolator.CREATE(Interpolator.EaseType.Linear, 0, 10, 2);
+		lerp.Update(1);
+		Assert.Equal(5f, lerp.Get());
+		lerp.Update(5);
+		Assert.Equal(10f, lerp.Get());
+		Assert.True(lerp.IsCompleted());
+
+		CircleQueue<int> queue = new CircleQueue<int>(3);
+		for (int i = 1; i <= 4; i++)
+		{
+			queue.Push(i);
+		}
+		Assert.Equal(3, queue.Count);
+		Assert.Equal(2, queue.Pop());
+		Assert.Equal(4, queue.TailValue);
+
+		Assert.True(XUtils.Tools.FloatEqual(1f, 1.00005f));
+		Assert.False(XUtils.Tools.FloatFlagEqual(0f, 1f));
+
+		GameObject root = GameHelper.CreateEmptyGameObject(null, "root");
+		GameObject child = GameHelper.CreateEmptyGameObject(root.transform, "child");
+		GameHelper.SetActive(root, false);
+		Assert.False(child.activeSelf);
+		Assert.Same(child.transform, GameHelper.GetChildren(root.transform)[0]);
+
+		Assert.Equal("01:01:05", Utils.FormatTimeWithHour(3665));
+		Assert.Equal("02:05", Utils.FormatTimeWithMinute(125));
+		Assert.Equal(0.2f, Utils.ClampScale(120, 0, 80, 1.0f, 0.2f), 3);
+		Assert.Equal(-0.6f, Utils.ClampScaleX(2, 0, 1, 0.2f, -0.2f), 3);
+	}
+
+	[Fact]
+	public void DailyBonusRunsOnConsecutiveDaysAndRestartsAfterAGap()
+	{
+		Assert.Equal(0, Platform.GetBonusCount());
+		Platform.SetBonusCount();
+		Assert.Equal(-1, Platform.GetBonusCount());
+		Assert.Equal(0, Platform.GetBonusAlreadyGot());
+
+		Platform.dayOffset = 1;
+		Assert.Equal(1, Platform.GetBonusCount());
+		Platform.SetBonusCount();
+		Platform.SetBonusCount();
+		Assert.Equal(1, Platform.GetBonusAlreadyGot());
+
+		Restart();
+		Platform.dayOffset = 2;
+		Assert.Equal(2, Platform.GetBonusCount());
+
+		Platform.dayOffset = 4;
+		Assert.Equal(0, Platform.GetBonusCount());
+	}
+
+	[Fact]
+	public void SpecialOfferPurchaseStaysUnpaid()
+	{
+		bool purchased = false;
+		Platform.purchaseListener = sku => purchased = true;
+		new GameObject("ui").AddComponent<UIStateManager>();
+		GameObject go = new GameObject("promote");
+		go.SetActive(false);
+		DialogPromote dialog = go.AddComponent<DialogPromote>();
+		dialog.textureSpecialOffer = go.AddComponent<UITexture>();
+		go.SetActive(true);
+		dialog.Init(10);
+		Assert.Equal(0, DialogPromote.specialOfferIndex);
+
+		dialog.OnButtonClick("buy", 12);
+
+		Assert.Contains("Billing gift0", Platform.serviceCalls);
+		Assert.False(purchased);
+		Assert.False(GamePreferences.Instance.IsCarOwned(Var.SpecialOfferCarIndex[0]));
+		Assert.Equal(0, GamePreferences.Instance.GetSpecialOfferIndex());
+	}
+
+	[Fact]
+	public void SoundStaysSilentWhileSwitchedOff()
+	{
+		GamePreferences.Instance.IsSoundOn = false;
+		GameObject go = new GameObject("sound");
+		go.SetActive(false);
+		SoundManager sound = go.AddComponent<SoundManager>();
+		AudioClip clip = Resources.Load("music/menu") as AudioClip;
+		sound.clips = new AudioClip[] { clip };
+		sound.engineSource = go.AddComponent<AudioSource>();
+		sound.engineSource.clip = clip;
+		go.SetActive(true);
+		AudioSource click = go.GetComponents<AudioSource>()[1];
+
+		SoundManager.PlaySound(0, true, false);
+		SoundManager.PlayEngineSound(true);
+		Assert.False(click.isPlaying);
+		Assert.False(sound.engineSource.isPlaying);
+
+		GamePreferences.Instance.IsSoundOn = true;
+		SoundManager.PlaySound(0, true, false);
+		SoundManager.PlayEngineSound(true);
+		Assert.True(click.isPlaying);
+		Assert.True(sound.engineSource.isPlaying);
+	}
+}

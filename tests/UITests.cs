@@ -1,0 +1,526 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Screens, dialogs and buttons, built as the game's scenes hold them: a UI root with
+/// UIStateManager and UIEventManager, the states and dialogs as switched-off children, buttons with
+/// ButtonClickListener named by ButtonIds. Touches arrive through UICamera.Tap.
+/// </summary>
+public class UITests : GameTest
+{
+	// Records the functions UIStateManager.RunFunction sends to the UI root.
+	public class FunctionLog : MonoBehaviour
+	{
+		public List<string> calls = new List<string>();
+		void GamePause() { calls.Add("GamePause"); }
+		void StartGame() { calls.Add("StartGame"); }
+	}
+
+	GameObject root;
+	UIStateManager manager;
+	FunctionLog functions;
+	// The loaded achievement table, put back after a test that replaced it.
+	ItemAchievement[] savedAchievements;
+
+	public UITests()
+	{
+		GamePreferences.Destroy();
+		Platform.serviceCalls.Clear();
+	}
+
+	public override void Dispose()
+	{
+		if (savedAchievements != null)
+			DataLoader.achievementList = savedAchievements;
+		GamePreferences.Destroy();
+		base.Dispose();
+	}
+
+	static GameObject Add(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// A screen or dialog: switched off until the game shows it.
+	static GameObject Hidden(GameObject parent, string name)
+	{
+		GameObject go = Add(parent, name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static UIButton Button(GameObject parent, string name)
+	{
+		GameObject go = Add(parent, name);
+		go.AddComponent<UISprite>();
+		UIButton button = go.AddComponent<UIButton>();
+		go.AddComponent<ButtonClickListener>();
+		return button;
+	}
+
+	static T Widget<T>(GameObject parent, string name) where T : Component
+	{
+		return Add(parent, name).AddComponent<T>();
+	}
+
+	static CoinAdder Adder(GameObject parent, string name)
+	{
+		UILabel label = Widget<UILabel>(parent, name);
+		CoinAdder adder = label.gameObject.AddComponent<CoinAdder>();
+		adder.textCoin = label;
+		return adder;
+	}
+
+	T NewDialog<T>(string name) where T : Dialog
+	{
+		GameObject go = Hidden(root, name);
+		// The opening animation: played forwards when shown, backwards when dismissed.
+		Widget<Animation>(go, "Container").clip = new AnimationClip("DialogIn", 0.17f);
+		return go.AddComponent<T>();
+	}
+
+	GameObject Find(string path)
+	{
+		return root.transform.Find(path).gameObject;
+	}
+
+	static void Tap(Component button)
+	{
+		UICamera.Tap(button.gameObject);
+	}
+
+	static void PressKey(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Input.SetKey(key, false);
+		EngineLoop.Step(0.02f);
+	}
+
+	void BuildUI()
+	{
+		root = new GameObject("UIRoot");
+		root.SetActive(false);
+		manager = root.AddComponent<UIStateManager>();
+		root.AddComponent<UIEventManager>();
+		functions = root.AddComponent<FunctionLog>();
+
+		manager.topBar = Add(root, "TopBar");
+		manager.coinAdder = Adder(manager.topBar, ButtonIds.BUTTON_COIN);
+		manager.goldAdder = Adder(manager.topBar, ButtonIds.BUTTON_GOLD);
+		Button(manager.topBar, ButtonIds.BUTTON_SETTING);
+		Button(manager.topBar, ButtonIds.BUTTON_MENU_ACHIEVEMENT);
+
+		GameObject menu = Hidden(root, "UIMainMenu");
+		menu.AddComponent<UIMainMenuState>();
+		foreach (string name in new string[] { ButtonIds.BUTTON_MENU_SPECIALOFFER, ButtonIds.BUTTON_MENU_MOREGAMES, ButtonIds.BUTTON_VIEW_CAR_TAP, ButtonIds.BUTTON_MENU_CARSHOP })
+			Button(menu, name);
+		Hidden(root, "UICarShop").AddComponent<UICarShopState>();
+		Hidden(root, "UIViewCar").AddComponent<UIViewCarState>();
+		GameObject loading = Hidden(root, "UIGameLoading");
+		loading.AddComponent<UIGameLoading>();
+		Button(loading, "btStart");
+		Hidden(root, "UIGameRunning").AddComponent<UIGameRunning>();
+		BuildAchievementState();
+
+		DialogSettings settings = NewDialog<DialogSettings>("DialogSettings");
+		settings.buttonMusic = Button(settings.gameObject, "music");
+		settings.buttonSound = Button(settings.gameObject, "sound");
+		settings.buttonNotification = Button(settings.gameObject, "notification");
+		settings.buttonDirectionGuide = Button(settings.gameObject, "direction");
+		settings.buttonCredits = Button(settings.gameObject, "credits");
+		settings.buttonControl0 = Button(settings.gameObject, "control0");
+		settings.buttonControl1 = Button(settings.gameObject, "control1");
+		Add(settings.buttonControl0.gameObject, "Sprite");
+		Add(settings.buttonControl1.gameObject, "Sprite");
+		settings.buttonClose = Button(settings.gameObject, "close");
+
+		DailyBonusManager bonus = NewDialog<DailyBonusManager>("DialogDailyBonus");
+		bonus.buttonClose = Button(bonus.gameObject, "close").gameObject;
+		bonus.buttonBonus = new Transform[7];
+		for (int i = 0; i < 7; i++)
+		{
+			GameObject day = Add(bonus.gameObject, "day" + i);
+			Widget<UISprite>(day, "image");
+			Widget<UISprite>(day, "bg");
+			Widget<UISprite>(day, "bg2");
+			Widget<UILabel>(day, "price");
+			Widget<UILabel>(day, "title");
+			Button(day, "button");
+			bonus.buttonBonus[i] = day.transform;
+		}
+
+		DialogExit exit = NewDialog<DialogExit>("DialogExit");
+		exit.title = Add(exit.gameObject, "title");
+		exit.buttonExit = Button(exit.gameObject, "exit").gameObject;
+		exit.buttonMoreGame = Button(exit.gameObject, "more").gameObject;
+		exit.buttonCancel = Button(exit.gameObject, "cancel").gameObject;
+
+		DialogPromote promote = NewDialog<DialogPromote>("DialogPromote");
+		promote.buttonCancel = Button(promote.gameObject, "cancel").gameObject;
+		promote.buttonBuy = Button(promote.gameObject, "buy").gameObject;
+		promote.textureSpecialOffer = Widget<UITexture>(promote.gameObject, "offer");
+		promote.textCountingDown = Widget<UILabel>(promote.gameObject, "time");
+
+		DialogRate rate = NewDialog<DialogRate>("DialogRate");
+		rate.buttonClose = Button(rate.gameObject, "close");
+		rate.buttonRate = Button(rate.gameObject, "rate");
+
+		DialogTask task = NewDialog<DialogTask>("DialogTask");
+		task.buttonClose = Button(task.gameObject, "close");
+
+		DialogWarnRaceType warnRace = NewDialog<DialogWarnRaceType>("DialogWarnRaceType");
+		warnRace.buttonOK = Button(warnRace.gameObject, "ok");
+		warnRace.textTitle = Widget<UILabel>(warnRace.gameObject, "title");
+		warnRace.textContent = Widget<UILabel>(warnRace.gameObject, "content");
+		warnRace.sceneRaceType = Widget<UISprite>(warnRace.gameObject, "raceType");
+
+		DialogWarning warning = NewDialog<DialogWarning>("DialogWarning");
+		warning.buttonClose = Button(warning.gameObject, "close");
+		warning.textTitle = Widget<UILabel>(warning.gameObject, "title");
+		warning.textContent = Widget<UILabel>(warning.gameObject, "content");
+
+		root.SetActive(true);
+	}
+
+	void BuildAchievementState()
+	{
+		GameObject go = Hidden(root, "UIAchievement");
+		UIAchievementState state = go.AddComponent<UIAchievementState>();
+		Add(go, "Container");
+		GameObject view = Add(go, "ScrollView");
+		state.uiScrollViewPanel = view.AddComponent<UIPanel>();
+		state.uiScrollView = view.AddComponent<UIScrollView>();
+		state.grid = Widget<UIGrid>(view, "Grid");
+
+		GameObject row = EngineLoop.CreatePrefab("ItemAchievement");
+		Widget<UISprite>(row, "icon");
+		GameObject bg = Add(row, "bg");
+		Widget<UILabel>(bg, "textDesp");
+		Widget<UILabel>(bg, "textName");
+		Widget<UILabel>(bg, "count");
+		Add(bg, "completed");
+		Widget<UILabel>(Widget<UISprite>(bg, "coinSprite").gameObject, "Label");
+		Button(bg, "button");
+		state.itemPrefab = row;
+	}
+
+	// Builds the menu scene around the UI: the menu camera, the game's configs and the scene
+	// controller, with the game tables loaded as the loading scene leaves them.
+	CameraMove BuildMenuScene()
+	{
+		DataLoader.LoadDatas();
+		BuildUI();
+		Add(null, "XGameConfigs").AddComponent<XGameConfigs>();
+
+		GameObject cameraObject = Hidden(null, "MenuCamera");
+		cameraObject.AddComponent<Camera>();
+		cameraObject.AddComponent<MoveTween>();
+		CameraMove cameraMove = cameraObject.AddComponent<CameraMove>();
+		cameraMove.cameraTBOrbit = cameraObject.AddComponent<TBOrbit>();
+		cameraMove.cameraTBOrbit.target = Add(null, "GarageCar").transform;
+		cameraMove.cameraFadeShader = Widget<BlackFadeInOutShader>(cameraObject, "Fade");
+		cameraMove.cameraFadeShader.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+		CameraPath path = new CameraPath();
+		path.path = new Transform[] { Add(null, "PathStart").transform, Add(null, "PathEnd").transform };
+		path.path[1].position = new Vector3(0, 2, -10);
+		cameraMove.cameraPaths = new CameraPath[] { path };
+		cameraObject.SetActive(true);
+
+		Add(null, "SceneMainMenu").AddComponent<SceneMainMenu>().cameraMove = cameraMove;
+		return cameraMove;
+	}
+
+	static ItemAchievement Achievement(int idSmall, int count, int reward)
+	{
+		ItemAchievement a = new ItemAchievement();
+		a.id_big = 2;
+		a.id_small = idSmall;
+		a.id = 200 + idSmall;
+		a.name = "Drifter " + idSmall;
+		a.count = count;
+		a.rewardType = 1;
+		a.rewardCount = reward;
+		return a;
+	}
+
+	[Fact]
+	public void AchievementScreenShowsProgressAndClaimsTheReward()
+	{
+		DataLoader.LoadDatas();
+		savedAchievements = DataLoader.achievementList;
+		DataLoader.achievementList = new ItemAchievement[] { Achievement(1, 1, 300), Achievement(2, 3, 500) };
+		GamePreferences.Instance.AddAchievementCount(2, false);
+		DataLoader.UpdateAchievementStatus();
+		BuildUI();
+		manager.ChangeState(UIMainMenuState.StateName, false);
+		int coins = GamePreferences.Instance.GetMoney(1);
+
+		UICamera.Tap(Find("TopBar/" + ButtonIds.BUTTON_MENU_ACHIEVEMENT));
+		EngineLoop.Step(0.02f);
+		Assert.Equal(UIAchievementState.StateName, manager.currentState.Key());
+		Transform row = Find("UIAchievement/ScrollView/Grid").transform.GetChild(0);
+		Assert.True(row.FindChild("bg/button").gameObject.activeSelf);
+
+		UICamera.Tap(row.FindChild("bg/button").gameObject);
+		EngineLoop.Run(1.5f, 0.02f);
+		Assert.Equal(coins + 300, GamePreferences.Instance.GetMoney(1));
+		Assert.True(GamePreferences.Instance.IsAchievementCollected(201));
+		// The row moves on to the group's next achievement, which shows its progress.
+		Assert.Equal("Drifter 2", row.FindChild("bg/textName").GetComponent<UILabel>().text);
+		Assert.Equal("1/3", row.FindChild("bg/count").GetComponent<UILabel>().text);
+		Assert.Equal((coins + 300).ToString(), manager.coinAdder.textCoin.text);
+	}
+
+	[Fact]
+	public void DailyBonusDialogOpensOnTheMenuAndPaysTheDay()
+	{
+		BuildMenuScene();
+		EngineLoop.Step(0.02f);
+		DailyBonusManager bonus = Find("DialogDailyBonus").GetComponent<DailyBonusManager>();
+		Assert.True(bonus.gameObject.activeSelf);
+		Assert.False(manager.topBar.activeSelf);
+		int coins = GamePreferences.Instance.GetMoney(1);
+
+		Tap(bonus.buttonBonus[0].FindChild("button"));
+		Assert.Equal(coins + Var.dailyReward[0], GamePreferences.Instance.GetMoney(1));
+		Assert.Equal(-1, Platform.GetBonusCount());
+		Assert.Equal("BG_day1get", bonus.buttonBonus[0].FindChild("bg").GetComponent<UISprite>().spriteName);
+
+		UICamera.Tap(bonus.buttonClose);
+		EngineLoop.Run(0.3f, 0.02f);
+		Assert.False(bonus.gameObject.activeSelf);
+		Assert.True(manager.topBar.activeSelf);
+	}
+
+	[Fact]
+	public void SettingsDialogTogglesAndKeepsTheSettings()
+	{
+		BuildUI();
+		manager.ChangeState(UIMainMenuState.StateName, false);
+		UICamera.Tap(Find("TopBar/" + ButtonIds.BUTTON_SETTING));
+		DialogSettings settings = Find("DialogSettings").GetComponent<DialogSettings>();
+		Assert.True(settings.gameObject.activeSelf);
+		Assert.Equal("BT_on", settings.buttonSound.normalSprite);
+
+		Tap(settings.buttonSound);
+		Tap(settings.buttonNotification);
+		Tap(settings.buttonControl1);
+		Assert.Equal("BT_off", settings.buttonSound.normalSprite);
+		Assert.Equal("BT_off", settings.buttonNotification.normalSprite);
+		Assert.True(settings.buttonControl1.transform.Find("Sprite").gameObject.activeSelf);
+		Assert.False(settings.buttonControl0.transform.Find("Sprite").gameObject.activeSelf);
+
+		GamePreferences.Destroy();
+		Assert.False(GamePreferences.Instance.IsSoundOn);
+		Assert.Equal(1, GamePreferences.Instance.ControlType);
+		Assert.False(Platform.IsNotificationOn());
+	}
+
+	[Fact]
+	public void OtherDialogsShowAnswerTheirButtonsAndClose()
+	{
+		BuildUI();
+		manager.ChangeState(UIMainMenuState.StateName, false);
+
+		// Exit: the back key on the menu opens it, again closes it with the animation backwards.
+		PressKey(KeyCode.Escape);
+		GameObject exit = Find("DialogExit");
+		Assert.True(exit.activeSelf);
+		PressKey(KeyCode.Escape);
+		Assert.True(exit.transform.Find("Container").GetComponent<Animation>().isPlaying);
+		EngineLoop.Run(0.3f, 0.02f);
+		Assert.False(exit.activeSelf);
+		PressKey(KeyCode.Escape);
+		UICamera.Tap(exit.GetComponent<DialogExit>().buttonExit);
+		Assert.Contains("SetNotificationAlarm", Platform.serviceCalls);
+
+		// Promote: buying goes to the store, which answers unpaid, so nothing is granted.
+		int gold = GamePreferences.Instance.GetMoney(2);
+		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_MENU_SPECIALOFFER));
+		DialogPromote promote = Find("DialogPromote").GetComponent<DialogPromote>();
+		Assert.NotNull(promote.textureSpecialOffer.mainTexture);
+		UICamera.Tap(promote.buttonBuy);
+		Assert.Contains("Billing gift0", Platform.serviceCalls);
+		Assert.Equal(gold, GamePreferences.Instance.GetMoney(2));
+		Assert.False(GamePreferences.Instance.IsCarOwned(Var.SpecialOfferCarIndex[0]));
+
+		Tap(((DialogRate)manager.ShowDialog(DialogRate.DialogName)).buttonRate);
+		Assert.Contains("Rating", Platform.serviceCalls);
+
+		// Task and race-type warning can't be closed with the back key; their button starts the race.
+		DialogTask task = (DialogTask)manager.ShowDialog(DialogTask.DialogName);
+		PressKey(KeyCode.Escape);
+		Assert.False(task.IsDismissing());
+		Tap(task.buttonClose);
+		DialogWarnRaceType warnRace = (DialogWarnRaceType)manager.ShowDialog(DialogWarnRaceType.DialogName);
+		warnRace.Show(2);
+		Assert.Equal("ICON_MatchType2", warnRace.sceneRaceType.spriteName);
+		Tap(warnRace.buttonOK);
+		Assert.Equal(new string[] { "StartGame", "StartGame" }, functions.calls.ToArray());
+
+		DialogWarning warning = (DialogWarning)manager.ShowDialog(DialogWarning.DialogName);
+		warning.Show(DialogWarning.WARNING_NO_NETWORK);
+		Assert.Equal("no network access!", warning.textContent.text);
+		Tap(warning.buttonClose);
+		EngineLoop.Run(0.3f, 0.02f);
+		foreach (string name in new string[] { "DialogPromote", "DialogRate", "DialogTask", "DialogWarnRaceType", "DialogWarning" })
+			Assert.False(Find(name).activeSelf);
+	}
+
+	[Fact]
+	public void ButtonsChangeStatesAndTheRaceScreensFollowButtonsAndKeys()
+	{
+		BuildUI();
+		manager.ChangeState(UIMainMenuState.StateName, false);
+		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_MENU_MOREGAMES));
+		Assert.Contains("ShowMoreGames", Platform.serviceCalls);
+		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_MENU_CARSHOP));
+		Assert.Equal(UICarShopState.StateName, manager.currentState.Key());
+		Assert.True(Find("UICarShop").activeSelf);
+		Assert.False(Find("UIMainMenu").activeSelf);
+		PressKey(KeyCode.Escape);
+		Assert.Equal(UIMainMenuState.StateName, manager.currentState.Key());
+
+		manager.ChangeState(UIGameLoading.StateName, false);
+		UICamera.Tap(Find("UIGameLoading/btStart"));
+		Assert.Equal(UIGameRunning.StateName, manager.currentState.Key());
+		Assert.False(Find("UIGameLoading").activeSelf);
+		PressKey(KeyCode.Escape);
+		Assert.Equal(new string[] { "GamePause" }, functions.calls.ToArray());
+	}
+
+	[Fact]
+	public void MenuCameraTakesTheShotOfEachState()
+	{
+		CameraMove cameraMove = BuildMenuScene();
+		Camera camera = cameraMove.GetComponent<Camera>();
+		EngineLoop.Step(0.02f);
+		UICamera.Tap(Find("DialogDailyBonus").GetComponent<DailyBonusManager>().buttonClose);
+		// Main menu: a fade to black, then a drift along a camera path at field of view 50.
+		EngineLoop.Run(1f, 0.02f);
+		Assert.Equal(50f, camera.fieldOfView);
+		Assert.True(cameraMove.transform.position.z < 0);
+		Assert.False(cameraMove.cameraTBOrbit.enabled);
+
+		// Car view: the camera comes to the view pose and orbits the car.
+		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_VIEW_CAR_TAP));
+		EngineLoop.Run(0.1f, 0.02f);
+		Assert.True(cameraMove.cameraTBOrbit.enabled);
+		Assert.Equal(new Rect(0, 0, 1, 1), camera.rect);
+
+		// Shop: after the fade, the camera sweeps between the shop poses at field of view 35.
+		PressKey(KeyCode.Escape);
+		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_MENU_CARSHOP));
+		EngineLoop.Run(0.5f, 0.02f);
+		Assert.Equal(35f, camera.fieldOfView);
+
+		// Any other screen switches the menu camera off.
+		PressKey(KeyCode.Escape);
+		UICamera.Tap(Find("TopBar/" + ButtonIds.BUTTON_MENU_ACHIEVEMENT));
+		EngineLoop.Step(0.02f);
+		Assert.False(cameraMove.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BackKeyClosesOnlyTheTopDialogAndDialogsStackByDepth()
+	{
+		BuildUI();
+		manager.ChangeState(UIMainMenuState.StateName, false);
+		Dialog exit = manager.ShowDialog(DialogExit.DialogName);
+		Dialog rate = manager.ShowDialog(DialogRate.DialogName);
+		Assert.True(rate.GetComponent<UIPanel>().depth > exit.GetComponent<UIPanel>().depth);
+
+		PressKey(KeyCode.Escape);
+		Assert.True(rate.IsDismissing());
+		Assert.False(exit.IsDismissing());
+		PressKey(KeyCode.Escape);
+		Assert.True(exit.IsDismissing());
+		EngineLoop.Run(0.3f, 0.02f);
+		// With no dialog left, the key reaches the menu again, which asks to quit.
+		PressKey(KeyCode.Escape);
+		Assert.True(exit.gameObject.activeSelf);
+		Assert.False(exit.IsDismissing());
+	}
+
+	[Fact]
+	public void CoroutineStateLeavesAfterItsAnimationAndTakesNoChangeMeanwhile()
+	{
+		BuildUI();
+		manager.ChangeState(UIMainMenuState.StateName, false);
+		manager.ChangeState(UIAchievementState.StateName, false);
+		EngineLoop.Step(0.02f);
+
+		PressKey(KeyCode.Escape);
+		Assert.False(manager.topBar.activeSelf);
+		manager.ChangeState(UICarShopState.StateName, false);
+		Assert.Equal(UIAchievementState.StateName, manager.currentState.Key());
+		EngineLoop.Run(0.4f, 0.02f);
+		// Back to the screen it came from.
+		Assert.Equal(UIMainMenuState.StateName, manager.currentState.Key());
+		Assert.False(Find("UIAchievement").activeSelf);
+		Assert.True(manager.topBar.activeSelf);
+	}
+
+	[Fact]
+	public void UnknownStateOrDialogChangesNothing()
+	{
+		BuildUI();
+		manager.ChangeState(UIMainMenuState.StateName, false);
+		manager.ChangeState("UINoSuchState", false);
+		Assert.Equal(UIMainMenuState.StateName, manager.currentState.Key());
+		Assert.Null(manager.ShowDialog("DialogNoSuch"));
+	}
+
+	[Fact]
+	public void FeatureViewOnceASessionAndNoBonusOnceClaimed()
+	{
+		BuildMenuScene();
+		EngineLoop.Step(0.02f);
+		Tap(Find("DialogDailyBonus").GetComponent<DailyBonusManager>().buttonBonus[0].FindChild("button"));
+
+		// The menu scene again, same session: no feature view, no bonus dialog.
+		EngineLoop.Reset();
+		Application.persistentDataPath = dataPath;
+		Platform.serviceCalls.Clear();
+		BuildMenuScene();
+		EngineLoop.Step(0.02f);
+		Assert.DoesNotContain("ShowFeatureView", Platform.serviceCalls);
+		Assert.False(Find("DialogDailyBonus").activeSelf);
+
+		// A new session shows the feature view again.
+		EngineLoop.Reset();
+		Application.persistentDataPath = dataPath;
+		GamePreferences.Destroy();
+		BuildMenuScene();
+		EngineLoop.Step(0.02f);
+		Assert.Contains("ShowFeatureView", Platform.serviceCalls);
+	}
+
+	[Fact]
+	public void MenuCameraIgnoresDragsOnTheUI()
+	{
+		CameraMove cameraMove = BuildMenuScene();
+		GameObject nguiCamera = Add(null, "NGUICamera");
+		cameraMove.nguiCamera = nguiCamera.AddComponent<Camera>();
+		EngineLoop.Step(0.02f);
+		// In the car view the camera orbits the car, and a drag turns the orbit.
+		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_VIEW_CAR_TAP));
+		EngineLoop.Step(0.02f);
+		float yaw = cameraMove.cameraTBOrbit.IdealYaw;
+		FingerGestures.Drag(cameraMove.gameObject, new Vector2(400, 240), new Vector2(10, 0));
+		Assert.NotEqual(yaw, cameraMove.cameraTBOrbit.IdealYaw);
+
+		// A UI button right under the touch holds the drag back.
+		GameObject button = Add(null, "UIButton");
+		button.layer = LayerMask.NameToLayer("NGUI");
+		button.AddComponent<BoxCollider>();
+		button.transform.position = new Vector3(0, 0, 5);
+		yaw = cameraMove.cameraTBOrbit.IdealYaw;
+		FingerGestures.Drag(cameraMove.gameObject, new Vector2(400, 240), new Vector2(10, 0));
+		Assert.Equal(yaw, cameraMove.cameraTBOrbit.IdealYaw);
+	}
+}
