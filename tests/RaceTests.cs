@@ -94,6 +94,15 @@ public static class RaceSceneBuilder
 		return root;
 	}
 
+	// A looping particle effect (nitro flames, skid smoke).
+	public static GameObject Particles(string name)
+	{
+		GameObject prefab = EngineLoop.CreatePrefab(name);
+		prefab.AddComponent<ParticleSystem>().startLifetime = 0.3f;
+		return prefab;
+	}
+
+	// A one-shot pooled effect that switches itself off when done.
 	public static GameObject EffectPrefab(string name)
 	{
 		GameObject prefab = EngineLoop.CreatePrefab(name);
@@ -129,8 +138,8 @@ public static class RaceSceneBuilder
 		XGameConfigs configs = go.AddComponent<XGameConfigs>();
 		configs.trailRendererPrefab = EngineLoop.CreatePrefab("trailRenderer");
 		configs.trailRendererPrefab.AddComponent<TrailRenderer>();
-		configs.FX_NOS = EffectPrefab("FX_NOS");
-		configs.FX_SkidSmoke = EffectPrefab("FX_SkidSmoke");
+		configs.FX_NOS = Particles("FX_NOS");
+		configs.FX_SkidSmoke = Particles("FX_SkidSmoke");
 		configs.flareSceneRearBrightness = 0.8f;
 		go.SetActive(true);
 		return configs;
@@ -330,6 +339,21 @@ public class RaceTests : GameTest
 		GamePreferences.Destroy();
 	}
 
+	public override void Dispose()
+	{
+		// The tables are loaded once: give the levels raced here back their unplayed state, read
+		// from an empty store.
+		DataLoader.LoadDatas();
+		GamePreferences.Destroy();
+		Application.persistentDataPath = Path.Combine(dataPath, "empty");
+		for (int i = 0; i < 20; i++)
+			DataLoader.UpdateDataLevels(0, i);
+		GamePreferences.Destroy();
+		base.Dispose();
+		// the quality grade of this machine again
+		GlobalDefine.init(true);
+	}
+
 	static void Run(float seconds)
 	{
 		EngineLoop.Run(seconds, 0.02f);
@@ -345,6 +369,7 @@ public class RaceTests : GameTest
 	[Fact]
 	public void PlayerCarSpeedsUpDriftsFillsNitroBoostsBrakesAndPicksUp()
 	{
+		GlobalDefine.SetQuality(GlobalDefine.QualityGrade_TWO);
 		GameScene scene = RaceSceneBuilder.Race(0, dataPath);
 		RaceSceneBuilder.TapDialog();
 		XCarController car = scene.cars[0];
@@ -359,12 +384,16 @@ public class RaceTests : GameTest
 		Press(scene.inputBrakeL, true);
 		Run(0.2f);
 		Assert.Equal(XCarController.CarState.Drift, car.state);
+		Assert.True(car.suspensionRL.isTouchGround);
+		Assert.True(car.suspensionRL.skidSmoke.IsAlive(false));
+		Assert.Equal(0.8f, car.brakeLightL.brightness);
 		Press(scene.inputBrakeL, false);
 		Run(1f);
 		Assert.True(scene.nitroPercent.percent > gauge + 0.05f);
 		Press(scene.inputSteerR, false);
-		Run(0.5f);
+		Run(1f);
 		Assert.Equal(XCarController.CarState.Run, car.state);
+		Assert.False(car.suspensionRL.skidSmoke.IsAlive(false));
 
 		car.ClickNitroButton(true);
 		Run(1.5f);
@@ -383,18 +412,6 @@ public class RaceTests : GameTest
 		Run(0.5f);
 		Assert.False(pickup.activeSelf);
 		Assert.True(scene.nitroPercent.percent > gauge + 0.3f);
-	}
-
-	public override void Dispose()
-	{
-		// The tables are loaded once: give the levels raced here back their unplayed state, read
-		// from an empty store.
-		GamePreferences.Destroy();
-		Application.persistentDataPath = Path.Combine(dataPath, "empty");
-		for (int i = 0; i < 20; i++)
-			DataLoader.UpdateDataLevels(0, i);
-		GamePreferences.Destroy();
-		base.Dispose();
 	}
 
 	// Job 13: road system.
@@ -614,5 +631,211 @@ public class RaceTests : GameTest
 		Run(2f);
 		Vector3 behind = car.transform.position - Camera.main.transform.position;
 		Assert.InRange(Vector3.Dot(behind, car.transform.forward), 3f, 9f);
+	}
+
+	static GameObject Make(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		return go;
+	}
+
+	static Material Paint(GameObject go)
+	{
+		MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+		renderer.sharedMaterial = new Material(Shader.Find("Diffuse"));
+		return renderer.material;
+	}
+
+	// Job 15: effects and small behaviours.
+	[Fact]
+	public void EffectsAndSmallBehavioursDoTheirVisibleThing()
+	{
+		// Pooled effects follow, finish, switch off and are reused.
+		FXManager fx = RaceSceneBuilder.Effects();
+		GameObject target = Make("target", new Vector3(5, 0, 5));
+		GameObject boom = fx.CarExplosion(Vector3.zero);
+		boom.GetComponent<FXDestroyMove>().Init(target.transform);
+		Run(0.1f);
+		Assert.Equal(new Vector3(4.8f, 0.4f, 4.7f), boom.transform.position);
+		Run(1.5f);
+		Assert.False(boom.activeSelf);
+		Assert.Same(boom, fx.CarExplosion(Vector3.one));
+		fx.NOSGet(Vector3.up, "NOSBlue");
+		Assert.Equal(Vector3.up, GameObject.Find("FXManager/nosBlue/nosBlueFX0").transform.position);
+		fx.particleSpeedLine = Make("speedLine", Vector3.zero).AddComponent<ParticleSystem>();
+		fx.ShowSpeedLine(true);
+		Assert.True(fx.particleSpeedLine.gameObject.activeSelf);
+
+		// Texture and shader animations.
+		Material fire = new Material(Shader.Find("Fire"));
+		GameObject trail = Make("trail", Vector3.zero);
+		trail.SetActive(false);
+		CarTrailFire trailFire = trail.AddComponent<CarTrailFire>();
+		trailFire.animMaterial = fire;
+		trailFire.PartFire = new GameObject[0];
+		trail.SetActive(true);
+		GameObject fade = Make("fade", Vector3.zero);
+		Material fadeMaterial = Paint(fade);
+		BlackFadeInOutShader fader = fade.AddComponent<BlackFadeInOutShader>();
+		fader.Init(1, 0, 1);
+		bool faded = false;
+		fader.SetOnFinished(new EventDelegate(delegate { faded = true; }));
+		Transform[] path = { Make("from", Vector3.zero).transform, Make("to", new Vector3(10, 0, 0)).transform };
+		MoveTween mover = Make("mover", Vector3.zero).AddComponent<MoveTween>();
+		mover.Reset(path, 1, 0);
+		CircleAnimation circle = Make("circle", Vector3.zero).AddComponent<CircleAnimation>();
+		circle.isStopped = false;
+		Run(0.06f);
+		Assert.Equal(new Vector2(0.5f, 0.5f), fire.GetTextureOffset("_MainTex"));
+		Assert.Equal(354f, circle.transform.localEulerAngles.z, 2);
+		Run(0.44f);
+		Assert.Equal(0.5f, fadeMaterial.GetFloat("_Alpha"), 1);
+		Assert.Equal(5f, mover.transform.position.x, 0);
+		Run(0.6f);
+		Assert.True(faded);
+		Assert.Equal(new Vector3(10, 0, 0), mover.transform.position);
+
+		// Lights against the camera.
+		GameObject cameraObject = Make("camera", new Vector3(0, 0, -10));
+		GameObject lamp = Make("lamp", Vector3.zero);
+		lamp.transform.forward = Vector3.back;
+		LightRay ray = Add<LensFlare>(lamp, "ray").gameObject.AddComponent<LightRay>();
+		ray.cameraTransform = cameraObject.transform;
+		ray.lights = ray.GetComponent<LensFlare>();
+		EngineLoop.Step(0.02f);
+		Assert.Equal(1f, ray.lights.brightness);
+		lamp.transform.forward = Vector3.forward;
+		EngineLoop.Step(0.02f);
+		Assert.Equal(0f, ray.lights.brightness);
+
+		// UI widgets.
+		GameObject coins = Make("coins", Vector3.zero);
+		coins.SetActive(false);
+		CoinAdder adder = coins.AddComponent<CoinAdder>();
+		adder.textCoin = coins.AddComponent<UILabel>();
+		coins.SetActive(true);
+		adder.AddMoney(10, false);
+		Assert.Equal("10", adder.textCoin.text);
+		adder.AddMoney(50, true);
+		for (int i = 0; i < 10; i++)
+			EngineLoop.Step(0.02f);
+		Assert.Equal("50", adder.textCoin.text);
+		TweenPath gauge = Make("gauge", Vector3.zero).AddComponent<TweenPath>();
+		gauge.sprite = gauge.gameObject.AddComponent<UISprite>();
+		gauge.percent = 0.5f;
+		GameObject button = Make("button", Vector3.zero);
+		UISprite buttonSprite = button.AddComponent<UISprite>();
+		button.AddComponent<UIButton>();
+		button.AddComponent<XButton>();
+		XButtonInput input = button.AddComponent<XButtonInput>();
+		button.AddComponent<XKeyInput>().keycode = KeyCode.Space;
+		EngineLoop.Step(0.02f);
+		Assert.Equal(0.51f, gauge.sprite.fillAmount, 3);
+		Input.SetKey(KeyCode.Space, true);
+		Run(0.5f);
+		Assert.True(input.pressed);
+		Assert.Equal(1f, input.inputValue);
+		Assert.Equal(Color.gray, buttonSprite.color);
+		Assert.Equal(Vector3.one * 1.1f, button.transform.localScale);
+		Input.SetKey(KeyCode.Space, false);
+		EngineLoop.Step(0.02f);
+		Assert.False(input.pressed);
+		Assert.Equal(Vector3.one, button.transform.localScale);
+
+		// Objects kept upright, fitted or coloured.
+		GameObject turning = Make("turning", Vector3.zero);
+		SkyDome sky = Add<SkyDome>(turning, "sky");
+		FixedAxisY fixedAxis = Add<FixedAxisY>(turning, "fixed");
+		fixedAxis.transform.rotation = Quaternion.Euler(0, 30, 0);
+		EngineLoop.Step(0.02f);
+		turning.transform.rotation = Quaternion.Euler(0, 90, 0);
+		EngineLoop.Step(0.02f);
+		Assert.Equal(0f, Vector3.Angle(Vector3.forward, sky.transform.forward), 1);
+		Assert.Equal(0f, Vector3.Angle(Quaternion.Euler(0, 30, 0) * Vector3.forward, fixedAxis.transform.forward), 1);
+		GameObject picture = Make("picture", Vector3.zero);
+		picture.SetActive(false);
+		picture.AddComponent<GUITexture>().pixelInset = new Rect(10, 20, 100, 50);
+		picture.AddComponent<PicFitScreen>();
+		picture.AddComponent<GUITextureColor>().color = Color.red;
+		Screen.width = 1600;
+		Screen.height = 960;
+		PicFitScreen.flag = false;
+		picture.SetActive(true);
+		EngineLoop.Step(0.02f);
+		Assert.Equal(new Rect(20, 40, 200, 100), picture.guiTexture.pixelInset);
+		Assert.Equal(Color.red, picture.guiTexture.color);
+
+		// Arrows of a reversed level point the other way.
+		GamePreferences.Instance.MissionIndex = 3;
+		Assert.True(ItemManager.Instance.dataLevel.is_reverse);
+		GameObject arrows = Make("arrows", Vector3.zero);
+		arrows.SetActive(false);
+		ArrowCollection collection = arrows.AddComponent<ArrowCollection>();
+		GameObject arrow = Add<Transform>(arrows, "arrow").gameObject;
+		Material arrowMaterial = Paint(arrow);
+		GameObject animated = Add<Transform>(arrows, "animated").gameObject;
+		Material animatedMaterial = Paint(animated);
+		Animation arrowAnimation = animated.AddComponent<Animation>();
+		arrowAnimation.animations = new AnimationClip[] { new AnimationClip("zhishiUVReverse", 1) };
+		collection.arrowNormalArray = new GameObject[] { arrow };
+		collection.arrowAnimationArray = new Animation[] { arrowAnimation };
+		arrows.SetActive(true);
+		Assert.Equal(new Vector2(0, 0.5f), arrowMaterial.GetTextureOffset("_MainTex"));
+		Assert.Equal(new Vector2(0, 0.5f), animatedMaterial.GetTextureOffset("_MainTex"));
+		Assert.True(arrowAnimation.isPlaying);
+
+		// The reflection camera mirrors the main camera's height across the plane.
+		GameObject mirror = Make("mirror", Vector3.zero);
+		mirror.SetActive(false);
+		Paint(mirror);
+		NewBehaviourScript reflection = mirror.AddComponent<NewBehaviourScript>();
+		reflection.cam = Make("reflectionCamera", new Vector3(0, 5, 0)).AddComponent<Camera>();
+		reflection.maincamera = Make("mainCamera", new Vector3(0, 3, 0)).AddComponent<Camera>();
+		reflection.reflectplane = Make("plane", new Vector3(0, 1, 0));
+		mirror.SetActive(true);
+		Run(1.1f);
+		Assert.Equal(-1f, reflection.cam.transform.position.y, 3);
+
+		// Static parts are combined, and a kept object goes when the application quits.
+		GameObject city = Make("city", Vector3.zero);
+		Add<Transform>(city, "house");
+		city.AddComponent<CombineStatic>();
+		GameObject kept = Make("kept", Vector3.zero);
+		kept.AddComponent<DontDestroyed>();
+		Application.Quit();
+		EngineLoop.Step(0.02f);
+		Assert.True(kept == null);
+	}
+
+	static T Add<T>(GameObject parent, string name) where T : Component
+	{
+		if (typeof(T) == typeof(Transform))
+			return RaceSceneBuilder.Child(parent.transform, name, Vector3.zero) as T;
+		return RaceSceneBuilder.Add<T>(parent.transform, name);
+	}
+
+	// Job 12: traffic collision.
+	[Fact]
+	public void RunningIntoTrafficSlowsThePlayerButATrunkWrecksIt()
+	{
+		GameScene scene = RaceSceneBuilder.Race(0, dataPath);
+		RaceSceneBuilder.TapDialog();
+		XCarController car = scene.cars[0];
+		Run(4f);
+		XCarNPC npc = ((GameObject)Object.Instantiate(RaceSceneBuilder.NpcPrefab("npcCar", NPCType.Car).gameObject)).GetComponent<XCarNPC>();
+		npc.transform.position = car.transform.position + new Vector3(0, 0, 5);
+		float speed = car.currentSpeedKPH;
+		Run(0.1f);
+		Assert.True(npc.isStoped);
+		Assert.True(car.currentSpeedKPH < speed * 0.9f);
+		Assert.Equal(1f, Time.timeScale);
+
+		Object.Destroy(npc.gameObject);
+		Run(2f);
+		XCarNPC trunk = ((GameObject)Object.Instantiate(RaceSceneBuilder.NpcPrefab("npcTrunk", NPCType.Trunk).gameObject)).GetComponent<XCarNPC>();
+		trunk.transform.position = car.transform.position + new Vector3(0, 0, 5);
+		Run(0.1f);
+		Assert.Equal(0.1f, Time.timeScale);
 	}
 }
