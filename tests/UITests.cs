@@ -37,52 +37,6 @@ public class UITests : GameTest
 		base.Dispose();
 	}
 
-	static GameObject Add(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		return go;
-	}
-
-	// A screen or dialog: switched off until the game shows it.
-	static GameObject Hidden(GameObject parent, string name)
-	{
-		GameObject go = Add(parent, name);
-		go.SetActive(false);
-		return go;
-	}
-
-	static UIButton Button(GameObject parent, string name)
-	{
-		GameObject go = Add(parent, name);
-		go.AddComponent<UISprite>();
-		UIButton button = go.AddComponent<UIButton>();
-		go.AddComponent<ButtonClickListener>();
-		return button;
-	}
-
-	static T Widget<T>(GameObject parent, string name) where T : Component
-	{
-		return Add(parent, name).AddComponent<T>();
-	}
-
-	static CoinAdder Adder(GameObject parent, string name)
-	{
-		UILabel label = Widget<UILabel>(parent, name);
-		CoinAdder adder = label.gameObject.AddComponent<CoinAdder>();
-		adder.textCoin = label;
-		return adder;
-	}
-
-	T NewDialog<T>(string name) where T : Dialog
-	{
-		GameObject go = Hidden(root, name);
-		// The opening animation: played forwards when shown, backwards when dismissed.
-		Widget<Animation>(go, "Container").clip = new AnimationClip("DialogIn", 0.17f);
-		return go.AddComponent<T>();
-	}
-
 	GameObject Find(string path)
 	{
 		return root.transform.Find(path).gameObject;
@@ -102,135 +56,17 @@ public class UITests : GameTest
 
 	void BuildUI()
 	{
-		root = new GameObject("UIRoot");
-		root.SetActive(false);
-		manager = root.AddComponent<UIStateManager>();
-		root.AddComponent<UIEventManager>();
+		manager = MenuSceneBuilder.BuildUI();
+		root = manager.gameObject;
 		functions = root.AddComponent<FunctionLog>();
-
-		manager.topBar = Add(root, "TopBar");
-		manager.coinAdder = Adder(manager.topBar, ButtonIds.BUTTON_COIN);
-		manager.goldAdder = Adder(manager.topBar, ButtonIds.BUTTON_GOLD);
-		Button(manager.topBar, ButtonIds.BUTTON_SETTING);
-		Button(manager.topBar, ButtonIds.BUTTON_MENU_ACHIEVEMENT);
-
-		GameObject menu = Hidden(root, "UIMainMenu");
-		menu.AddComponent<UIMainMenuState>();
-		foreach (string name in new string[] { ButtonIds.BUTTON_MENU_SPECIALOFFER, ButtonIds.BUTTON_MENU_MOREGAMES, ButtonIds.BUTTON_VIEW_CAR_TAP, ButtonIds.BUTTON_MENU_CARSHOP })
-			Button(menu, name);
-		Hidden(root, "UICarShop").AddComponent<UICarShopState>();
-		Hidden(root, "UIViewCar").AddComponent<UIViewCarState>();
-		GameObject loading = Hidden(root, "UIGameLoading");
-		loading.AddComponent<UIGameLoading>();
-		Button(loading, "btStart");
-		Hidden(root, "UIGameRunning").AddComponent<UIGameRunning>();
-		BuildAchievementState();
-
-		DialogSettings settings = NewDialog<DialogSettings>("DialogSettings");
-		settings.buttonMusic = Button(settings.gameObject, "music");
-		settings.buttonSound = Button(settings.gameObject, "sound");
-		settings.buttonNotification = Button(settings.gameObject, "notification");
-		settings.buttonDirectionGuide = Button(settings.gameObject, "direction");
-		settings.buttonCredits = Button(settings.gameObject, "credits");
-		settings.buttonControl0 = Button(settings.gameObject, "control0");
-		settings.buttonControl1 = Button(settings.gameObject, "control1");
-		Add(settings.buttonControl0.gameObject, "Sprite");
-		Add(settings.buttonControl1.gameObject, "Sprite");
-		settings.buttonClose = Button(settings.gameObject, "close");
-
-		DailyBonusManager bonus = NewDialog<DailyBonusManager>("DialogDailyBonus");
-		bonus.buttonClose = Button(bonus.gameObject, "close").gameObject;
-		bonus.buttonBonus = new Transform[7];
-		for (int i = 0; i < 7; i++)
-		{
-			GameObject day = Add(bonus.gameObject, "day" + i);
-			Widget<UISprite>(day, "image");
-			Widget<UISprite>(day, "bg");
-			Widget<UISprite>(day, "bg2");
-			Widget<UILabel>(day, "price");
-			Widget<UILabel>(day, "title");
-			Button(day, "button");
-			bonus.buttonBonus[i] = day.transform;
-		}
-
-		DialogExit exit = NewDialog<DialogExit>("DialogExit");
-		exit.title = Add(exit.gameObject, "title");
-		exit.buttonExit = Button(exit.gameObject, "exit").gameObject;
-		exit.buttonMoreGame = Button(exit.gameObject, "more").gameObject;
-		exit.buttonCancel = Button(exit.gameObject, "cancel").gameObject;
-
-		DialogPromote promote = NewDialog<DialogPromote>("DialogPromote");
-		promote.buttonCancel = Button(promote.gameObject, "cancel").gameObject;
-		promote.buttonBuy = Button(promote.gameObject, "buy").gameObject;
-		promote.textureSpecialOffer = Widget<UITexture>(promote.gameObject, "offer");
-		promote.textCountingDown = Widget<UILabel>(promote.gameObject, "time");
-
-		DialogRate rate = NewDialog<DialogRate>("DialogRate");
-		rate.buttonClose = Button(rate.gameObject, "close");
-		rate.buttonRate = Button(rate.gameObject, "rate");
-
-		DialogTask task = NewDialog<DialogTask>("DialogTask");
-		task.buttonClose = Button(task.gameObject, "close");
-
-		DialogWarnRaceType warnRace = NewDialog<DialogWarnRaceType>("DialogWarnRaceType");
-		warnRace.buttonOK = Button(warnRace.gameObject, "ok");
-		warnRace.textTitle = Widget<UILabel>(warnRace.gameObject, "title");
-		warnRace.textContent = Widget<UILabel>(warnRace.gameObject, "content");
-		warnRace.sceneRaceType = Widget<UISprite>(warnRace.gameObject, "raceType");
-
-		DialogWarning warning = NewDialog<DialogWarning>("DialogWarning");
-		warning.buttonClose = Button(warning.gameObject, "close");
-		warning.textTitle = Widget<UILabel>(warning.gameObject, "title");
-		warning.textContent = Widget<UILabel>(warning.gameObject, "content");
-
-		root.SetActive(true);
 	}
 
-	void BuildAchievementState()
-	{
-		GameObject go = Hidden(root, "UIAchievement");
-		UIAchievementState state = go.AddComponent<UIAchievementState>();
-		Add(go, "Container");
-		GameObject view = Add(go, "ScrollView");
-		state.uiScrollViewPanel = view.AddComponent<UIPanel>();
-		state.uiScrollView = view.AddComponent<UIScrollView>();
-		state.grid = Widget<UIGrid>(view, "Grid");
-
-		GameObject row = EngineLoop.CreatePrefab("ItemAchievement");
-		Widget<UISprite>(row, "icon");
-		GameObject bg = Add(row, "bg");
-		Widget<UILabel>(bg, "textDesp");
-		Widget<UILabel>(bg, "textName");
-		Widget<UILabel>(bg, "count");
-		Add(bg, "completed");
-		Widget<UILabel>(Widget<UISprite>(bg, "coinSprite").gameObject, "Label");
-		Button(bg, "button");
-		state.itemPrefab = row;
-	}
-
-	// Builds the menu scene around the UI: the menu camera, the game's configs and the scene
-	// controller, with the game tables loaded as the loading scene leaves them.
+	// The menu scene around the UI (MenuSceneBuilder.Build).
 	CameraMove BuildMenuScene()
 	{
-		DataLoader.LoadDatas();
-		BuildUI();
-		Add(null, "XGameConfigs").AddComponent<XGameConfigs>();
-
-		GameObject cameraObject = Hidden(null, "MenuCamera");
-		cameraObject.AddComponent<Camera>();
-		cameraObject.AddComponent<MoveTween>();
-		CameraMove cameraMove = cameraObject.AddComponent<CameraMove>();
-		cameraMove.cameraTBOrbit = cameraObject.AddComponent<TBOrbit>();
-		cameraMove.cameraTBOrbit.target = Add(null, "GarageCar").transform;
-		cameraMove.cameraFadeShader = Widget<BlackFadeInOutShader>(cameraObject, "Fade");
-		cameraMove.cameraFadeShader.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-		CameraPath path = new CameraPath();
-		path.path = new Transform[] { Add(null, "PathStart").transform, Add(null, "PathEnd").transform };
-		path.path[1].position = new Vector3(0, 2, -10);
-		cameraMove.cameraPaths = new CameraPath[] { path };
-		cameraObject.SetActive(true);
-
-		Add(null, "SceneMainMenu").AddComponent<SceneMainMenu>().cameraMove = cameraMove;
+		CameraMove cameraMove = MenuSceneBuilder.Build();
+		manager = Singleton<UIStateManager>.Instance;
+		root = manager.gameObject;
 		return cameraMove;
 	}
 
@@ -504,7 +340,7 @@ public class UITests : GameTest
 	public void MenuCameraIgnoresDragsOnTheUI()
 	{
 		CameraMove cameraMove = BuildMenuScene();
-		GameObject nguiCamera = Add(null, "NGUICamera");
+		GameObject nguiCamera = MenuSceneBuilder.Add(null, "NGUICamera");
 		cameraMove.nguiCamera = nguiCamera.AddComponent<Camera>();
 		EngineLoop.Step(0.02f);
 		// In the car view the camera orbits the car, and a drag turns the orbit.
@@ -515,7 +351,7 @@ public class UITests : GameTest
 		Assert.NotEqual(yaw, cameraMove.cameraTBOrbit.IdealYaw);
 
 		// A UI button right under the touch holds the drag back.
-		GameObject button = Add(null, "UIButton");
+		GameObject button = MenuSceneBuilder.Add(null, "UIButton");
 		button.layer = LayerMask.NameToLayer("NGUI");
 		button.AddComponent<BoxCollider>();
 		button.transform.position = new Vector3(0, 0, 5);

@@ -25,7 +25,6 @@ public class FingerGestures : MonoBehaviour
 			return;
 		}
 		DragGesture gesture = new DragGesture();
-		gesture.Position = position;
 		gesture.DeltaMove = deltaMove;
 		receiver.SendMessage("OnDrag", gesture, SendMessageOptions.DontRequireReceiver);
 	}

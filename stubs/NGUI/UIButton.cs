@@ -11,8 +11,7 @@ public class UIButton : UIButtonColor
 	{
 		base.SetState(state, instant);
 		string sprite = normalSprite;
-		if (state == State.Hover) sprite = hoverSprite;
-		else if (state == State.Pressed) sprite = pressedSprite;
+		if (state == State.Pressed) sprite = pressedSprite;
 		else if (state == State.Disabled) sprite = disabledSprite;
 		UISprite target = GetComponent<UISprite>();
 		if (target != null && !string.IsNullOrEmpty(sprite))

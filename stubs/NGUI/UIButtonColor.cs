@@ -7,7 +7,6 @@ public class UIButtonColor : MonoBehaviour
 	public enum State
 	{
 		Normal,
-		Hover,
 		Pressed,
 		Disabled,
 	}

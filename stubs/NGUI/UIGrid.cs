@@ -4,15 +4,7 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool repositionNow;
 
 	void Update()
@@ -35,9 +27,7 @@ public class UIGrid : MonoBehaviour
 				continue;
 			}
 			float z = child.localPosition.z;
-			child.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * index, 0f, z)
-				: new Vector3(0f, -cellHeight * index, z);
+			child.localPosition = new Vector3(cellWidth * index, 0f, z);
 			index++;
 		}
 	}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AnimationCurve (Unity 4 engine): keys joined by cubic Hermite
-// segments, clamped before the first and after the last key.
+// segments with flat tangents, clamped before the first and after the last key.
 using System;
 
 namespace UnityEngine
@@ -23,11 +23,9 @@ namespace UnityEngine
 			int i = 1;
 			while (keys[i].time < time) i++;
 			Keyframe k0 = keys[i - 1], k1 = keys[i];
-			float dt = k1.time - k0.time;
-			float t = (time - k0.time) / dt;
+			float t = (time - k0.time) / (k1.time - k0.time);
 			float t2 = t * t, t3 = t2 * t;
-			return (2 * t3 - 3 * t2 + 1) * k0.value + (t3 - 2 * t2 + t) * dt * k0.outTangent
-				+ (-2 * t3 + 3 * t2) * k1.value + (t3 - t2) * dt * k1.inTangent;
+			return (2 * t3 - 3 * t2 + 1) * k0.value + (-2 * t3 + 3 * t2) * k1.value;
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		public float fieldOfView { get; set; } = 60f;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-		public float farClipPlane { get; set; } = 1000f;
+		public float farClipPlane { get; } = 1000f;
 		public float[] layerCullDistances { get; set; } = new float[32];
 
 		const float nearClipPlane = 0.3f;

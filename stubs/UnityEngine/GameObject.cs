@@ -8,7 +8,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelfFlag = true, isAsset, dying, isStatic, dontDestroyOnLoad;
+		internal bool activeSelfFlag = true, isAsset, dying, isStatic;
 		Transform trans;
 
 		public GameObject() : this("New Game Object") { }
@@ -165,12 +165,8 @@ namespace UnityEngine
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		// Moves the hierarchy in or out of the scene (parented under a prefab or out of one).
 		internal void SetAsset(bool asset)

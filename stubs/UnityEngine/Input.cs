@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static int touchCount { get; set; }
 		public static Vector3 acceleration { get; set; }
 
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
 

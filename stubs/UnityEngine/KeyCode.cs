@@ -4,13 +4,8 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		Space = 32,
 		G = 103,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
 	}
 }

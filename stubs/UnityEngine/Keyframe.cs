@@ -6,17 +6,11 @@ namespace UnityEngine
 	{
 		public float time;
 		public float value;
-		public float inTangent;
-		public float outTangent;
 
-		public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
+		public Keyframe(float time, float value)
 		{
 			this.time = time;
 			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
 		}
 	}
 }

@@ -26,11 +26,6 @@ namespace UnityEngine
 			return routine is IEnumerator e ? StartCoroutine(e) : null;
 		}
 
-		public void Invoke(string methodName, float time)
-		{
-			EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = -1 });
-		}
-
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });

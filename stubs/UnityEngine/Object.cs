@@ -96,12 +96,9 @@ namespace UnityEngine
 				obj.destroyed = true;
 		}
 
-		// Scenes are not loaded here, so nothing is ever unloaded: only the mark is kept.
+		// Scenes are not loaded here, so nothing is ever unloaded: there is nothing to keep.
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null)
-				go.dontDestroyOnLoad = true;
 		}
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public float duration = 5f;
 		public bool loop = true;
 		public float startLifetime = 5f;
-		public bool playOnAwake = true;
 
 		[NonSerialized] bool playing;
 		bool emission = true;
@@ -35,7 +34,7 @@ namespace UnityEngine
 
 		void OnEnable()
 		{
-			if (playOnAwake) Play();
+			Play();
 		}
 
 		public float time

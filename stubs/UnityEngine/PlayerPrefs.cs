@@ -82,7 +82,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values().ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values().Remove(key)) Save(); }
-		public static void DeleteAll() { Values().Clear(); Save(); }
 
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }

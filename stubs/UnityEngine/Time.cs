@@ -5,7 +5,7 @@ namespace UnityEngine
 	public sealed class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float fixedDeltaTime { get; internal set; } = 0.02f;
+		public static float fixedDeltaTime { get; } = 0.02f;
 		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeScale { get; set; } = 1f;

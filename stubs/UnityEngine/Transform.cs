@@ -62,7 +62,6 @@ namespace UnityEngine
 		public Vector3 right
 		{
 			get { return rotation * Vector3.right; }
-			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		}
 
 		// Setting the parent keeps the world position, rotation and scale, as in Unity.
@@ -120,10 +119,7 @@ namespace UnityEngine
 		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(xAngle, yAngle, zAngle);
-			if (relativeTo == Space.Self)
-				localRot = localRot * q;
-			else
-				rotation = q * rotation;
+			localRot = localRot * q;
 		}
 
 		public void LookAt(Transform target) { LookAt(target.position); }

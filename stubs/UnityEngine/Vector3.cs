@@ -73,9 +73,6 @@ namespace UnityEngine
 		public static bool operator ==(Vector3 lhs, Vector3 rhs) { return (lhs - rhs).sqrMagnitude < 1e-10f; }
 		public static bool operator !=(Vector3 lhs, Vector3 rhs) { return !(lhs == rhs); }
 
-		public override bool Equals(object other) { return other is Vector3 v && x == v.x && y == v.y && z == v.z; }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-
 		public override string ToString()
 		{
 			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);

@@ -1,0 +1,404 @@
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// A small race scene built in code, as the race scene would hold it: a flat road with a loop of
+/// path nodes (400 long, 60 wide, driven anticlockwise seen from above: north on x = 0), six
+/// starting points between the second and third node, a finish line just behind them, the car
+/// prefabs of every car in the tables registered as bundles, the effects, the traffic, the follow
+/// camera and the race UI root (UIStateManager, UIEventManager, GameScene, states and dialogs,
+/// rank markers and minimap).
+/// </summary>
+public static class RaceSceneBuilder
+{
+	public const float FinishZ = 36;
+
+	public static Transform Child(Transform parent, string name, Vector3 localPosition)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = localPosition;
+		return go.transform;
+	}
+
+	public static T Add<T>(Transform parent, string name) where T : Component
+	{
+		return Child(parent, name, Vector3.zero).gameObject.AddComponent<T>();
+	}
+
+	static AnimationCurve Curve(float start, float end)
+	{
+		return new AnimationCurve(new Keyframe(0, start), new Keyframe(1, end));
+	}
+
+	/// <summary>
+	/// A car as its bundle holds it: body "car" with shadow projector, brake lights (LensFlare and
+	/// LensFlareSensor), nitro slots, "body", "body/shadow" and the "Collider"; wheels and their
+	/// suspensions; "AI Inputs/Steer" (XAIInput) and "AI Inputs/Brake" (XButtonInput); the crash
+	/// clips.
+	/// </summary>
+	public static GameObject CarPrefab(string name)
+	{
+		GameObject root = EngineLoop.CreatePrefab(name);
+		root.layer = Var.LAYER_Car;
+		root.AddComponent<Rigidbody>().mass = 1500;
+		Animation animation = root.AddComponent<Animation>();
+		string[] clips = { "carFlipOver", "carFlipLeft", "carFlipRight", "carFlipLeftx", "carFlipRightx" };
+		animation.animations = new AnimationClip[clips.Length];
+		for (int i = 0; i < clips.Length; i++)
+			animation.animations[i] = new AnimationClip(clips[i], 1f);
+
+		Transform t = root.transform;
+		Transform car = Child(t, "car", Vector3.zero);
+		Add<Projector>(car, "Shadow projector");
+		Transform lights = Child(car, "lights", new Vector3(0, 0.5f, -2));
+		foreach (string light in new string[] { "lightRL", "lightRR" })
+		{
+			GameObject go = Add<LensFlare>(lights, light).gameObject;
+			go.AddComponent<LensFlareSensor>();
+		}
+		Child(car, "FX_NOS1", new Vector3(-0.4f, 0.3f, -2));
+		Child(car, "FX_NOS2", new Vector3(0.4f, 0.3f, -2));
+		Child(Child(car, "body", Vector3.zero), "shadow", Vector3.zero);
+		BoxCollider collider = Add<BoxCollider>(car, "Collider");
+		collider.center = new Vector3(0, 0.4f, 0);
+		collider.size = new Vector3(2, 1, 4);
+		Transform inputs = Child(t, "AI Inputs", Vector3.zero);
+		Add<XAIInput>(inputs, "Steer");
+		Add<XButtonInput>(inputs, "Brake");
+
+		XCarController c = root.AddComponent<XCarController>();
+		c.frontRotateCenter = Child(t, "frontCenter", new Vector3(0, 0, 1.3f));
+		c.backRotateCenter = Child(t, "backCenter", new Vector3(0, 0, -1.3f));
+		c.centerRotateCenter = Child(t, "center", Vector3.zero);
+		c.COM = Child(t, "COM", Vector3.zero);
+		Transform suspensions = Child(t, "WheelSuspensions", Vector3.zero);
+		string[] wheels = { "FL", "FR", "RL", "RR" };
+		Transform[] wheel = new Transform[4];
+		XWheelSuspension[] suspension = new XWheelSuspension[4];
+		for (int i = 0; i < 4; i++)
+		{
+			Vector3 pos = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, -0.15f, i < 2 ? 1.3f : -1.3f);
+			wheel[i] = Child(t, "wheel" + wheels[i], pos);
+			wheel[i].localScale = new Vector3(0.3f, 0.7f, 0.7f);
+			wheel[i].gameObject.AddComponent<MeshRenderer>();
+			suspension[i] = Child(suspensions, wheels[i], pos).gameObject.AddComponent<XWheelSuspension>();
+		}
+		c.wheelFL = wheel[0]; c.wheelFR = wheel[1]; c.wheelRL = wheel[2]; c.wheelRR = wheel[3];
+		c.suspensionFL = suspension[0]; c.suspensionFR = suspension[1]; c.suspensionRL = suspension[2]; c.suspensionRR = suspension[3];
+		c.torqueCurve = Curve(1, 0.5f);
+		c.steerLimitCurve = Curve(1, 0.4f);
+		c.driftAngularCurve = Curve(1, 1);
+		c.driftAngularSpeedCurve = Curve(1, 0.2f);
+		return root;
+	}
+
+	// A looping particle effect (nitro flames, skid smoke).
+	public static GameObject Particles(string name)
+	{
+		GameObject prefab = EngineLoop.CreatePrefab(name);
+		prefab.AddComponent<ParticleSystem>().startLifetime = 0.3f;
+		return prefab;
+	}
+
+	// A one-shot pooled effect that switches itself off when done.
+	public static GameObject EffectPrefab(string name)
+	{
+		GameObject prefab = EngineLoop.CreatePrefab(name);
+		ParticleSystem particle = prefab.AddComponent<ParticleSystem>();
+		particle.loop = false;
+		particle.duration = 0.2f;
+		particle.startLifetime = 0.3f;
+		prefab.AddComponent<FxAutoDestruct>().finishAction = FxAutoDestruct.ActionWhenFinish.Deactivate;
+		return prefab;
+	}
+
+	/// <summary>
+	/// Bundles of every car of the tables (the race car and the garage car), as streaming assets
+	/// (bundled cars) and, when downloaded, in the persistent data folder (cars the game
+	/// downloads).
+	/// </summary>
+	public static void RegisterCars(string folder, bool downloaded = true)
+	{
+		Application.streamingAssetsPath = Path.Combine(folder, "StreamingAssets");
+		Directory.CreateDirectory(Application.streamingAssetsPath);
+		foreach (DataCar data in DataLoader.GetCarDataArray())
+		{
+			string bundle = data.carCode + "all.unity3d";
+			AssetBundle.Register(bundle, CarPrefab(data.carCode), EngineLoop.CreatePrefab("Garage" + data.carCode));
+			File.WriteAllBytes(Path.Combine(Application.streamingAssetsPath, bundle), new byte[1]);
+			if (downloaded)
+				File.WriteAllBytes(Path.Combine(Application.persistentDataPath, bundle), new byte[1]);
+		}
+	}
+
+	public static XGameConfigs Configs()
+	{
+		GameObject go = new GameObject("XGameConfigs");
+		go.SetActive(false);
+		XGameConfigs configs = go.AddComponent<XGameConfigs>();
+		configs.trailRendererPrefab = EngineLoop.CreatePrefab("trailRenderer");
+		configs.trailRendererPrefab.AddComponent<TrailRenderer>();
+		configs.FX_NOS = Particles("FX_NOS");
+		configs.FX_SkidSmoke = Particles("FX_SkidSmoke");
+		configs.flareSceneRearBrightness = 0.8f;
+		go.SetActive(true);
+		return configs;
+	}
+
+	public static ObjectPooling Pool(Transform parent, string name)
+	{
+		ObjectPooling pool = Add<ObjectPooling>(parent, name);
+		pool.prefab = EffectPrefab(name + "FX");
+		return pool;
+	}
+
+	public static FXManager Effects()
+	{
+		GameObject go = new GameObject("FXManager");
+		go.SetActive(false);
+		FXManager fx = go.AddComponent<FXManager>();
+		fx.stikeObjectPooling = Pool(go.transform, "spark");
+		fx.carDestroyPooling = Pool(go.transform, "explosion");
+		fx.carDestroyPooling.prefab.AddComponent<FXDestroyMove>();
+		fx.nosParticleBluePooling = Pool(go.transform, "nosBlue");
+		fx.nosParticleYellowPooling = Pool(go.transform, "nosYellow");
+		go.SetActive(true);
+		new GameObject("AnimationBase").AddComponent<AnimationBase>();
+		return fx;
+	}
+
+	public static GameObject Box(string name, int layer, Vector3 position, Vector3 size, bool trigger)
+	{
+		GameObject go = new GameObject(name);
+		go.layer = layer;
+		go.transform.position = position;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = trigger;
+		return go;
+	}
+
+	/// <summary>
+	/// The road laid out with XRoadSystem's own editor tools, then fixed up by FixPathNodeData.
+	/// </summary>
+	public static XRoadSystem Road()
+	{
+		Box("Road", Var.LAYER_Road, new Vector3(30, -0.5f, 200), new Vector3(400, 1, 800), false);
+		GameObject go = new GameObject("RoadSystem");
+		go.SetActive(false);
+		XRoadSystem road = go.AddComponent<XRoadSystem>();
+		for (int z = 0; z <= 400; z += 40)
+			road.AddPathNode(new Vector3(0, 0, z));
+		road.AddPathNode(new Vector3(20, 0, 400));
+		road.AddPathNode(new Vector3(40, 0, 400));
+		for (int z = 400; z >= 0; z -= 40)
+			road.AddPathNode(new Vector3(60, 0, z));
+		road.AddPathNode(new Vector3(40, 0, 0));
+		road.AddPathNode(new Vector3(20, 0, 0));
+		road.pathNodes[0].SetPreNode(road.pathNodes[road.pathNodes.Length - 1]);
+
+		road.startingPointArray = new StartingPointArray[] { new StartingPointArray() };
+		for (int i = 0; i < 6; i++)
+			road.AddStartingPoint(new Vector3(i % 2 == 0 ? -3 : 3, 0, 74 - (i / 2) * 8));
+		road.npcNodeArray = new XNodeNPC[0];
+		road.finishLineTrigger = new Transform[] { Box("FinishLine", Var.LAYER_FinishLine, new Vector3(0, 1, FinishZ), new Vector3(20, 4, 1), true).transform };
+		road.FixPathNodeData();
+		go.SetActive(true);
+		return road;
+	}
+
+	static UIButton DialogButton(Transform parent, string name)
+	{
+		UIButton button = Add<UIButton>(parent, name);
+		button.gameObject.AddComponent<ButtonClickListener>();
+		return button;
+	}
+
+	public static XCarNPC NpcPrefab(string name, NPCType type)
+	{
+		GameObject prefab = EngineLoop.CreatePrefab(name);
+		prefab.layer = Var.LAYER_CarNPC;
+		prefab.AddComponent<Rigidbody>().mass = 1500;
+		BoxCollider box = prefab.AddComponent<BoxCollider>();
+		box.center = new Vector3(0, 0.75f, 0);
+		box.size = new Vector3(2, 1.5f, 4);
+		Child(prefab.transform, "npccarFrontLight", new Vector3(0, 0.5f, 2));
+		Child(prefab.transform, "npccarTailLight", new Vector3(0, 0.5f, -2));
+		XCarNPC npc = prefab.AddComponent<XCarNPC>();
+		npc.npcType = type;
+		return npc;
+	}
+
+	public static NPCManager Traffic()
+	{
+		GameObject go = new GameObject("NPCManager");
+		go.SetActive(false);
+		NPCManager manager = go.AddComponent<NPCManager>();
+		manager.npcPrefabs = new XCarNPC[] { NpcPrefab("npcCar", NPCType.Car), NpcPrefab("npcTrunk", NPCType.Trunk) };
+		go.SetActive(true);
+		return manager;
+	}
+
+	public static XButtonInput Button(Transform parent, string name)
+	{
+		return Add<XButtonInput>(parent, name);
+	}
+
+	/// <summary>
+	/// A traffic node: NPC cars start at the first point and drive on through the others.
+	/// </summary>
+	static XNodeNPC TrafficNode(XRoadSystem road, params Vector3[] path)
+	{
+		XNodeNPC node = road.AddNPCNode(path[0]).GetComponent<XNodeNPC>();
+		for (int i = 1; i < path.Length; i++)
+			node.AddPathNode(path[i]);
+		return node;
+	}
+
+	// The rank markers over the rivals, placed through the 3D UI camera.
+	static CarRanker Ranker(Transform parent, Camera uiCamera)
+	{
+		CarRanker ranker = Add<CarRanker>(parent, "CarRanker");
+		ranker.uiCamera3D = uiCamera;
+		ranker.carRank = new UISprite[6];
+		for (int i = 0; i < ranker.carRank.Length; i++)
+			ranker.carRank[i] = Add<UISprite>(ranker.transform, "rank" + i);
+		return ranker;
+	}
+
+	static GameObject Painted(Transform parent, string name)
+	{
+		GameObject go = Child(parent, name, Vector3.zero).gameObject;
+		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("MiniMap"));
+		return go;
+	}
+
+	// The minimap: a textured quad whose corners map the box around the road, the rivals' flags
+	// and the finish line.
+	static MiniMap Map(Transform parent, XRoadSystem road)
+	{
+		GameObject go = Child(parent, "MiniMap", Vector3.zero).gameObject;
+		go.SetActive(false);
+		MiniMap map = go.AddComponent<MiniMap>();
+		map.mapBgX = Painted(go.transform, "mapBg");
+		Mesh quad = new Mesh();
+		quad.uv = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
+		map.mapBgX.AddComponent<MeshFilter>().sharedMesh = quad;
+		map.worldCornorLeftUpperObject = Child(road.transform, "cornerLeftUpper", new Vector3(-20, 0, 420)).gameObject;
+		map.worldCornorRightDownObject = Child(road.transform, "cornerRightDown", new Vector3(80, 0, -20)).gameObject;
+		map.playerFlag = new GameObject[6];
+		for (int i = 0; i < map.playerFlag.Length; i++)
+			map.playerFlag[i] = Painted(go.transform, "flag" + i);
+		map.finishLine = Painted(go.transform, "finishLine");
+		road.mimiMapTexture = new Texture2D();
+		go.SetActive(true);
+		return map;
+	}
+
+	/// <summary>
+	/// The race UI root: UIStateManager and UIEventManager with the loading and running states,
+	/// the task and race-type dialogs, and GameScene wired to the road, the camera, the player's
+	/// buttons, the rank markers and the minimap. The follow camera is a separate object tagged
+	/// MainCamera.
+	/// </summary>
+	public static GameScene Race(XRoadSystem road)
+	{
+		GameObject cameraObject = new GameObject("MainCamera");
+		cameraObject.tag = "MainCamera";
+		cameraObject.AddComponent<Camera>();
+		cameraObject.AddComponent<MotionBlur>();
+		XCarCamera carCamera = cameraObject.AddComponent<XCarCamera>();
+
+		GameObject root = new GameObject("UIGameRoot");
+		root.SetActive(false);
+		Transform t = root.transform;
+		Camera uiCamera = Add<Camera>(Child(t, "UIGameRoot3D", Vector3.zero), "CameraUI3D");
+		root.AddComponent<UIEventManager>();
+		root.AddComponent<UIStateManager>();
+		Add<UIGameLoading>(t, "UIGameLoading");
+		Add<UIGameRunning>(t, "UIGameRunning");
+
+		Transform task = Child(t, "DialogTask", Vector3.zero);
+		task.gameObject.AddComponent<UIPanel>();
+		task.gameObject.AddComponent<DialogDismissListener>();
+		DialogTask dialogTask = task.gameObject.AddComponent<DialogTask>();
+		dialogTask.buttonClose = DialogButton(task, "buttonClose");
+		dialogTask.textTask = new UILabel[] { Add<UILabel>(task, "task0"), Add<UILabel>(task, "task1"), Add<UILabel>(task, "task2") };
+		task.gameObject.SetActive(false);
+
+		Transform warn = Child(t, "DialogWarnRaceType", Vector3.zero);
+		warn.gameObject.AddComponent<UIPanel>();
+		warn.gameObject.AddComponent<DialogDismissListener>();
+		DialogWarnRaceType dialogWarn = warn.gameObject.AddComponent<DialogWarnRaceType>();
+		dialogWarn.buttonOK = DialogButton(warn, "buttonOK");
+		dialogWarn.textTitle = Add<UILabel>(warn, "title");
+		dialogWarn.textContent = Add<UILabel>(warn, "content");
+		dialogWarn.sceneRaceType = Add<UISprite>(warn, "raceType");
+		warn.gameObject.SetActive(false);
+
+		GameScene scene = root.AddComponent<GameScene>();
+		scene.roadSystem = road;
+		scene.carCamera = carCamera;
+		Transform controls = Child(t, "Controls", Vector3.zero);
+		scene.inputSteerL = Button(controls, "steerL");
+		scene.inputSteerR = Button(controls, "steerR");
+		scene.inputBrakeL = Button(controls, "brakeL");
+		scene.inputBrakeR = Button(controls, "brakeR");
+		scene.nitroPercent = Add<TweenPath>(controls, "nitro");
+		scene.textCurrentRank = Add<UILabel>(controls, "rank");
+		scene.carRanker = Ranker(t, uiCamera);
+		scene.miniMap = Map(t, road);
+		root.SetActive(true);
+		return scene;
+	}
+
+	/// <summary>
+	/// The whole race scene for level (season 0, mission), run until its cars stand on the grid
+	/// and the first dialog shows.
+	/// </summary>
+	public static GameScene Race(int mission, string folder)
+	{
+		GamePreferences.Instance.SeasonIndex = 0;
+		GamePreferences.Instance.MissionIndex = mission;
+		RegisterCars(folder);
+		return Race(false);
+	}
+
+	/// <summary>
+	/// The whole race scene for the level the preferences name, its car bundles registered, with
+	/// or without traffic, run until its cars stand on the grid and the first dialog shows.
+	/// </summary>
+	public static GameScene Race(bool traffic)
+	{
+		Configs();
+		Effects();
+		XRoadSystem road = Road();
+		if (traffic)
+		{
+			Traffic();
+			TrafficNode(road, new Vector3(60, 0, 300), new Vector3(60, 0, 200), new Vector3(60, 0, 100));
+		}
+		GameScene scene = Race(road);
+		for (int i = 0; i < 500 && scene.cars == null; i++)
+		{
+			EngineLoop.Step(0.02f);
+			Thread.Sleep(2);
+		}
+		// the frame in which the cars' own Starts run
+		EngineLoop.Step(0.02f);
+		return scene;
+	}
+
+	/// <summary>
+	/// Taps the OK of whichever dialog the race opened with: the race starts.
+	/// </summary>
+	public static void TapDialog()
+	{
+		GameObject button = GameObject.Find("UIGameRoot/DialogWarnRaceType/buttonOK");
+		if (button == null)
+			button = GameObject.Find("UIGameRoot/DialogTask/buttonClose");
+		UICamera.Tap(button);
+	}
+}
