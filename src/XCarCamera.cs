@@ -139,6 +139,7 @@ public class XCarCamera : MonoBehaviour
     public void RotateDestroyCar(Transform carTransform)
     {
         carController = null;
+        this.carTransform = null;
         focusPosition = carTransform;
         Vector3[] path = new Vector3[2];
         path[0] = carTransform.position + Vector3.up * 3 - Vector3.right * 3;

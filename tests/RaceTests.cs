@@ -294,7 +294,16 @@ public class RaceTests : GameTest
 		Assert.Equal(Var.TASK_NO_CRASH, noCrash.type);
 		Assert.Equal(1, noCrash.countx);
 
-		Run(3f);
+		// The camera turns to the wreck, with no script error on the way.
+		StringWriter errors = new StringWriter();
+		TextWriter console = System.Console.Error;
+		System.Console.SetError(errors);
+		Run(1.2f);
+		System.Console.SetError(console);
+		Assert.Equal("", errors.ToString());
+		Vector3 toWreck = (car.transform.position - Camera.main.transform.position).normalized;
+		Assert.True(Vector3.Dot(toWreck, Camera.main.transform.forward) > 0.99f);
+		Run(1.8f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0f, car.transform.position.x, 2);
 		Assert.False(car.IsGameOver());
