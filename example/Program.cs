@@ -149,7 +149,7 @@ static class Program
 			Hold(scene.inputSteerL, side < -0.2f);
 			Hold(scene.inputBrakeL, Mathf.Abs(side) > 0.8f && car.currentSpeedKPH > 60);
 			if (Mathf.Abs(side) < 0.05f && !car.nitroing && car.CanNitroing())
-				car.ClickNitroButton(true);
+				UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
 			Frames(0.02f);
 			if (frame % 250 == 0)
 				Print("race " + frame / 50 + " s: rank " + car.currentRank + "/" + scene.cars.Length + ", " + car.currentSpeedKPH.ToString("F0") + " km/h, " + car.state + ", nitro " + scene.nitroPercent.percent.ToString("P0") + ", rank markers shown " + Shown(scene.carRanker.carRank));

@@ -216,6 +216,12 @@ public static class RaceSceneBuilder
 		return button;
 	}
 
+	// A race button that goes by its ButtonIds number.
+	static void RaceButton(Transform parent, string name, int buttonId)
+	{
+		DialogButton(parent, name).GetComponent<ButtonClickListener>().buttonId = buttonId;
+	}
+
 	public static XCarNPC NpcPrefab(string name, NPCType type)
 	{
 		GameObject prefab = EngineLoop.CreatePrefab(name);
@@ -347,6 +353,10 @@ public static class RaceSceneBuilder
 		scene.inputBrakeL = Button(controls, "brakeL");
 		scene.inputBrakeR = Button(controls, "brakeR");
 		scene.nitroPercent = Add<TweenPath>(controls, "nitro");
+		RaceButton(controls, "nitroL", ButtonIds.BUTTON_GAME_NITRO_L);
+		RaceButton(controls, "nitroR", ButtonIds.BUTTON_GAME_NITRO_R);
+		RaceButton(controls, "pause", ButtonIds.BUTTON_GAME_Pause);
+		RaceButton(controls, "reset", ButtonIds.BUTTON_GAME_Reset);
 		scene.textCurrentRank = Add<UILabel>(controls, "rank");
 		scene.carRanker = Ranker(t, uiCamera);
 		scene.miniMap = Map(t, road);

@@ -189,12 +189,33 @@ public class GameScene : MonoBehaviour
 		isGameStarted = true;
 		timeElimination = 0;
 		Singleton<UIStateManager>.Instance.ChangeState(UIGameRunning.StateName, false);
+		Singleton<UIEventManager>.Instance.RegisterListener(OnButtonClick);
 
 		for (int i = 0; i < cars.Length; i++)
 		{
 			cars[i].autoGas = true;
 			cars[i].SetState(XCarController.CarState.Run);
 			cars[i].SetStartUp(true);
+		}
+	}
+
+	/// <summary>
+	/// The race's buttons go by their ButtonIds number: nitro on either side, pause and reset.
+	/// </summary>
+	void OnButtonClick(string buttonName, int buttonId)
+	{
+		switch (buttonId)
+		{
+		case ButtonIds.BUTTON_GAME_NITRO_L:
+		case ButtonIds.BUTTON_GAME_NITRO_R:
+			cars[0].ClickNitroButton(buttonId == ButtonIds.BUTTON_GAME_NITRO_L);
+			break;
+		case ButtonIds.BUTTON_GAME_Pause:
+			GamePause();
+			break;
+		case ButtonIds.BUTTON_GAME_Reset:
+			cars[0].ResetCar();
+			break;
 		}
 	}
 

@@ -65,11 +65,11 @@ public class RaceTests : GameTest
 		Assert.Equal(XCarController.CarState.Run, car.state);
 		Assert.False(car.suspensionRL.skidSmoke.IsAlive(false));
 
-		car.ClickNitroButton(true);
+		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
 		Run(1.5f);
 		Assert.True(car.nitroing);
 		Assert.True(car.currentSpeedKPH > car.topSpeedKPH * 1.1f);
-		car.ClickNitroButton(true);
+		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
 		Press(scene.inputBrakeL, true);
 		float speed = car.currentSpeedKPH;
 		Run(1f);
@@ -275,6 +275,8 @@ public class RaceTests : GameTest
 		Assert.Equal(0f, Time.timeScale);
 		Singleton<UIStateManager>.Instance.RunFunction("GameResume");
 		Assert.Equal(1f, Time.timeScale);
+		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/pause"));
+		Assert.Equal(0f, Time.timeScale);
 	}
 
 	// Job 12: crash and reset.
