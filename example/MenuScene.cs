@@ -187,7 +187,7 @@ public static class MenuSceneBuilder
 	public static CameraMove Build()
 	{
 		DataLoader.LoadDatas();
-		BuildUI();
+		UIStateManager manager = BuildUI();
 		Add(null, "XGameConfigs").AddComponent<XGameConfigs>();
 		Add(null, "DownloadManager").AddComponent<DownloadManager>();
 		Add(null, "SoundManager").AddComponent<SoundManager>();
@@ -207,6 +207,11 @@ public static class MenuSceneBuilder
 		path.path = new Transform[] { Add(null, "PathStart").transform, Add(null, "PathEnd").transform };
 		path.path[1].position = new Vector3(0, 2, -10);
 		cameraMove.cameraPaths = new CameraPath[] { path };
+		// The menu camera draws into the frame of the main menu's background sprite.
+		cameraMove.backGroundX = Widget<UIWidget>(manager.transform.Find("UIMainMenu").gameObject, "BackgroundX");
+		cameraMove.backGroundSprite = Widget<UISprite>(cameraMove.backGroundX.gameObject, "Background");
+		cameraMove.backGroundSprite.width = 400;
+		cameraMove.backGroundSprite.height = 240;
 		cameraObject.SetActive(true);
 
 		Add(null, "SceneMainMenu").AddComponent<SceneMainMenu>().cameraMove = cameraMove;

@@ -307,15 +307,18 @@ public static class RaceSceneBuilder
 	/// The race UI root: UIStateManager and UIEventManager with the loading and running states,
 	/// the task and race-type dialogs, and GameScene wired to the road, the camera, the player's
 	/// buttons, the rank markers and the minimap. The follow camera is a separate object tagged
-	/// MainCamera.
+	/// MainCamera, with the arrow that guides the way.
 	/// </summary>
 	public static GameScene Race(XRoadSystem road)
 	{
 		GameObject cameraObject = new GameObject("MainCamera");
+		cameraObject.SetActive(false);
 		cameraObject.tag = "MainCamera";
 		cameraObject.AddComponent<Camera>();
 		cameraObject.AddComponent<MotionBlur>();
 		XCarCamera carCamera = cameraObject.AddComponent<XCarCamera>();
+		carCamera.directionGuide = Child(cameraObject.transform, "directionGuide", new Vector3(0, -1, 4));
+		cameraObject.SetActive(true);
 
 		GameObject root = new GameObject("UIGameRoot");
 		root.SetActive(false);

@@ -171,10 +171,12 @@ public class GameScene : MonoBehaviour
 			car.nitroPercent = nitroPercent;
 			car.carCamera = carCamera;
 			carCamera.SetXCarController(car);
+			carCamera.ShowDirectionGuide(GamePreferences.Instance.IsDirectionArrowShow);
 		}
 
 		go.transform.position = point.position + Vector3.up * (0.5f + car.offsetY);
-		go.transform.rotation = point.rotation;
+		// On a reversed level the cars face back along the road, as SetDataLevel turns the finish line.
+		go.transform.rotation = roadSystem.antiClockwise ? Quaternion.AngleAxis(180, Vector3.up) * point.rotation : point.rotation;
 		car.InitData();
 		return car;
 	}

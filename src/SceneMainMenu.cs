@@ -1,9 +1,10 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Controller of the menu scene: points the menu camera at the UI states, opens the main menu,
 /// shows the feature view once a session and the daily bonus when one is waiting, and loads the
-/// garage car.
+/// garage car and stands it in the garage.
 /// </summary>
 public class SceneMainMenu : MonoBehaviour
 {
@@ -32,6 +33,19 @@ public class SceneMainMenu : MonoBehaviour
 			manager.ShowDialog(DailyBonusManager.DialogName);
 		}
 
-		StartCoroutine(XGameConfigs.instance.LoadingMenuSceneCar(GamePreferences.Instance.UserCarIndex));
+		StartCoroutine(LoadGarageCar(GamePreferences.Instance.UserCarIndex));
+	}
+
+	/// <summary>
+	/// Loads the player's garage car and stands it where the menu camera's orbit looks.
+	/// </summary>
+	IEnumerator LoadGarageCar(int carIndex)
+	{
+		yield return StartCoroutine(XGameConfigs.instance.LoadingMenuSceneCar(carIndex));
+		string carName = "Garage" + DataLoader.GetCarDataArray()[carIndex].carCode;
+		if (cameraMove != null)
+		{
+			GameHelper.CreateGameObject(XGameConfigs.instance.GetLoadedCarPrefab(carName), cameraMove.cameraTBOrbit.target, carName);
+		}
 	}
 }

@@ -27,6 +27,12 @@ public class UIAchievementState : UICoroutineState,OnButtonClickListener {
 		
 		if(list == null)return;
 		
+		if(checkCompletedStatus)
+		{
+			GamePreferences.Instance.Update();
+			DataLoader.UpdateAchievementStatus();
+		}
+		
 		Vector2 panelClipOffset = uiScrollView.panel.clipOffset;
 		Debug.Log("panel offset: " + panelClipOffset);
 		ArrayList slist = new ArrayList();

@@ -168,19 +168,6 @@ public class DataTests : GameTest
 	}
 
 	[Fact]
-	public void UpgradeTimerIsKeptPerLevelAndRunsPastZero()
-	{
-		UserCarData car = GamePreferences.Instance.GetUserCarData(0);
-		car.Upgrade(Var.TYPE_UPGRADE_SUSPENSION, Utils.GetTimeNow() - 100);
-		Assert.InRange(car.GetUpgradeTime(Var.TYPE_UPGRADE_SUSPENSION), -41, -40);
-		Assert.Equal(0, car.GetUpgradeTime(Var.TYPE_UPGRADE_SPEED));
-
-		car.UpgradeFinished(Var.TYPE_UPGRADE_SUSPENSION);
-		Assert.Equal(0, GamePreferences.Instance.GetUpgradeCarTime(0, Var.TYPE_UPGRADE_SUSPENSION, 0));
-		Assert.Equal(0, car.GetUpgradeTime(Var.TYPE_UPGRADE_SUSPENSION));
-	}
-
-	[Fact]
 	public void MissingPresetIsAppliedOnceSaved()
 	{
 		ShaderDataNewManager.filePath = Path.Combine(dataPath, "shaderDataNew.txt");

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -12,63 +10,17 @@ using Xunit;
 /// </summary>
 public class DownloadTests : GameTest
 {
-	/// <summary>
-	/// Stand-in for the game's CDN: serves a folder over HTTP on 127.0.0.1.
-	/// </summary>
-	class Cdn : IDisposable
-	{
-		public readonly string folder = Path.Combine(Path.GetTempPath(), "game-cdn-" + Guid.NewGuid().ToString("N"));
-		public readonly string url;
-		readonly HttpListener listener = new HttpListener();
-
-		public Cdn()
-		{
-			Directory.CreateDirectory(folder);
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			url = "http://127.0.0.1:" + port + "/";
-			listener.Prefixes.Add(url);
-			listener.Start();
-			new Thread(Serve) { IsBackground = true }.Start();
-		}
-
-		void Serve()
-		{
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try { context = listener.GetContext(); } catch (Exception) { return; }
-				string path = Path.Combine(folder, context.Request.Url.AbsolutePath.TrimStart('/'));
-				if (File.Exists(path))
-				{
-					byte[] body = File.ReadAllBytes(path);
-					context.Response.ContentLength64 = body.Length;
-					context.Response.OutputStream.Write(body, 0, body.Length);
-				}
-				else
-				{
-					context.Response.StatusCode = 404;
-				}
-				context.Response.Close();
-			}
-		}
-
-		public void Dispose()
-		{
-			listener.Close();
-			try { Directory.Delete(folder, true); } catch (IOException) { }
-		}
-	}
-
-	readonly Cdn cdn = new Cdn();
+	readonly string cdnFolder;
+	readonly Cdn cdn;
 	readonly string streamingPath;
 	readonly byte[] bundleBytes = new byte[20000];
 
 	public DownloadTests()
 	{
 		GamePreferences.Destroy();
+		cdnFolder = Path.Combine(dataPath, "cdn");
+		Directory.CreateDirectory(cdnFolder);
+		cdn = new Cdn(cdnFolder);
 		Var.DOWNLOAD_zip_file = false;
 		AssetBase.downloadBaseUrl = cdn.url;
 		streamingPath = Path.Combine(dataPath, "StreamingAssets");
@@ -116,9 +68,9 @@ public class DownloadTests : GameTest
 	public void ServerCarIsFetchedUnpackedAndFinishes()
 	{
 		Var.DOWNLOAD_zip_file = true;
-		string plain = Path.Combine(cdn.folder, "plain");
+		string plain = Path.Combine(cdnFolder, "plain");
 		File.WriteAllBytes(plain, bundleBytes);
-		new FileCompress(plain, Path.Combine(cdn.folder, "jy15all.unity3d")).CompressFileLZMA();
+		new FileCompress(plain, Path.Combine(cdnFolder, "jy15all.unity3d")).CompressFileLZMA();
 		DownloadProgress progress = NewProgress();
 		new GameObject("downloader").AddComponent<DownloadManager>();
 		AssetManager.Instance.BuildAssetMap();
@@ -169,7 +121,7 @@ public class DownloadTests : GameTest
 	public void DamagedPackedDownloadFailsAndLeavesNoFile()
 	{
 		Var.DOWNLOAD_zip_file = true;
-		File.WriteAllBytes(Path.Combine(cdn.folder, "jy15all.unity3d"), bundleBytes);
+		File.WriteAllBytes(Path.Combine(cdnFolder, "jy15all.unity3d"), bundleBytes);
 		new GameObject("downloader").AddComponent<DownloadManager>();
 		AssetManager.Instance.BuildAssetMap();
 

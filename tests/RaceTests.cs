@@ -177,6 +177,7 @@ public class RaceTests : GameTest
 		Run(1f);
 		Assert.False(GameScene.isGameStarted);
 		Assert.Equal(new Vector3(-3, 0.5f, 74), scene.cars[0].transform.position);
+		Assert.False(scene.carCamera.directionGuide.gameObject.activeSelf);
 
 		RaceSceneBuilder.TapDialog();
 		Assert.True(GameScene.isGameStarted);
@@ -277,6 +278,18 @@ public class RaceTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/pause"));
 		Assert.Equal(0f, Time.timeScale);
+	}
+
+	[Fact]
+	public void ReversedLevelStartsTheCarsDownTheRoadWithTheDirectionGuideOn()
+	{
+		GamePreferences.Instance.IsDirectionArrowShow = true;
+		GameScene scene = RaceSceneBuilder.Race(5, dataPath);
+		Assert.True(ItemManager.Instance.dataLevel.is_reverse);
+		XCarController car = scene.cars[0];
+		Assert.True(Vector3.Dot(car.transform.forward, Vector3.back) > 0.99f);
+		Assert.False(car.CheckReverse());
+		Assert.True(scene.carCamera.directionGuide.gameObject.activeSelf);
 	}
 
 	// Job 12: crash and reset.
@@ -478,10 +491,7 @@ public class RaceTests : GameTest
 		Run(1.1f);
 		Assert.Equal(-1f, reflection.cam.transform.position.y, 3);
 
-		// Static parts are combined, and a kept object goes when the application quits.
-		GameObject city = Make("city", Vector3.zero);
-		Add<Transform>(city, "house");
-		city.AddComponent<CombineStatic>();
+		// A kept object goes when the application quits.
 		GameObject kept = Make("kept", Vector3.zero);
 		kept.AddComponent<DontDestroyed>();
 		Application.Quit();

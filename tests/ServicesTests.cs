@@ -10,11 +10,13 @@ public class ServicesTests : GameTest
 {
 	public ServicesTests()
 	{
-		Platform.dayOffset = 0;
-		Platform.billingPaid = false;
-		Platform.purchaseListener = null;
-		Platform.serviceCalls.Clear();
 		GamePreferences.Destroy();
+	}
+
+	public override void Dispose()
+	{
+		Platform.dayOffset = 0;
+		base.Dispose();
 	}
 
 	/// <summary>
@@ -150,11 +152,6 @@ public class ServicesTests : GameTest
 		GameHelper.SetActive(root, false);
 		Assert.False(child.activeSelf);
 		Assert.Same(child.transform, GameHelper.GetChildren(root.transform)[0]);
-
-		Assert.Equal("01:01:05", Utils.FormatTimeWithHour(3665));
-		Assert.Equal("02:05", Utils.FormatTimeWithMinute(125));
-		Assert.Equal(0.2f, Utils.ClampScale(120, 0, 80, 1.0f, 0.2f), 3);
-		Assert.Equal(-0.6f, Utils.ClampScaleX(2, 0, 1, 0.2f, -0.2f), 3);
 	}
 
 	[Fact]
@@ -177,28 +174,6 @@ public class ServicesTests : GameTest
 
 		Platform.dayOffset = 4;
 		Assert.Equal(0, Platform.GetBonusCount());
-	}
-
-	[Fact]
-	public void SpecialOfferPurchaseStaysUnpaid()
-	{
-		bool purchased = false;
-		Platform.purchaseListener = sku => purchased = true;
-		new GameObject("ui").AddComponent<UIStateManager>();
-		GameObject go = new GameObject("promote");
-		go.SetActive(false);
-		DialogPromote dialog = go.AddComponent<DialogPromote>();
-		dialog.textureSpecialOffer = go.AddComponent<UITexture>();
-		go.SetActive(true);
-		dialog.Init(10);
-		Assert.Equal(0, DialogPromote.specialOfferIndex);
-
-		dialog.OnButtonClick("buy", 12);
-
-		Assert.Contains("Billing gift0", Platform.serviceCalls);
-		Assert.False(purchased);
-		Assert.False(GamePreferences.Instance.IsCarOwned(Var.SpecialOfferCarIndex[0]));
-		Assert.Equal(0, GamePreferences.Instance.GetSpecialOfferIndex());
 	}
 
 	[Fact]

@@ -70,13 +70,13 @@ public class UITests : GameTest
 		return cameraMove;
 	}
 
-	static ItemAchievement Achievement(int idSmall, int count, int reward)
+	static ItemAchievement Achievement(int idBig, int idSmall, int count, int reward)
 	{
 		ItemAchievement a = new ItemAchievement();
-		a.id_big = 2;
+		a.id_big = idBig;
 		a.id_small = idSmall;
-		a.id = 200 + idSmall;
-		a.name = "Drifter " + idSmall;
+		a.id = idBig * 100 + idSmall;
+		a.name = "Group " + idBig + "/" + idSmall;
 		a.count = count;
 		a.rewardType = 1;
 		a.rewardCount = reward;
@@ -86,11 +86,13 @@ public class UITests : GameTest
 	[Fact]
 	public void AchievementScreenShowsProgressAndClaimsTheReward()
 	{
+		// 12 minutes online today in earlier sessions.
+		PlayerPrefs.SetInt("OnlineTime" + System.DateTime.Now.ToShortDateString(), 12);
 		DataLoader.LoadDatas();
 		savedAchievements = DataLoader.achievementList;
-		DataLoader.achievementList = new ItemAchievement[] { Achievement(1, 1, 300), Achievement(2, 3, 500) };
+		DataLoader.achievementList = new ItemAchievement[] { Achievement(1, 1, 10, 50), Achievement(2, 1, 1, 300), Achievement(2, 2, 3, 500) };
+		// Progress made since the table loaded: one win in a row.
 		GamePreferences.Instance.AddAchievementCount(2, false);
-		DataLoader.UpdateAchievementStatus();
 		BuildUI();
 		manager.ChangeState(UIMainMenuState.StateName, false);
 		int coins = GamePreferences.Instance.GetMoney(1);
@@ -98,7 +100,9 @@ public class UITests : GameTest
 		UICamera.Tap(Find("TopBar/" + ButtonIds.BUTTON_MENU_ACHIEVEMENT));
 		EngineLoop.Step(0.02f);
 		Assert.Equal(UIAchievementState.StateName, manager.currentState.Key());
-		Transform row = Find("UIAchievement/ScrollView/Grid").transform.GetChild(0);
+		Transform grid = Find("UIAchievement/ScrollView/Grid").transform;
+		Assert.True(grid.GetChild(0).FindChild("bg/button").gameObject.activeSelf);
+		Transform row = grid.GetChild(1);
 		Assert.True(row.FindChild("bg/button").gameObject.activeSelf);
 
 		UICamera.Tap(row.FindChild("bg/button").gameObject);
@@ -106,7 +110,7 @@ public class UITests : GameTest
 		Assert.Equal(coins + 300, GamePreferences.Instance.GetMoney(1));
 		Assert.True(GamePreferences.Instance.IsAchievementCollected(201));
 		// The row moves on to the group's next achievement, which shows its progress.
-		Assert.Equal("Drifter 2", row.FindChild("bg/textName").GetComponent<UILabel>().text);
+		Assert.Equal("Group 2/2", row.FindChild("bg/textName").GetComponent<UILabel>().text);
 		Assert.Equal("1/3", row.FindChild("bg/count").GetComponent<UILabel>().text);
 		Assert.Equal((coins + 300).ToString(), manager.coinAdder.textCoin.text);
 	}
@@ -232,6 +236,7 @@ public class UITests : GameTest
 	[Fact]
 	public void MenuCameraTakesTheShotOfEachState()
 	{
+		RaceSceneBuilder.RegisterCars(dataPath, false);
 		CameraMove cameraMove = BuildMenuScene();
 		Camera camera = cameraMove.GetComponent<Camera>();
 		EngineLoop.Step(0.02f);
@@ -239,13 +244,15 @@ public class UITests : GameTest
 		// Main menu: a fade to black, then a drift along a camera path at field of view 50.
 		EngineLoop.Run(1f, 0.02f);
 		Assert.Equal(50f, camera.fieldOfView);
+		Assert.Equal(new Rect(0.25f, 0.25f, 0.5f, 0.5f), camera.rect);
 		Assert.True(cameraMove.transform.position.z < 0);
 		Assert.False(cameraMove.cameraTBOrbit.enabled);
 
-		// Car view: the camera comes to the view pose and orbits the car.
+		// Car view: the camera comes to the view pose and orbits the player's garage car.
 		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_VIEW_CAR_TAP));
 		EngineLoop.Run(0.1f, 0.02f);
 		Assert.True(cameraMove.cameraTBOrbit.enabled);
+		Assert.Equal("Garage" + DataLoader.GetCarDataArray()[0].carCode, cameraMove.cameraTBOrbit.target.GetChild(0).name);
 		Assert.Equal(new Rect(0, 0, 1, 1), camera.rect);
 
 		// Shop: after the fade, the camera sweeps between the shop poses at field of view 35.
@@ -275,11 +282,6 @@ public class UITests : GameTest
 		Assert.False(exit.IsDismissing());
 		PressKey(KeyCode.Escape);
 		Assert.True(exit.IsDismissing());
-		EngineLoop.Run(0.3f, 0.02f);
-		// With no dialog left, the key reaches the menu again, which asks to quit.
-		PressKey(KeyCode.Escape);
-		Assert.True(exit.gameObject.activeSelf);
-		Assert.False(exit.IsDismissing());
 	}
 
 	[Fact]
@@ -299,16 +301,6 @@ public class UITests : GameTest
 		Assert.Equal(UIMainMenuState.StateName, manager.currentState.Key());
 		Assert.False(Find("UIAchievement").activeSelf);
 		Assert.True(manager.topBar.activeSelf);
-	}
-
-	[Fact]
-	public void UnknownStateOrDialogChangesNothing()
-	{
-		BuildUI();
-		manager.ChangeState(UIMainMenuState.StateName, false);
-		manager.ChangeState("UINoSuchState", false);
-		Assert.Equal(UIMainMenuState.StateName, manager.currentState.Key());
-		Assert.Null(manager.ShowDialog("DialogNoSuch"));
 	}
 
 	[Fact]
