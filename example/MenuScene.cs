@@ -186,6 +186,7 @@ public static class MenuSceneBuilder
 	/// </summary>
 	public static CameraMove Build()
 	{
+		Application.loadedLevelName = GameHelper.SCENE_GARAGE;
 		DataLoader.LoadDatas();
 		UIStateManager manager = BuildUI();
 		Add(null, "XGameConfigs").AddComponent<XGameConfigs>();

@@ -311,6 +311,7 @@ public static class RaceSceneBuilder
 	/// </summary>
 	public static GameScene Race(XRoadSystem road)
 	{
+		Application.loadedLevelName = GameHelper.SCENE_GAME_NEWYORK_DAY;
 		GameObject cameraObject = new GameObject("MainCamera");
 		cameraObject.SetActive(false);
 		cameraObject.tag = "MainCamera";

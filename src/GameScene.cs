@@ -53,6 +53,7 @@ public class GameScene : MonoBehaviour
 		isGameStarted = false;
 		playerRank = 1;
 		Singleton<UIStateManager>.Instance.ChangeState(UIGameLoading.StateName, false);
+		MusicManager.SetMusicOn(GamePreferences.Instance.IsMusicOn);
 		StartCoroutine(SetUpRace());
 	}
 

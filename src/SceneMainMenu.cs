@@ -21,6 +21,7 @@ public class SceneMainMenu : MonoBehaviour
 			manager.onStateChange += cameraMove.ChangeState;
 		}
 		manager.ChangeState(UIMainMenuState.StateName, false);
+		MusicManager.SetMusicOn(GamePreferences.Instance.IsMusicOn);
 
 		if (!isFeatureViewShowed)
 		{

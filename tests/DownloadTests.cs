@@ -40,19 +40,6 @@ public class DownloadTests : GameTest
 		base.Dispose();
 	}
 
-	/// <summary>
-	/// Frames until the condition holds (downloads and bundle reads run in the background).
-	/// </summary>
-	static void RunUntil(Func<bool> condition)
-	{
-		for (int i = 0; i < 1000 && !condition(); i++)
-		{
-			EngineLoop.Step(0.02f);
-			Thread.Sleep(2);
-		}
-		Assert.True(condition());
-	}
-
 	DownloadProgress NewProgress()
 	{
 		GameObject go = new GameObject("progress");

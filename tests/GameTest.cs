@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,19 @@ public abstract class GameTest : IDisposable
 		dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Application.persistentDataPath = dataPath;
+	}
+
+	/// <summary>
+	/// Frames until the condition holds (downloads and bundle reads run in the background).
+	/// </summary>
+	protected static void RunUntil(Func<bool> condition)
+	{
+		for (int i = 0; i < 1000 && !condition(); i++)
+		{
+			EngineLoop.Step(0.02f);
+			Thread.Sleep(2);
+		}
+		Assert.True(condition());
 	}
 
 	public virtual void Dispose()

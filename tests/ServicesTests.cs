@@ -95,12 +95,10 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void MusicPlaysTheSceneTrackAndPauses()
 	{
-		Application.loadedLevelName = GameHelper.SCENE_GARAGE;
-		GameObject go = new GameObject("music");
-		AudioSource source = go.AddComponent<AudioSource>();
-		go.AddComponent<MusicManager>();
-
-		MusicManager.SetMusicOn(true);
+		// The menu scene starts its track.
+		MenuSceneBuilder.Build();
+		EngineLoop.Step(0.02f);
+		AudioSource source = GameObject.Find("MusicManager").GetComponent<AudioSource>();
 		Assert.True(source.isPlaying);
 		Assert.Equal("menu", source.clip.name);
 

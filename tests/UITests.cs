@@ -241,6 +241,7 @@ public class UITests : GameTest
 		Camera camera = cameraMove.GetComponent<Camera>();
 		EngineLoop.Step(0.02f);
 		UICamera.Tap(Find("DialogDailyBonus").GetComponent<DailyBonusManager>().buttonClose);
+		RunUntil(() => cameraMove.cameraTBOrbit.target.childCount > 0);
 		// Main menu: a fade to black, then a drift along a camera path at field of view 50.
 		EngineLoop.Run(1f, 0.02f);
 		Assert.Equal(50f, camera.fieldOfView);
