@@ -10,10 +10,7 @@ public static class MenuSceneBuilder
 {
 	public static GameObject Add(GameObject parent, string name)
 	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		return go;
+		return GameHelper.CreateEmptyGameObject(parent != null ? parent.transform : null, name);
 	}
 
 	// A screen or dialog: switched off until the game shows it.
@@ -24,7 +21,7 @@ public static class MenuSceneBuilder
 		return go;
 	}
 
-	static UIButton Button(GameObject parent, string name)
+	public static UIButton Button(GameObject parent, string name)
 	{
 		GameObject go = Add(parent, name);
 		go.AddComponent<UISprite>();
@@ -125,14 +122,7 @@ public static class MenuSceneBuilder
 		rate.buttonClose = Button(rate.gameObject, "close");
 		rate.buttonRate = Button(rate.gameObject, "rate");
 
-		DialogTask task = NewDialog<DialogTask>(root, "DialogTask");
-		task.buttonClose = Button(task.gameObject, "close");
-
-		DialogWarnRaceType warnRace = NewDialog<DialogWarnRaceType>(root, "DialogWarnRaceType");
-		warnRace.buttonOK = Button(warnRace.gameObject, "ok");
-		warnRace.textTitle = Widget<UILabel>(warnRace.gameObject, "title");
-		warnRace.textContent = Widget<UILabel>(warnRace.gameObject, "content");
-		warnRace.sceneRaceType = Widget<UISprite>(warnRace.gameObject, "raceType");
+		RaceDialogs(root);
 
 		DialogWarning warning = NewDialog<DialogWarning>(root, "DialogWarning");
 		warning.buttonClose = Button(warning.gameObject, "close");
@@ -141,6 +131,22 @@ public static class MenuSceneBuilder
 
 		root.SetActive(true);
 		return manager;
+	}
+
+	/// <summary>
+	/// The dialogs before a race: the level's tasks, and the warning the first race of a type shows.
+	/// </summary>
+	public static void RaceDialogs(GameObject root)
+	{
+		DialogTask task = NewDialog<DialogTask>(root, "DialogTask");
+		task.buttonClose = Button(task.gameObject, "close");
+		task.textTask = new UILabel[] { Widget<UILabel>(task.gameObject, "task0"), Widget<UILabel>(task.gameObject, "task1"), Widget<UILabel>(task.gameObject, "task2") };
+
+		DialogWarnRaceType warnRace = NewDialog<DialogWarnRaceType>(root, "DialogWarnRaceType");
+		warnRace.buttonOK = Button(warnRace.gameObject, "ok");
+		warnRace.textTitle = Widget<UILabel>(warnRace.gameObject, "title");
+		warnRace.textContent = Widget<UILabel>(warnRace.gameObject, "content");
+		warnRace.sceneRaceType = Widget<UISprite>(warnRace.gameObject, "raceType");
 	}
 
 	// The car shop with the download progress of a car: ring, percentage and the stars shown

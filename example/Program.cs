@@ -145,25 +145,18 @@ static class Program
 		{
 			Vector3 ahead = scene.roadSystem.pathNodes[(car.currentTargetIndex + 1) % scene.roadSystem.pathNodesLength].transform.position - car.transform.position;
 			float side = Vector3.Cross(car.transform.forward, ahead.normalized).y;
-			Hold(scene.inputSteerR, side > 0.2f);
-			Hold(scene.inputSteerL, side < -0.2f);
-			Hold(scene.inputBrakeL, Mathf.Abs(side) > 0.8f && car.currentSpeedKPH > 60);
+			RaceSceneBuilder.Press(scene.inputSteerR, side > 0.2f);
+			RaceSceneBuilder.Press(scene.inputSteerL, side < -0.2f);
+			RaceSceneBuilder.Press(scene.inputBrakeL, Mathf.Abs(side) > 0.8f && car.currentSpeedKPH > 60);
 			if (Mathf.Abs(side) < 0.05f && !car.nitroing && car.CanNitroing())
 				UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
 			Frames(0.02f);
 			if (frame % 250 == 0)
 				Print("race " + frame / 50 + " s: rank " + car.currentRank + "/" + scene.cars.Length + ", " + car.currentSpeedKPH.ToString("F0") + " km/h, " + car.state + ", nitro " + scene.nitroPercent.percent.ToString("P0") + ", rank markers shown " + Shown(scene.carRanker.carRank));
 		}
-		Hold(scene.inputSteerR, false);
-		Hold(scene.inputSteerL, false);
-		Hold(scene.inputBrakeL, false);
-	}
-
-	// A finger down on (or up from) a race button, as NGUI reports it.
-	static void Hold(XInput button, bool down)
-	{
-		if (button.pressed != down)
-			button.gameObject.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
+		RaceSceneBuilder.Press(scene.inputSteerR, false);
+		RaceSceneBuilder.Press(scene.inputSteerL, false);
+		RaceSceneBuilder.Press(scene.inputBrakeL, false);
 	}
 
 	// Prints the states the UI enters from now on.

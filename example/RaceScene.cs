@@ -16,10 +16,9 @@ public static class RaceSceneBuilder
 
 	public static Transform Child(Transform parent, string name, Vector3 localPosition)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = localPosition;
-		return go.transform;
+		Transform t = GameHelper.CreateEmptyGameObject(parent, name).transform;
+		t.localPosition = localPosition;
+		return t;
 	}
 
 	public static T Add<T>(Transform parent, string name) where T : Component
@@ -209,17 +208,10 @@ public static class RaceSceneBuilder
 		return road;
 	}
 
-	static UIButton DialogButton(Transform parent, string name)
-	{
-		UIButton button = Add<UIButton>(parent, name);
-		button.gameObject.AddComponent<ButtonClickListener>();
-		return button;
-	}
-
 	// A race button that goes by its ButtonIds number.
 	static void RaceButton(Transform parent, string name, int buttonId)
 	{
-		DialogButton(parent, name).GetComponent<ButtonClickListener>().buttonId = buttonId;
+		MenuSceneBuilder.Button(parent.gameObject, name).GetComponent<ButtonClickListener>().buttonId = buttonId;
 	}
 
 	public static XCarNPC NpcPrefab(string name, NPCType type)
@@ -252,10 +244,17 @@ public static class RaceSceneBuilder
 		return Add<XButtonInput>(parent, name);
 	}
 
+	// A finger down on (or up from) a race button, as NGUI reports it.
+	public static void Press(XInput button, bool down)
+	{
+		if (button.pressed != down)
+			button.gameObject.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
+	}
+
 	/// <summary>
 	/// A traffic node: NPC cars start at the first point and drive on through the others.
 	/// </summary>
-	static XNodeNPC TrafficNode(XRoadSystem road, params Vector3[] path)
+	public static XNodeNPC TrafficNode(XRoadSystem road, params Vector3[] path)
 	{
 		XNodeNPC node = road.AddNPCNode(path[0]).GetComponent<XNodeNPC>();
 		for (int i = 1; i < path.Length; i++)
@@ -330,23 +329,7 @@ public static class RaceSceneBuilder
 		Add<UIGameLoading>(t, "UIGameLoading");
 		Add<UIGameRunning>(t, "UIGameRunning");
 
-		Transform task = Child(t, "DialogTask", Vector3.zero);
-		task.gameObject.AddComponent<UIPanel>();
-		task.gameObject.AddComponent<DialogDismissListener>();
-		DialogTask dialogTask = task.gameObject.AddComponent<DialogTask>();
-		dialogTask.buttonClose = DialogButton(task, "buttonClose");
-		dialogTask.textTask = new UILabel[] { Add<UILabel>(task, "task0"), Add<UILabel>(task, "task1"), Add<UILabel>(task, "task2") };
-		task.gameObject.SetActive(false);
-
-		Transform warn = Child(t, "DialogWarnRaceType", Vector3.zero);
-		warn.gameObject.AddComponent<UIPanel>();
-		warn.gameObject.AddComponent<DialogDismissListener>();
-		DialogWarnRaceType dialogWarn = warn.gameObject.AddComponent<DialogWarnRaceType>();
-		dialogWarn.buttonOK = DialogButton(warn, "buttonOK");
-		dialogWarn.textTitle = Add<UILabel>(warn, "title");
-		dialogWarn.textContent = Add<UILabel>(warn, "content");
-		dialogWarn.sceneRaceType = Add<UISprite>(warn, "raceType");
-		warn.gameObject.SetActive(false);
+		MenuSceneBuilder.RaceDialogs(root);
 
 		GameScene scene = root.AddComponent<GameScene>();
 		scene.roadSystem = road;
@@ -410,9 +393,9 @@ public static class RaceSceneBuilder
 	/// </summary>
 	public static void TapDialog()
 	{
-		GameObject button = GameObject.Find("UIGameRoot/DialogWarnRaceType/buttonOK");
+		GameObject button = GameObject.Find("UIGameRoot/DialogWarnRaceType/ok");
 		if (button == null)
-			button = GameObject.Find("UIGameRoot/DialogTask/buttonClose");
+			button = GameObject.Find("UIGameRoot/DialogTask/close");
 		UICamera.Tap(button);
 	}
 }

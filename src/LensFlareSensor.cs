@@ -18,12 +18,13 @@ public class LensFlareSensor : MonoBehaviour
 
 	void Update()
 	{
-		if (Camera.main == null)
+		Camera cam = Camera.main;
+		if (cam == null)
 		{
 			return;
 		}
 
-		Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
+		Vector3 screenPos = cam.WorldToScreenPoint(transform.position);
 		bool visible = screenPos.z > 0 && screenPos.x >= 0 && screenPos.x <= Screen.width && screenPos.y >= 0 && screenPos.y <= Screen.height;
 
 		lensFlare.brightness = visible ? maxBrightness : 0;

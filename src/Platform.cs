@@ -34,16 +34,10 @@ public class Platform
 	public static int dayOffset = 0;
 
 	/// <summary>
-	/// Whether the store takes payment. Unpaid unless a test sets it.
+	/// The full-screen exit view never shows (no ad service), so it never closes to call listener.
 	/// </summary>
-	public static bool billingPaid = false;
-	public static OnPurcasePackageSuccess purchaseListener = null;
-
-	private OnFullSCreenExitClosedListener fullScreenExitClosedListener;
-
 	public void RegisterFullScreenExitClosedListener(OnFullSCreenExitClosedListener listener)
 	{
-		fullScreenExitClosedListener = listener;
 	}
 
 	static void Record(string call)
@@ -215,15 +209,11 @@ public class Platform
 	}
 
 	/// <summary>
-	/// Nothing is granted and no purchase callback fires unless billingPaid is set.
+	/// The store answers unpaid: nothing is granted and no purchase callback fires.
 	/// </summary>
 	public static void Billing(string sku)
 	{
 		Record("Billing " + sku);
-		if (billingPaid && purchaseListener != null)
-		{
-			purchaseListener(sku);
-		}
 	}
 
 	#endregion

@@ -54,7 +54,12 @@ public class SoundManager : MonoBehaviour
 		{
 			return;
 		}
-		AudioSource source = _instance.sources[index];
+		Play(_instance.sources[index], play, loop);
+	}
+
+	// Starts the source (while sound is on) or stops it.
+	static void Play(AudioSource source, bool play, bool loop)
+	{
 		if (play && IsSoundOn())
 		{
 			source.loop = loop;
@@ -106,14 +111,6 @@ public class SoundManager : MonoBehaviour
 		{
 			return;
 		}
-		if (play && IsSoundOn())
-		{
-			_instance.engineSource.loop = true;
-			_instance.engineSource.Play();
-		}
-		else if (!play)
-		{
-			_instance.engineSource.Stop();
-		}
+		Play(_instance.engineSource, play, true);
 	}
 }

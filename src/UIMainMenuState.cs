@@ -15,14 +15,14 @@ public class UIMainMenuState : UINormalState
 
 	public override void Enter(UIState preState, bool isBack, params object[] objects)
 	{
-		NGUITools.SetActive(gameObject, true);
+		base.Enter(preState, isBack, objects);
 		Singleton<UIStateManager>.Instance.ShowTopBarAnimation(true);
 		Singleton<UIEventManager>.Instance.RegisterListener(OnButtonClick);
 	}
 
 	public override void Exit(UIState nextState, bool isBack, params object[] objects)
 	{
-		NGUITools.SetActive(gameObject, false);
+		base.Exit(nextState, isBack, objects);
 		Singleton<UIEventManager>.Instance.UnRegisterListener(OnButtonClick);
 	}
 

@@ -20,9 +20,18 @@ public abstract class UIState : MonoBehaviour
 
 	public abstract void InternalExit(UIState nextState, bool isBack, System.Action onStart, System.Action onFinsih, params object[] objects);
 
-	public abstract void Enter(UIState preState, bool isBack, params object[] objects);
+	/// <summary>
+	/// A state shows its object while it is current.
+	/// </summary>
+	public virtual void Enter(UIState preState, bool isBack, params object[] objects)
+	{
+		NGUITools.SetActive(gameObject, true);
+	}
 
-	public abstract void Exit(UIState nextState, bool isBack, params object[] objects);
+	public virtual void Exit(UIState nextState, bool isBack, params object[] objects)
+	{
+		NGUITools.SetActive(gameObject, false);
+	}
 
 	public virtual void PreExit(UIState nextState, bool isBack, params object[] objects)
 	{

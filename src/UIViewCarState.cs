@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The car view; the menu camera orbits the garage car while it is current.
 /// </summary>
@@ -10,15 +8,5 @@ public class UIViewCarState : UINormalState
 	public override string Key()
 	{
 		return StateName;
-	}
-
-	public override void Enter(UIState preState, bool isBack, params object[] objects)
-	{
-		NGUITools.SetActive(gameObject, true);
-	}
-
-	public override void Exit(UIState nextState, bool isBack, params object[] objects)
-	{
-		NGUITools.SetActive(gameObject, false);
 	}
 }

@@ -34,6 +34,14 @@ public abstract class GameTest : IDisposable
 		Assert.True(condition());
 	}
 
+	// A key pressed and let go, then a frame.
+	protected static void PressKey(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Input.SetKey(key, false);
+		EngineLoop.Step(0.02f);
+	}
+
 	public virtual void Dispose()
 	{
 		EngineLoop.Reset();

@@ -29,12 +29,6 @@ public class RaceTests : GameTest
 		EngineLoop.Run(seconds, 0.02f);
 	}
 
-	// A finger down on (or up from) a race button, as NGUI reports it.
-	static void Press(XInput button, bool down)
-	{
-		button.gameObject.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
-	}
-
 	// Job 12: driving.
 	[Fact]
 	public void PlayerCarSpeedsUpDriftsFillsNitroBoostsBrakesAndPicksUp()
@@ -50,17 +44,17 @@ public class RaceTests : GameTest
 		Assert.InRange(Vector3.Dot(behind, car.transform.forward), 3f, 9f);
 
 		float gauge = scene.nitroPercent.percent;
-		Press(scene.inputSteerR, true);
-		Press(scene.inputBrakeL, true);
+		RaceSceneBuilder.Press(scene.inputSteerR, true);
+		RaceSceneBuilder.Press(scene.inputBrakeL, true);
 		Run(0.2f);
 		Assert.Equal(XCarController.CarState.Drift, car.state);
 		Assert.True(car.suspensionRL.isTouchGround);
 		Assert.True(car.suspensionRL.skidSmoke.IsAlive(false));
 		Assert.Equal(0.8f, car.brakeLightL.brightness);
-		Press(scene.inputBrakeL, false);
+		RaceSceneBuilder.Press(scene.inputBrakeL, false);
 		Run(1f);
 		Assert.True(scene.nitroPercent.percent > gauge + 0.05f);
-		Press(scene.inputSteerR, false);
+		RaceSceneBuilder.Press(scene.inputSteerR, false);
 		Run(1f);
 		Assert.Equal(XCarController.CarState.Run, car.state);
 		Assert.False(car.suspensionRL.skidSmoke.IsAlive(false));
@@ -70,11 +64,11 @@ public class RaceTests : GameTest
 		Assert.True(car.nitroing);
 		Assert.True(car.currentSpeedKPH > car.topSpeedKPH * 1.1f);
 		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
-		Press(scene.inputBrakeL, true);
+		RaceSceneBuilder.Press(scene.inputBrakeL, true);
 		float speed = car.currentSpeedKPH;
 		Run(1f);
 		Assert.True(car.currentSpeedKPH < speed - 30);
-		Press(scene.inputBrakeL, false);
+		RaceSceneBuilder.Press(scene.inputBrakeL, false);
 
 		gauge = scene.nitroPercent.percent;
 		GameObject pickup = RaceSceneBuilder.Box("NOSYellow", Var.LAYER_NOSEffect, car.transform.position + car.transform.forward * 6 + Vector3.up, new Vector3(3, 3, 3), true);
@@ -127,9 +121,7 @@ public class RaceTests : GameTest
 		RaceSceneBuilder.Configs();
 		XRoadSystem road = RaceSceneBuilder.Road();
 		RaceSceneBuilder.Traffic();
-		XNodeNPC node = road.AddNPCNode(new Vector3(60, 0, 300)).GetComponent<XNodeNPC>();
-		node.AddPathNode(new Vector3(60, 0, 200));
-		node.AddPathNode(new Vector3(60, 0, 100));
+		XNodeNPC node = RaceSceneBuilder.TrafficNode(road, new Vector3(60, 0, 300), new Vector3(60, 0, 200), new Vector3(60, 0, 100));
 		GameObject cameraObject = new GameObject("MainCamera");
 		cameraObject.tag = "MainCamera";
 		cameraObject.AddComponent<Camera>();
@@ -269,10 +261,7 @@ public class RaceTests : GameTest
 		RaceSceneBuilder.Race(0, dataPath);
 		RaceSceneBuilder.TapDialog();
 		Run(1f);
-		Input.SetKey(KeyCode.Escape, true);
-		EngineLoop.Step(0.02f);
-		Input.SetKey(KeyCode.Escape, false);
-		EngineLoop.Step(0.02f);
+		PressKey(KeyCode.Escape);
 		Assert.Equal(0f, Time.timeScale);
 		Singleton<UIStateManager>.Instance.RunFunction("GameResume");
 		Assert.Equal(1f, Time.timeScale);
@@ -329,9 +318,7 @@ public class RaceTests : GameTest
 
 	static GameObject Make(string name, Vector3 position)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		return go;
+		return RaceSceneBuilder.Child(null, name, position).gameObject;
 	}
 
 	static Material Paint(GameObject go)
@@ -394,7 +381,7 @@ public class RaceTests : GameTest
 		GameObject cameraObject = Make("camera", new Vector3(0, 0, -10));
 		GameObject lamp = Make("lamp", Vector3.zero);
 		lamp.transform.forward = Vector3.back;
-		LightRay ray = Add<LensFlare>(lamp, "ray").gameObject.AddComponent<LightRay>();
+		LightRay ray = RaceSceneBuilder.Add<LensFlare>(lamp.transform, "ray").gameObject.AddComponent<LightRay>();
 		ray.cameraTransform = cameraObject.transform;
 		ray.lights = ray.GetComponent<LensFlare>();
 		EngineLoop.Step(0.02f);
@@ -439,8 +426,8 @@ public class RaceTests : GameTest
 
 		// Objects kept upright, fitted or coloured.
 		GameObject turning = Make("turning", Vector3.zero);
-		SkyDome sky = Add<SkyDome>(turning, "sky");
-		FixedAxisY fixedAxis = Add<FixedAxisY>(turning, "fixed");
+		SkyDome sky = RaceSceneBuilder.Add<SkyDome>(turning.transform, "sky");
+		FixedAxisY fixedAxis = RaceSceneBuilder.Add<FixedAxisY>(turning.transform, "fixed");
 		fixedAxis.transform.rotation = Quaternion.Euler(0, 30, 0);
 		EngineLoop.Step(0.02f);
 		turning.transform.rotation = Quaternion.Euler(0, 90, 0);
@@ -466,9 +453,9 @@ public class RaceTests : GameTest
 		GameObject arrows = Make("arrows", Vector3.zero);
 		arrows.SetActive(false);
 		ArrowCollection collection = arrows.AddComponent<ArrowCollection>();
-		GameObject arrow = Add<Transform>(arrows, "arrow").gameObject;
+		GameObject arrow = RaceSceneBuilder.Child(arrows.transform, "arrow", Vector3.zero).gameObject;
 		Material arrowMaterial = Paint(arrow);
-		GameObject animated = Add<Transform>(arrows, "animated").gameObject;
+		GameObject animated = RaceSceneBuilder.Child(arrows.transform, "animated", Vector3.zero).gameObject;
 		Material animatedMaterial = Paint(animated);
 		Animation arrowAnimation = animated.AddComponent<Animation>();
 		arrowAnimation.animations = new AnimationClip[] { new AnimationClip("zhishiUVReverse", 1) };
@@ -497,13 +484,6 @@ public class RaceTests : GameTest
 		Application.Quit();
 		EngineLoop.Step(0.02f);
 		Assert.True(kept == null);
-	}
-
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		if (typeof(T) == typeof(Transform))
-			return RaceSceneBuilder.Child(parent.transform, name, Vector3.zero) as T;
-		return RaceSceneBuilder.Add<T>(parent.transform, name);
 	}
 
 	// Job 12: traffic collision.

@@ -28,7 +28,6 @@ public class ServicesTests : GameTest
 		new GameObject("downloader").AddComponent<DownloadManager>();
 		Application.Quit();
 		EngineLoop.Reset();
-		Application.persistentDataPath = dataPath;
 	}
 
 	[Fact]

@@ -47,13 +47,6 @@ public class UITests : GameTest
 		UICamera.Tap(button.gameObject);
 	}
 
-	static void PressKey(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Input.SetKey(key, false);
-		EngineLoop.Step(0.02f);
-	}
-
 	void BuildUI()
 	{
 		manager = MenuSceneBuilder.BuildUI();
@@ -313,7 +306,6 @@ public class UITests : GameTest
 
 		// The menu scene again, same session: no feature view, no bonus dialog.
 		EngineLoop.Reset();
-		Application.persistentDataPath = dataPath;
 		Platform.serviceCalls.Clear();
 		BuildMenuScene();
 		EngineLoop.Step(0.02f);
@@ -322,7 +314,6 @@ public class UITests : GameTest
 
 		// A new session shows the feature view again.
 		EngineLoop.Reset();
-		Application.persistentDataPath = dataPath;
 		GamePreferences.Destroy();
 		BuildMenuScene();
 		EngineLoop.Step(0.02f);

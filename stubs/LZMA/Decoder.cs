@@ -22,28 +22,15 @@ namespace SevenZip.Compression.LZMA
 		public void Code(Stream inStream, Stream outStream, long inSize, long outSize, object progress, BackgroundWorker worker, DoWorkEventArgs e)
 		{
 			LzmaStream lzma = new LzmaStream(properties, inStream, -1, outSize);
-			byte[] buffer = new byte[1 << 16];
-			long left = outSize;
-			while (left != 0)
+			bool cancelled = false;
+			long left = Encoder.Copy(lzma, outStream, outSize, () => cancelled = worker != null && worker.CancellationPending);
+			if (cancelled)
 			{
-				if (worker != null && worker.CancellationPending)
+				if (e != null)
 				{
-					if (e != null)
-					{
-						e.Cancel = true;
-					}
-					return;
+					e.Cancel = true;
 				}
-				int count = lzma.Read(buffer, 0, left < 0 || left > buffer.Length ? buffer.Length : (int)left);
-				if (count <= 0)
-				{
-					break;
-				}
-				outStream.Write(buffer, 0, count);
-				if (left > 0)
-				{
-					left -= count;
-				}
+				return;
 			}
 			if (left > 0)
 			{

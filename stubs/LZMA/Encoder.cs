@@ -27,23 +27,30 @@ namespace SevenZip.Compression.LZMA
 		public void Code(Stream inStream, Stream outStream, long inSize, long outSize, object progress)
 		{
 			LzmaStream lzma = new LzmaStream(properties, false, outStream);
+			Copy(inStream, lzma, inSize, null);
+			// Flushes the range coder; outStream stays open.
+			lzma.Dispose();
+		}
+
+		// Copies count bytes (all there are when count is negative) while stop, if given, says go
+		// on. Gives the count still left: 0 when all came, negative when all were asked for.
+		internal static long Copy(Stream from, Stream to, long count, System.Func<bool> stop)
+		{
 			byte[] buffer = new byte[1 << 16];
-			long left = inSize;
-			while (left != 0)
+			while (count != 0 && (stop == null || !stop()))
 			{
-				int count = inStream.Read(buffer, 0, left < 0 || left > buffer.Length ? buffer.Length : (int)left);
-				if (count <= 0)
+				int read = from.Read(buffer, 0, count < 0 || count > buffer.Length ? buffer.Length : (int)count);
+				if (read <= 0)
 				{
 					break;
 				}
-				lzma.Write(buffer, 0, count);
-				if (left > 0)
+				to.Write(buffer, 0, read);
+				if (count > 0)
 				{
-					left -= count;
+					count -= read;
 				}
 			}
-			// Flushes the range coder; outStream stays open.
-			lzma.Dispose();
+			return count;
 		}
 	}
 }

@@ -186,7 +186,7 @@ namespace UnityEngine
 			}
 		}
 
-		// A parameterless message; a method returning IEnumerator (Start) gives its routine back.
+		// A parameterless message.
 		internal static void Send(Component c, string message)
 		{
 			Call(c, message, null, false);
