@@ -29,11 +29,6 @@ public class Platform
 	public static List<string> serviceCalls = new List<string>();
 
 	/// <summary>
-	/// Days added to the clock of the bonus calendar; only tests move it.
-	/// </summary>
-	public static int dayOffset = 0;
-
-	/// <summary>
 	/// The full-screen exit view never shows (no ad service), so it never closes to call listener.
 	/// </summary>
 	public void RegisterFullScreenExitClosedListener(OnFullSCreenExitClosedListener listener)
@@ -50,7 +45,7 @@ public class Platform
 
 	static int Today()
 	{
-		return (int)(DateTime.Now.AddDays(dayOffset).Date.Ticks / GamePreferences.DAY);
+		return (int)(DateTime.Now.Date.Ticks / GamePreferences.DAY);
 	}
 
 	/// <summary>

@@ -516,7 +516,7 @@ public class UserCarData
 		}
 		// Remaining = table time - elapsed, e.g. 600 - (1100 - 1000) = 500. The result goes
 		// negative once the time has passed.
-		return carData.GetUpgradeTime(partIndex, level) - (Utils.GetTimeNow() - saveTime);
+		return GetCarData().GetUpgradeTime(partIndex, level) - (Utils.GetTimeNow() - saveTime);
 	}
 	
 	public long GetUpgradeTimeTotal(int partIndex)
@@ -526,7 +526,7 @@ public class UserCarData
 		{
 			return 0;
 		}
-		return carData.GetUpgradeTime(partIndex, level);
+		return GetCarData().GetUpgradeTime(partIndex, level);
 	}
 
 	public bool IsReachMaxLevel()

@@ -97,6 +97,11 @@ public class DataTests : GameTest
 		Assert.Equal(148, car.TopSpeed);
 		Assert.Equal(0, car.GetUpgradeTimeTotal(Var.TYPE_UPGRADE_NITRO));
 		Assert.Equal(1, GamePreferences.Instance.GetAllUpgradeCarCount());
+
+		// After a restart, a car not owned and not read yet loads its table on the first timing.
+		GamePreferences.Instance.InitUserCarData();
+		GamePreferences.Destroy();
+		Assert.Equal(60, GamePreferences.Instance.GetUserCarData(3).GetUpgradeTimeTotal(Var.TYPE_UPGRADE_SPEED));
 	}
 
 	[Fact]

@@ -13,12 +13,6 @@ public class ServicesTests : GameTest
 		GamePreferences.Destroy();
 	}
 
-	public override void Dispose()
-	{
-		Platform.dayOffset = 0;
-		base.Dispose();
-	}
-
 	/// <summary>
 	/// Quits the way the game does (DownloadManager saves the play time on quit) and starts again:
 	/// PlayerPrefs are read back from their file.
@@ -83,12 +77,17 @@ public class ServicesTests : GameTest
 		Assert.True(GlobalDefine.GetEffectEnable(GlobalDefine.EFFECT_CarShadow));
 		Assert.Equal(0, QualitySettings.antiAliasing);
 
-		Screen.width = 800;
-		Screen.height = 480;
+		// An Android phone of API level 23 with 2 GB and a full-HD screen.
+		Screen.width = 1920;
+		Screen.height = 1080;
+		SystemInfo.deviceModel = "Phone";
+		SystemInfo.systemMemorySize = 2048;
+		SystemInfo.operatingSystem = "Android OS 6.0 / API-23 (MDA89E/2296692)";
 		GlobalDefine.init(true);
 		Assert.False(GlobalDefine.IsGalaxyY());
 		Assert.True(GlobalDefine.IsGoodPhone());
-		Assert.Equal(1f, GlobalDefine.screenScale.x);
+		Assert.Equal(GlobalDefine.QualityGrade_THREE, GlobalDefine.GetQualityGrade());
+		Assert.True(GlobalDefine.GetEffectEnable(GlobalDefine.EFFECT_SkidSmoke));
 	}
 
 	[Fact]
@@ -151,6 +150,12 @@ public class ServicesTests : GameTest
 		Assert.Same(child.transform, GameHelper.GetChildren(root.transform)[0]);
 	}
 
+	// Days pass: the last claim lies that many days further back, as a restart then finds it.
+	static void DaysPass(int days)
+	{
+		PlayerPrefs.SetInt("BonusLastDay", PlayerPrefs.GetInt("BonusLastDay", 0) - days);
+	}
+
 	[Fact]
 	public void DailyBonusRunsOnConsecutiveDaysAndRestartsAfterAGap()
 	{
@@ -159,17 +164,17 @@ public class ServicesTests : GameTest
 		Assert.Equal(-1, Platform.GetBonusCount());
 		Assert.Equal(0, Platform.GetBonusAlreadyGot());
 
-		Platform.dayOffset = 1;
+		DaysPass(1);
 		Assert.Equal(1, Platform.GetBonusCount());
 		Platform.SetBonusCount();
 		Platform.SetBonusCount();
 		Assert.Equal(1, Platform.GetBonusAlreadyGot());
 
+		DaysPass(1);
 		Restart();
-		Platform.dayOffset = 2;
 		Assert.Equal(2, Platform.GetBonusCount());
 
-		Platform.dayOffset = 4;
+		DaysPass(2);
 		Assert.Equal(0, Platform.GetBonusCount());
 	}
 

@@ -92,6 +92,7 @@ namespace UnityEngine
 			Screen.width = 800;
 			Screen.height = 480;
 			Application.Reset();
+			SystemInfo.Reset();
 			PlayerPrefs.Forget();
 			QualitySettings.antiAliasing = 0;
 			QualitySettings.pixelLightCount = 0;

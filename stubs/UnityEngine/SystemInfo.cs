@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.SystemInfo (Unity 4 engine): facts about the machine the game runs on.
+// Stand-in for UnityEngine.SystemInfo (Unity 4 engine): facts about the device the game runs on,
+// set by the host as it sets Screen; this machine's until then and after a reset.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -7,26 +8,27 @@ namespace UnityEngine
 {
 	public sealed class SystemInfo
 	{
-		// The hardware's product name as the firmware gives it (Linux), else "PC".
-		public static string deviceModel
+		public static string deviceModel { get; set; }
+
+		// Megabytes of memory.
+		public static int systemMemorySize { get; set; }
+
+		public static string operatingSystem { get; set; }
+
+		static SystemInfo()
 		{
-			get
-			{
-				const string dmi = "/sys/class/dmi/id/product_name";
-				string model = File.Exists(dmi) ? File.ReadAllText(dmi).Trim() : "";
-				return model.Length > 0 ? model : "PC";
-			}
+			Reset();
 		}
 
-		// Megabytes of memory the program may use.
-		public static int systemMemorySize
+		// The hardware's product name as the firmware gives it (Linux), else "PC"; the memory the
+		// program may use.
+		internal static void Reset()
 		{
-			get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
-		}
-
-		public static string operatingSystem
-		{
-			get { return RuntimeInformation.OSDescription + (Environment.Is64BitOperatingSystem ? " 64bit" : ""); }
+			const string dmi = "/sys/class/dmi/id/product_name";
+			string model = File.Exists(dmi) ? File.ReadAllText(dmi).Trim() : "";
+			deviceModel = model.Length > 0 ? model : "PC";
+			systemMemorySize = (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+			operatingSystem = RuntimeInformation.OSDescription + (Environment.Is64BitOperatingSystem ? " 64bit" : "");
 		}
 	}
 }
