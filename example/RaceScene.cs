@@ -4,15 +4,15 @@ using UnityEngine;
 
 /// <summary>
 /// A small race scene built in code, as the race scene would hold it: a flat road with a loop of
-/// path nodes (400 long, 60 wide, driven anticlockwise seen from above: north on x = 0), six
-/// starting points between the second and third node, a finish line just behind them, the car
+/// path nodes (RoadLength long, 60 wide, driven anticlockwise seen from above: north on x = 0) in
+/// three sections, each with its six starting points and its finish line, the car
 /// prefabs of every car in the tables registered as bundles, the effects, the traffic, the follow
 /// camera and the race UI root (UIStateManager, UIEventManager, GameScene, states and dialogs,
 /// rank markers and minimap).
 /// </summary>
 public static class RaceSceneBuilder
 {
-	public const float FinishZ = 36;
+	public const int RoadLength = 2960;
 
 	public static Transform Child(Transform parent, string name, Vector3 localPosition)
 	{
@@ -180,29 +180,47 @@ public static class RaceSceneBuilder
 	}
 
 	/// <summary>
-	/// The road laid out with XRoadSystem's own editor tools, then fixed up by FixPathNodeData.
+	/// The road laid out with XRoadSystem's own editor tools, then fixed up by FixPathNodeData: a
+	/// loop of path nodes 40 apart, north up x = 0 and back south down x = 60, long enough that no car
+	/// laps it in a knock-out race. Three sections, as SetDataLevel takes them: grid s starts section
+	/// s, which ends at finish line s+1; a lap race laps to finish line s; a reversed race runs from
+	/// grid s+1 back to finish line s. Each finish line spans its side of the road and lies 40 behind
+	/// the node behind its grid, so cars cross it before they aim past that node. The traffic lane,
+	/// if any, is laid before the fix-up, which puts it on the road.
 	/// </summary>
-	public static XRoadSystem Road()
+	public static XRoadSystem Road(bool traffic = false)
 	{
-		Box("Road", Var.LAYER_Road, new Vector3(30, -0.5f, 200), new Vector3(400, 1, 800), false);
+		Box("Road", Var.LAYER_Road, new Vector3(30, -0.5f, RoadLength / 2), new Vector3(400, 1, RoadLength + 400), false);
 		GameObject go = new GameObject("RoadSystem");
 		go.SetActive(false);
 		XRoadSystem road = go.AddComponent<XRoadSystem>();
-		for (int z = 0; z <= 400; z += 40)
+		for (int z = 0; z <= RoadLength; z += 40)
 			road.AddPathNode(new Vector3(0, 0, z));
-		road.AddPathNode(new Vector3(20, 0, 400));
-		road.AddPathNode(new Vector3(40, 0, 400));
-		for (int z = 400; z >= 0; z -= 40)
+		road.AddPathNode(new Vector3(20, 0, RoadLength));
+		road.AddPathNode(new Vector3(40, 0, RoadLength));
+		for (int z = RoadLength; z >= 0; z -= 40)
 			road.AddPathNode(new Vector3(60, 0, z));
 		road.AddPathNode(new Vector3(40, 0, 0));
 		road.AddPathNode(new Vector3(20, 0, 0));
 		road.pathNodes[0].SetPreNode(road.pathNodes[road.pathNodes.Length - 1]);
 
-		road.startingPointArray = new StartingPointArray[] { new StartingPointArray() };
-		for (int i = 0; i < 6; i++)
-			road.AddStartingPoint(new Vector3(i % 2 == 0 ? -3 : 3, 0, 74 - (i / 2) * 8));
+		// the node behind each grid: sections 0 and 1 head north on x = 0, section 2 south on x = 60
+		Vector3[] behind = { new Vector3(0, 0, 120), new Vector3(0, 0, 2160), new Vector3(60, 0, 1840) };
+		road.startingPointArray = new StartingPointArray[] { new StartingPointArray(), new StartingPointArray(), new StartingPointArray() };
+		road.finishLineTrigger = new Transform[3];
+		for (int s = 0; s < 3; s++)
+		{
+			float yaw = s < 2 ? 0 : 180;
+			Quaternion heading = Quaternion.Euler(0, yaw, 0);
+			for (int i = 0; i < 6; i++)
+				road.AddStartingPointFromXML(s, behind[s] + heading * new Vector3(i % 2 == 0 ? -3 : 3, 0, 34 - (i / 2) * 8), new Vector3(0, yaw, 0), 0);
+			Transform line = Box("FinishLine" + s, Var.LAYER_FinishLine, behind[s] + heading * new Vector3(0, 1, -40), new Vector3(60, 4, 1), true).transform;
+			line.rotation = heading;
+			road.finishLineTrigger[s] = line;
+		}
 		road.npcNodeArray = new XNodeNPC[0];
-		road.finishLineTrigger = new Transform[] { Box("FinishLine", Var.LAYER_FinishLine, new Vector3(0, 1, FinishZ), new Vector3(20, 4, 1), true).transform };
+		if (traffic)
+			TrafficNode(road, new Vector3(60, 0, 300), new Vector3(60, 0, 200), new Vector3(60, 0, 100));
 		road.FixPathNodeData();
 		go.SetActive(true);
 		return road;
@@ -291,7 +309,7 @@ public static class RaceSceneBuilder
 		Mesh quad = new Mesh();
 		quad.uv = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
 		map.mapBgX.AddComponent<MeshFilter>().sharedMesh = quad;
-		map.worldCornorLeftUpperObject = Child(road.transform, "cornerLeftUpper", new Vector3(-20, 0, 420)).gameObject;
+		map.worldCornorLeftUpperObject = Child(road.transform, "cornerLeftUpper", new Vector3(-20, 0, RoadLength + 20)).gameObject;
 		map.worldCornorRightDownObject = Child(road.transform, "cornerRightDown", new Vector3(80, 0, -20)).gameObject;
 		map.playerFlag = new GameObject[6];
 		for (int i = 0; i < map.playerFlag.Length; i++)
@@ -305,8 +323,8 @@ public static class RaceSceneBuilder
 	/// <summary>
 	/// The race UI root: UIStateManager and UIEventManager with the loading and running states,
 	/// the task and race-type dialogs, and GameScene wired to the road, the camera, the player's
-	/// buttons, the rank markers and the minimap. The follow camera is a separate object tagged
-	/// MainCamera, with the arrow that guides the way.
+	/// buttons, the pause panel with its resume button, the rank markers and the minimap. The follow
+	/// camera is a separate object tagged MainCamera, with the arrow that guides the way.
 	/// </summary>
 	public static GameScene Race(XRoadSystem road)
 	{
@@ -344,6 +362,9 @@ public static class RaceSceneBuilder
 		RaceButton(controls, "nitroR", ButtonIds.BUTTON_GAME_NITRO_R);
 		RaceButton(controls, "pause", ButtonIds.BUTTON_GAME_Pause);
 		RaceButton(controls, "reset", ButtonIds.BUTTON_GAME_Reset);
+		scene.pausePanel = Child(t, "PausePanel", Vector3.zero).gameObject;
+		MenuSceneBuilder.Button(scene.pausePanel, ButtonIds.BUTTON_GAME_PAUSE_RESUME);
+		scene.pausePanel.SetActive(false);
 		scene.textCurrentRank = Add<UILabel>(controls, "rank");
 		scene.carRanker = Ranker(t, uiCamera);
 		scene.miniMap = Map(t, road);
@@ -371,12 +392,9 @@ public static class RaceSceneBuilder
 	{
 		Configs();
 		Effects();
-		XRoadSystem road = Road();
+		XRoadSystem road = Road(traffic);
 		if (traffic)
-		{
 			Traffic();
-			TrafficNode(road, new Vector3(60, 0, 300), new Vector3(60, 0, 200), new Vector3(60, 0, 100));
-		}
 		GameScene scene = Race(road);
 		for (int i = 0; i < 500 && scene.cars == null; i++)
 		{

@@ -32,6 +32,7 @@ public class GameScene : MonoBehaviour
 	public UILabel textTotalTimeMinute;
 	public UILabel textTotalTimeSecond;
 	public TweenPath nitroPercent;
+	public GameObject pausePanel;
 
 	[HideInInspector]
 	public XCarController[] cars;
@@ -203,10 +204,15 @@ public class GameScene : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The race's buttons go by their ButtonIds number: nitro on either side, pause and reset.
+	/// The race's buttons go by their ButtonIds number: nitro on either side, pause and reset; the
+	/// pause panel's resume button goes by its name.
 	/// </summary>
 	void OnButtonClick(string buttonName, int buttonId)
 	{
+		if (buttonName == ButtonIds.BUTTON_GAME_PAUSE_RESUME)
+		{
+			GameResume();
+		}
 		switch (buttonId)
 		{
 		case ButtonIds.BUTTON_GAME_NITRO_L:
@@ -423,6 +429,7 @@ public class GameScene : MonoBehaviour
 	void GamePause()
 	{
 		Time.timeScale = 0;
+		GameHelper.SetActive(pausePanel, true);
 		MusicManager.PauseMusic(true);
 		SoundManager.PlayEngineSound(false);
 	}
@@ -430,6 +437,7 @@ public class GameScene : MonoBehaviour
 	void GameResume()
 	{
 		Time.timeScale = 1;
+		GameHelper.SetActive(pausePanel, false);
 		MusicManager.PauseMusic(false);
 		if (isGameStarted && !cars[0].IsGameOver())
 		{

@@ -1307,8 +1307,9 @@ public class XCarController : MonoBehaviour
 			nitroPercentShow = nitroPercentX;
 			break;
 		case CarState.Run:
-			// Reports the finished drift's distance to task 7 before it is cleared.
-			ItemManager.Instance.UpdateTask(7, driftDistanceInt);
+			// Reports the distance of the player's finished drift to task 7 before it is cleared.
+			if(!isAICar)
+				ItemManager.Instance.UpdateTask(7, driftDistanceInt);
 			nitroShiftTime = 0.0f;
 			driftDistance = 0;
 			driftDistanceInt = 0;
@@ -1320,7 +1321,8 @@ public class XCarController : MonoBehaviour
 			nitroPercentShow = nitroPercentX;
 			break;
 		case CarState.Reverse:
-			ItemManager.Instance.UpdateTask(7, driftDistanceInt);
+			if(!isAICar)
+				ItemManager.Instance.UpdateTask(7, driftDistanceInt);
 			nitroShiftTime = 0.0f;
 			driftDistance = 0;
 			driftDistanceInt = 0;

@@ -29,6 +29,13 @@ public class RaceTests : GameTest
 		EngineLoop.Run(seconds, 0.02f);
 	}
 
+	// The player's car put just before the race's finish line, heading over it.
+	static void BeforeFinish(GameScene scene)
+	{
+		Transform car = scene.cars[0].transform;
+		car.position = scene.roadSystem.GetCurrentFinishLine().position - car.forward * 4 + Vector3.down * 0.5f;
+	}
+
 	// Job 12: driving.
 	[Fact]
 	public void PlayerCarSpeedsUpDriftsFillsNitroBoostsBrakesAndPicksUp()
@@ -96,11 +103,12 @@ public class RaceTests : GameTest
 		road.SetDataLevel(DataLoader.GetLevel(true, 0, 0));
 		road.CalcDisToEndXPathNode();
 		Assert.Same(road.startingPointArray[0].startingPoints, road.GetStartingPoints());
+		Assert.Same(road.finishLineTrigger[1], road.GetCurrentFinishLine());
 		Assert.True(road.GetCurrentFinishLine().gameObject.activeSelf);
-		// The lap is 920 long and ends at the node behind the grid.
-		Assert.Equal(0f, road.pathNodes[1].disToEnd);
-		Assert.Equal(40f, road.pathNodes[0].disToEnd, 2);
-		Assert.Equal(880f, road.pathNodes[2].disToEnd, 2);
+		// The lap is 6040 long and ends at the node behind the grid.
+		Assert.Equal(0f, road.pathNodes[3].disToEnd);
+		Assert.Equal(40f, road.pathNodes[2].disToEnd, 2);
+		Assert.Equal(6000f, road.pathNodes[4].disToEnd, 2);
 
 		Assert.Equal(2, road.GetNearestPathNode(new Vector3(1, 0, 75)));
 		Assert.Equal(2, road.GetNearestTargetPathNode(new Vector3(1, 0, 70)));
@@ -119,9 +127,8 @@ public class RaceTests : GameTest
 	public void TrafficSpawnsAwayFromTheCameraDrivesItsPathAndGoesBackToThePool()
 	{
 		RaceSceneBuilder.Configs();
-		XRoadSystem road = RaceSceneBuilder.Road();
+		XNodeNPC node = RaceSceneBuilder.Road(true).npcNodeArray[0];
 		RaceSceneBuilder.Traffic();
-		XNodeNPC node = RaceSceneBuilder.TrafficNode(road, new Vector3(60, 0, 300), new Vector3(60, 0, 200), new Vector3(60, 0, 100));
 		GameObject cameraObject = new GameObject("MainCamera");
 		cameraObject.tag = "MainCamera";
 		cameraObject.AddComponent<Camera>();
@@ -135,6 +142,7 @@ public class RaceTests : GameTest
 		Assert.False(npc.isAvailable);
 		Run(2f);
 		Assert.InRange(npc.transform.position.z, 290f, 296f);
+		Assert.Equal(0f, npc.transform.position.y, 1);
 
 		cameraObject.transform.position = new Vector3(0, 0, -200);
 		Run(0.1f);
@@ -168,7 +176,11 @@ public class RaceTests : GameTest
 		Assert.Equal(6, scene.cars.Length);
 		Run(1f);
 		Assert.False(GameScene.isGameStarted);
-		Assert.Equal(new Vector3(-3, 0.5f, 74), scene.cars[0].transform.position);
+		// Newyork 2 is the road's second section: its own grid, the third section's finish line.
+		XRoadSystem road = scene.roadSystem;
+		Assert.Equal(new Vector3(-3, 0.5f, 2194), scene.cars[0].transform.position);
+		Assert.Same(road.startingPointArray[1].startingPoints, road.GetStartingPoints());
+		Assert.Same(road.finishLineTrigger[2], road.GetCurrentFinishLine());
 		Assert.False(scene.carCamera.directionGuide.gameObject.activeSelf);
 
 		RaceSceneBuilder.TapDialog();
@@ -176,18 +188,22 @@ public class RaceTests : GameTest
 		Run(4f);
 		XCarController ai = scene.cars[1];
 		Assert.True(ai.isAICar);
-		Assert.True(ai.currentTargetIndex > 2);
-		Assert.True(ai.transform.position.z > 120);
+		Assert.True(ai.currentTargetIndex > 56);
+		Assert.True(ai.transform.position.z > 2240);
 		int[] ranks = new int[6];
 		for (int i = 0; i < 6; i++)
 			ranks[scene.cars[i].currentRank - 1]++;
 		Assert.Equal(new int[] { 1, 1, 1, 1, 1, 1 }, ranks);
 		Assert.Equal(scene.cars[0].currentRank, GameScene.playerRank);
 
+		// A rival drifts round the corner at the end of the straight: not the player's drift.
+		ai.transform.position = new Vector3(0, 0.5f, RaceSceneBuilder.RoadLength - 60);
+		Run(2f);
+		Assert.Equal(0, ItemManager.Instance.dataLevel.taskList[2].countx);
+
 		// The player crosses the finish line first.
 		XCarController car = scene.cars[0];
-		car.transform.position = new Vector3(0, 0.5f, RaceSceneBuilder.FinishZ - 4);
-		car.transform.rotation = Quaternion.identity;
+		BeforeFinish(scene);
 		Run(0.5f);
 		Assert.True(car.IsGameOver());
 		Assert.Equal(1, GameScene.playerRank);
@@ -207,17 +223,22 @@ public class RaceTests : GameTest
 	[Fact]
 	public void KnockOutRaceTakesTheLastCarOutEveryTwentySeconds()
 	{
-		GameScene scene = RaceSceneBuilder.Race(7, dataPath);
+		GameScene scene = RaceSceneBuilder.Race(3, dataPath);
 		Assert.Equal(Var.RACE_TYPE_ELIMINATION, ItemManager.Instance.dataLevel.race_type);
 		RaceSceneBuilder.TapDialog();
-		// The player waits on the grid and falls last.
-		scene.cars[0].autoGas = false;
+		// A rival waits on the grid and falls last.
+		scene.cars[5].autoGas = false;
 		Run(19.5f);
-		Assert.False(scene.cars[0].IsGameOver());
+		Assert.False(scene.cars[5].IsGameOver());
 		Run(1f);
+		Assert.True(scene.cars[5].IsGameOver());
+		// Then the player stops: the rivals run on, over 1200 down the road by the next knock-out,
+		// and the player, with least road covered, is out.
+		scene.cars[0].autoGas = false;
+		Run(20f);
 		Assert.True(scene.cars[0].IsGameOver());
-		Assert.Equal(6, GameScene.playerRank);
-		for (int i = 1; i < 6; i++)
+		Assert.Equal(5, GameScene.playerRank);
+		for (int i = 1; i < 5; i++)
 			Assert.False(scene.cars[i].IsGameOver());
 		GamePreferences pref = GamePreferences.Instance;
 		Assert.False(pref.GetLevelFinished(ItemManager.Instance.dataLevel.keyIndex));
@@ -230,13 +251,15 @@ public class RaceTests : GameTest
 		GameScene scene = RaceSceneBuilder.Race(8, dataPath);
 		Assert.Equal(5, ItemManager.Instance.dataLevel.race_type);
 		Assert.Equal(2, GameScene.totalRoundNumber);
+		XRoadSystem road = scene.roadSystem;
+		Assert.Same(road.startingPointArray[2].startingPoints, road.GetStartingPoints());
+		Assert.Same(road.finishLineTrigger[2], road.GetCurrentFinishLine());
 		RaceSceneBuilder.TapDialog();
 		XCarController car = scene.cars[0];
 		for (int lap = 1; lap <= 2; lap++)
 		{
 			Assert.False(car.IsGameOver());
-			car.transform.position = new Vector3(0, 0.5f, RaceSceneBuilder.FinishZ - 4);
-			car.transform.rotation = Quaternion.identity;
+			BeforeFinish(scene);
 			Run(0.5f);
 			Assert.Equal(lap, car.currentRoundNumber);
 		}
@@ -258,27 +281,41 @@ public class RaceTests : GameTest
 	[Fact]
 	public void BackKeyPausesTheRaceAndGameResumeRestartsIt()
 	{
-		RaceSceneBuilder.Race(0, dataPath);
+		GameObject panel = RaceSceneBuilder.Race(0, dataPath).pausePanel;
 		RaceSceneBuilder.TapDialog();
 		Run(1f);
 		PressKey(KeyCode.Escape);
 		Assert.Equal(0f, Time.timeScale);
-		Singleton<UIStateManager>.Instance.RunFunction("GameResume");
+		Assert.True(panel.activeSelf);
+		UICamera.Tap(panel.transform.Find(ButtonIds.BUTTON_GAME_PAUSE_RESUME).gameObject);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.False(panel.activeSelf);
 		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/pause"));
 		Assert.Equal(0f, Time.timeScale);
 	}
 
 	[Fact]
-	public void ReversedLevelStartsTheCarsDownTheRoadWithTheDirectionGuideOn()
+	public void ReversedLevelRunsDownTheRoadToItsOwnFinishWithTheDirectionGuideOn()
 	{
 		GamePreferences.Instance.IsDirectionArrowShow = true;
 		GameScene scene = RaceSceneBuilder.Race(5, dataPath);
 		Assert.True(ItemManager.Instance.dataLevel.is_reverse);
+		// Newyork 3 driven back: from the first section's grid to the third section's finish line.
+		XRoadSystem road = scene.roadSystem;
+		Assert.Same(road.startingPointArray[0].startingPoints, road.GetStartingPoints());
+		Assert.Same(road.finishLineTrigger[2], road.GetCurrentFinishLine());
 		XCarController car = scene.cars[0];
 		Assert.True(Vector3.Dot(car.transform.forward, Vector3.back) > 0.99f);
 		Assert.False(car.CheckReverse());
 		Assert.True(scene.carCamera.directionGuide.gameObject.activeSelf);
+
+		RaceSceneBuilder.TapDialog();
+		Run(3f);
+		Assert.False(car.IsGameOver());
+		BeforeFinish(scene);
+		Run(0.5f);
+		Assert.True(car.IsGameOver());
+		Assert.Equal(1, GameScene.playerRank);
 	}
 
 	// Job 12: crash and reset.
