@@ -27,6 +27,9 @@ public static class MenuSceneBuilder
 		go.AddComponent<UISprite>();
 		UIButton button = go.AddComponent<UIButton>();
 		go.AddComponent<ButtonClickListener>();
+		// NGUI finds the button under a touch by its collider on the NGUI layer.
+		go.layer = LayerMask.NameToLayer("NGUI");
+		go.AddComponent<BoxCollider>();
 		return button;
 	}
 
@@ -124,6 +127,9 @@ public static class MenuSceneBuilder
 
 		RaceDialogs(root);
 
+		DialogDemo demo = NewDialog<DialogDemo>(root, "DialogDemo");
+		demo.buttonClose = Button(demo.gameObject, "close");
+
 		DialogWarning warning = NewDialog<DialogWarning>(root, "DialogWarning");
 		warning.buttonClose = Button(warning.gameObject, "close");
 		warning.textTitle = Widget<UILabel>(warning.gameObject, "title");
@@ -185,19 +191,46 @@ public static class MenuSceneBuilder
 		state.itemPrefab = row;
 	}
 
+	// A blank placeholder clip under the name the scene gives it.
+	public static AudioClip Clip(string name)
+	{
+		Object clip = Object.Instantiate(Resources.Load("sound/blank", typeof(AudioClip)));
+		clip.name = name;
+		return (AudioClip)clip;
+	}
+
 	/// <summary>
-	/// The menu scene around the UI: the menu camera, the game's configs, the downloader, sound,
-	/// music and the scene controller, with the game tables loaded as the loading scene leaves
-	/// them. Returns the menu camera.
+	/// The scene's SoundManager with its clips by index: 0 click, 2 crash of a rival, 3 wall, 4-7
+	/// nitro by car grade, 9 traffic cone.
+	/// </summary>
+	public static SoundManager Sound()
+	{
+		GameObject go = Hidden(null, "SoundManager");
+		SoundManager sound = go.AddComponent<SoundManager>();
+		string[] names = { "click", null, "crash", "wall", "nitro", "nitro", "nitro", "nitro", null, "cone" };
+		sound.clips = new AudioClip[names.Length];
+		for (int i = 0; i < names.Length; i++)
+			sound.clips[i] = names[i] == null ? null : Clip(names[i]);
+		go.SetActive(true);
+		return sound;
+	}
+
+	/// <summary>
+	/// The menu scene around the UI: the menu camera (which leaves touches on the UI camera's
+	/// buttons alone), the game's configs (kept from scene to scene), the downloader, sound, music,
+	/// the backdrop picture and the scene controller, with the game tables loaded as the loading
+	/// scene leaves them. Returns the menu camera.
 	/// </summary>
 	public static CameraMove Build()
 	{
 		Application.loadedLevelName = GameHelper.SCENE_GARAGE;
 		DataLoader.LoadDatas();
 		UIStateManager manager = BuildUI();
-		Add(null, "XGameConfigs").AddComponent<XGameConfigs>();
+		GameObject configs = Add(null, "XGameConfigs");
+		configs.AddComponent<XGameConfigs>();
+		configs.AddComponent<DontDestroyed>();
 		Add(null, "DownloadManager").AddComponent<DownloadManager>();
-		Add(null, "SoundManager").AddComponent<SoundManager>();
+		Sound();
 		GameObject music = Add(null, "MusicManager");
 		music.AddComponent<AudioSource>();
 		music.AddComponent<MusicManager>();
@@ -219,7 +252,17 @@ public static class MenuSceneBuilder
 		cameraMove.backGroundSprite = Widget<UISprite>(cameraMove.backGroundX.gameObject, "Background");
 		cameraMove.backGroundSprite.width = 400;
 		cameraMove.backGroundSprite.height = 240;
+		// The UI camera looks at the UI from in front, so camera gestures leave touches on it alone.
+		cameraMove.nguiCamera = Widget<Camera>(manager.gameObject, "Camera");
+		cameraMove.nguiCamera.transform.localPosition = new Vector3(0, 0, -10);
 		cameraObject.SetActive(true);
+
+		// The backdrop picture, fitted to the screen and tinted.
+		GameObject picture = Hidden(null, "Backdrop");
+		picture.AddComponent<GUITexture>().pixelInset = new Rect(0, 0, 800, 480);
+		picture.AddComponent<PicFitScreen>();
+		picture.AddComponent<GUITextureColor>().color = Color.gray;
+		picture.SetActive(true);
 
 		Add(null, "SceneMainMenu").AddComponent<SceneMainMenu>().cameraMove = cameraMove;
 		return cameraMove;

@@ -14,6 +14,7 @@ static class Program
 {
 	static TextWriter output;
 	static HashSet<Dialog> shownDialogs = new HashSet<Dialog>();
+	static List<string> sounds = new List<string>();
 
 	static int Main()
 	{
@@ -36,6 +37,10 @@ static class Program
 			AssetBase.downloadBaseUrl = cdn.url;
 			Print("cdn: " + cdn.url + " (packed: " + Var.DOWNLOAD_zip_file + ")");
 			Menu(home);
+			// The player has the two tutorial races behind him: only then does the road lay its
+			// nitro pick-ups.
+			GamePreferences.Instance.TutorialGame0 = false;
+			GamePreferences.Instance.TutorialGame1 = false;
 			Race(home, 0);
 			Race(home, 1);
 		}
@@ -100,6 +105,7 @@ static class Program
 				shown += " " + progress.textPercentage.text;
 		}
 		Print(shown + " ... " + done.errorCode + " (on disk: " + done.isLoaded + ", stars shown: " + progress.starArray[0].activeSelf + ")");
+		Print("sounds played: " + string.Join(", ", sounds));
 	}
 
 	static void Race(string home, int mission)
@@ -120,6 +126,13 @@ static class Program
 		foreach (XCarController car in scene.cars)
 			grid += " " + car.name + (car.isAICar ? "" : " (player)");
 		Print(grid);
+		ShaderReaderNew paint = scene.cars[0].transform.Find("car/body").GetComponent<ShaderReaderNew>();
+		Color colour = paint.renderer.material.GetColor("_Color");
+		Print("paint: preset " + paint.colorIndex + ", colour " + colour.r + " " + colour.g + " " + colour.b);
+		int pickups = 0;
+		foreach (Transform slot in scene.roadSystem.nitroRegions)
+			pickups += slot.GetComponentsInChildren<NOSTimer>(true).Length;
+		Print("nitro pick-ups on the road: " + pickups);
 		DialogTask task = Find<DialogTask>(scene, "DialogTask");
 		if (task.gameObject.activeSelf)
 			Print("tasks: " + task.textTask[0].text + " | " + task.textTask[1].text + " | " + task.textTask[2].text);
@@ -134,6 +147,7 @@ static class Program
 		foreach (DataTask t in level.taskList)
 			Print("task: " + DataLoader.GetTaskDesp(t) + ": " + (t.isCompleted ? "done" : "not done"));
 		Print("result: level finished " + pref.GetLevelFinished(level.keyIndex) + ", stars " + pref.GetLevelStar(level.keyIndex) + ", coins " + coins + " -> " + pref.GetMoney(1));
+		Print("sounds played: " + string.Join(", ", sounds));
 	}
 
 	// The player holds left or right to steer at the road ahead, brakes too to drift through the
@@ -141,16 +155,22 @@ static class Program
 	static void Drive(GameScene scene)
 	{
 		XCarController car = scene.cars[0];
+		bool flamesShown = false;
 		for (int frame = 1; frame <= 6000 && !car.IsGameOver(); frame++)
 		{
 			Vector3 ahead = scene.roadSystem.pathNodes[(car.currentTargetIndex + 1) % scene.roadSystem.pathNodesLength].transform.position - car.transform.position;
 			float side = Vector3.Cross(car.transform.forward, ahead.normalized).y;
-			RaceSceneBuilder.Press(scene.inputSteerR, side > 0.2f);
-			RaceSceneBuilder.Press(scene.inputSteerL, side < -0.2f);
+			RaceSceneBuilder.Press(scene.inputSteerR, side > 0.1f);
+			RaceSceneBuilder.Press(scene.inputSteerL, side < -0.1f);
 			RaceSceneBuilder.Press(scene.inputBrakeL, Mathf.Abs(side) > 0.8f && car.currentSpeedKPH > 60);
 			if (Mathf.Abs(side) < 0.05f && !car.nitroing && car.CanNitroing())
 				UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
 			Frames(0.02f);
+			if (car.nitroing && !flamesShown)
+			{
+				flamesShown = true;
+				Print("nitro at " + frame / 50 + " s: flames shown " + (car.nitroParticleL.activeSelf && car.nitroParticleR.activeSelf) + ", speed lines shown " + Singleton<FXManager>.Instance.particleSpeedLine.gameObject.activeSelf);
+			}
 			if (frame % 250 == 0)
 				Print("race " + frame / 50 + " s: rank " + car.currentRank + "/" + scene.cars.Length + ", " + car.currentSpeedKPH.ToString("F0") + " km/h, " + car.state + ", nitro " + scene.nitroPercent.percent.ToString("P0") + ", rank markers shown " + Shown(scene.carRanker.carRank));
 		}
@@ -163,15 +183,21 @@ static class Program
 	static UIStateManager Watch()
 	{
 		shownDialogs.Clear();
+		sounds.Clear();
 		UIStateManager manager = Singleton<UIStateManager>.Instance;
 		manager.onStateChange += delegate(UIState pre, UIState state) { Print("state: " + state.Key()); };
 		return manager;
 	}
 
-	// Runs frames, then prints the dialogs that opened or closed.
+	// Runs frames, noting the clips that play, then prints the dialogs that opened or closed.
 	static void Frames(float seconds)
 	{
-		EngineLoop.Run(seconds, 0.02f);
+		for (float t = 0; t < seconds - 0.001f; t += 0.02f)
+		{
+			Listen();
+			EngineLoop.Step(0.02f);
+		}
+		Listen();
 		foreach (Dialog dialog in Singleton<UIStateManager>.Instance.GetComponentsInChildren<Dialog>(true))
 		{
 			bool active = dialog.gameObject.activeSelf;
@@ -180,6 +206,14 @@ static class Program
 			else if (!active && shownDialogs.Remove(dialog))
 				Print("dialog closed: " + dialog.Key());
 		}
+	}
+
+	// Notes the clips of the scene's SoundManager that are playing.
+	static void Listen()
+	{
+		foreach (AudioSource source in GameObject.Find("SoundManager").GetComponentsInChildren<AudioSource>())
+			if (source.isPlaying && !sounds.Contains(source.clip.name))
+				sounds.Add(source.clip.name);
 	}
 
 	static int Shown(Component[] items)

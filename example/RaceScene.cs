@@ -32,10 +32,11 @@ public static class RaceSceneBuilder
 	}
 
 	/// <summary>
-	/// A car as its bundle holds it: body "car" with shadow projector, brake lights (LensFlare and
-	/// LensFlareSensor), nitro slots, "body", "body/shadow" and the "Collider"; wheels and their
-	/// suspensions; "AI Inputs/Steer" (XAIInput) and "AI Inputs/Brake" (XButtonInput); the crash
-	/// clips.
+	/// A car as its bundle holds it: body "car" with shadow projector (held level by FixedAxisY),
+	/// brake lights (LensFlare and LensFlareSensor), headlights (LensFlare and LightRay), nitro slots
+	/// with their flames (CarTrailFire), the painted "body" (ShaderReaderNew), "body/shadow" and the
+	/// "Collider"; wheels and their suspensions; "AI Inputs/Steer" (XAIInput) and "AI Inputs/Brake"
+	/// (XButtonInput); the crash clips.
 	/// </summary>
 	public static GameObject CarPrefab(string name)
 	{
@@ -50,16 +51,25 @@ public static class RaceSceneBuilder
 
 		Transform t = root.transform;
 		Transform car = Child(t, "car", Vector3.zero);
-		Add<Projector>(car, "Shadow projector");
+		Add<Projector>(car, "Shadow projector").gameObject.AddComponent<FixedAxisY>();
 		Transform lights = Child(car, "lights", new Vector3(0, 0.5f, -2));
 		foreach (string light in new string[] { "lightRL", "lightRR" })
 		{
 			GameObject go = Add<LensFlare>(lights, light).gameObject;
 			go.AddComponent<LensFlareSensor>();
 		}
-		Child(car, "FX_NOS1", new Vector3(-0.4f, 0.3f, -2));
-		Child(car, "FX_NOS2", new Vector3(0.4f, 0.3f, -2));
-		Child(Child(car, "body", Vector3.zero), "shadow", Vector3.zero);
+		foreach (string light in new string[] { "lightFL", "lightFR" })
+		{
+			LensFlare flare = Add<LensFlare>(lights, light);
+			flare.gameObject.AddComponent<LightRay>().lights = flare;
+		}
+		Material fire = new Material(Shader.Find("Fire"));
+		Child(car, "FX_NOS1", new Vector3(-0.4f, 0.3f, -2)).gameObject.AddComponent<CarTrailFire>().animMaterial = fire;
+		Child(car, "FX_NOS2", new Vector3(0.4f, 0.3f, -2)).gameObject.AddComponent<CarTrailFire>().animMaterial = fire;
+		Transform body = Child(car, "body", Vector3.zero);
+		body.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Car/Paint"));
+		body.gameObject.AddComponent<ShaderReaderNew>();
+		Child(body, "shadow", Vector3.zero);
 		BoxCollider collider = Add<BoxCollider>(car, "Collider");
 		collider.center = new Vector3(0, 0.4f, 0);
 		collider.size = new Vector3(2, 1, 4);
@@ -132,6 +142,18 @@ public static class RaceSceneBuilder
 		}
 	}
 
+	// A nitro pick-up on the road: a trigger across the lane, with the timer that brings it back.
+	static GameObject Pickup(string name)
+	{
+		GameObject prefab = EngineLoop.CreatePrefab(name);
+		prefab.layer = Var.LAYER_NOSEffect;
+		BoxCollider box = prefab.AddComponent<BoxCollider>();
+		box.size = new Vector3(6, 3, 3);
+		box.isTrigger = true;
+		prefab.AddComponent<NOSTimer>();
+		return prefab;
+	}
+
 	public static XGameConfigs Configs()
 	{
 		GameObject go = new GameObject("XGameConfigs");
@@ -141,6 +163,8 @@ public static class RaceSceneBuilder
 		configs.trailRendererPrefab.AddComponent<TrailRenderer>();
 		configs.FX_NOS = Particles("FX_NOS");
 		configs.FX_SkidSmoke = Particles("FX_SkidSmoke");
+		configs.RoadNOSBlue = Pickup("RoadNOSBlue");
+		configs.RoadNOSYellow = Pickup("RoadNOSYellow");
 		configs.flareSceneRearBrightness = 0.8f;
 		go.SetActive(true);
 		return configs;
@@ -163,6 +187,7 @@ public static class RaceSceneBuilder
 		fx.carDestroyPooling.prefab.AddComponent<FXDestroyMove>();
 		fx.nosParticleBluePooling = Pool(go.transform, "nosBlue");
 		fx.nosParticleYellowPooling = Pool(go.transform, "nosYellow");
+		fx.particleSpeedLine = Add<ParticleSystem>(go.transform, "speedLine");
 		go.SetActive(true);
 		new GameObject("AnimationBase").AddComponent<AnimationBase>();
 		return fx;
@@ -364,6 +389,57 @@ public static class RaceSceneBuilder
 	}
 
 	/// <summary>
+	/// The race scene's SoundManager, with the engine and skid sources.
+	/// </summary>
+	public static SoundManager Sound()
+	{
+		SoundManager sound = MenuSceneBuilder.Sound();
+		sound.engineSource = Add<AudioSource>(sound.transform, "engine");
+		sound.engineSource.clip = MenuSceneBuilder.Clip("engine");
+		sound.skidSource = Add<AudioSource>(sound.transform, "skid");
+		sound.skidSource.clip = MenuSceneBuilder.Clip("skid");
+		return sound;
+	}
+
+	/// <summary>
+	/// The rest of the race scene: sound; StartingPoint on the grid points; the nitro pick-up slots
+	/// (XRoadSystem's nitro regions, which get their pick-ups when the level is set up); the
+	/// direction arrows and the mirroring road surface, batched as static scenery; the sky dome on
+	/// the camera; the loading screen's spinning circle.
+	/// </summary>
+	static void Parts(XRoadSystem road, GameScene scene)
+	{
+		// The UI root sits below the road, where its buttons' colliders are out of the cars' way.
+		scene.transform.position = new Vector3(0, -100, 0);
+		Sound();
+		foreach (StartingPointArray points in road.startingPointArray)
+			foreach (Transform point in points.startingPoints)
+				point.gameObject.AddComponent<StartingPoint>();
+		road.nitroPrefabBlue = EngineLoop.CreatePrefab("NOSBlue");
+		foreach (Vector3 position in new Vector3[] { new Vector3(0, 0, 120), new Vector3(0, 0, 240), new Vector3(60, 0, 200) })
+			road.AddNitroRegion(position, 0);
+		road.nosAccPosArray = new Transform[] { road.nitroRegions[0].parent };
+
+		GameObject scenery = new GameObject("Scenery");
+		scenery.SetActive(false);
+		ArrowCollection arrows = Add<ArrowCollection>(scenery.transform, "Arrows");
+		arrows.arrowNormalArray = new GameObject[] { Painted(arrows.transform, "arrow") };
+		Animation animated = Painted(arrows.transform, "arrowAnimated").AddComponent<Animation>();
+		animated.animations = new AnimationClip[] { new AnimationClip("zhishiUVReverse", 1) };
+		arrows.arrowAnimationArray = new Animation[] { animated };
+		NewBehaviourScript mirror = Painted(scenery.transform, "RoadSurface").AddComponent<NewBehaviourScript>();
+		mirror.cubmap = new Cubemap();
+		mirror.cam = Add<Camera>(null, "ReflectionCamera");
+		mirror.maincamera = scene.carCamera.camera;
+		mirror.reflectplane = mirror.gameObject;
+		scenery.AddComponent<CombineStatic>();
+		scenery.SetActive(true);
+
+		Add<SkyDome>(scene.carCamera.transform, "SkyDome");
+		Add<CircleAnimation>(scene.transform.Find("UIGameLoading"), "circle").isStopped = false;
+	}
+
+	/// <summary>
 	/// The whole race scene for the level the preferences name, its car bundles registered, with
 	/// or without traffic, run until its cars stand on the grid and the first dialog shows.
 	/// </summary>
@@ -378,6 +454,7 @@ public static class RaceSceneBuilder
 			TrafficNode(road, new Vector3(60, 0, 300), new Vector3(60, 0, 200), new Vector3(60, 0, 100));
 		}
 		GameScene scene = Race(road);
+		Parts(road, scene);
 		for (int i = 0; i < 500 && scene.cars == null; i++)
 		{
 			EngineLoop.Step(0.02f);

@@ -35,11 +35,12 @@ public class DataTests : GameTest
 		typeof(ShaderDataNewManager).GetField("_instance", Statics).SetValue(null, null);
 	}
 
+	// The painted body of a car made from its prefab.
 	static ShaderReaderNew PaintedBody()
 	{
-		GameObject body = new GameObject("body");
-		body.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Car/Paint"));
-		return body.AddComponent<ShaderReaderNew>();
+		RaceSceneBuilder.Configs();
+		GameObject car = (GameObject)UnityEngine.Object.Instantiate(RaceSceneBuilder.CarPrefab("jy01"));
+		return car.transform.Find("car/body").GetComponent<ShaderReaderNew>();
 	}
 
 	[Fact]

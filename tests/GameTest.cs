@@ -34,6 +34,15 @@ public abstract class GameTest : IDisposable
 		Assert.True(condition());
 	}
 
+	// Whether the scene's SoundManager is playing the clip.
+	protected static bool Playing(string clip)
+	{
+		foreach (AudioSource source in GameObject.Find("SoundManager").GetComponentsInChildren<AudioSource>())
+			if (source.isPlaying && source.clip.name == clip)
+				return true;
+		return false;
+	}
+
 	// A key pressed and let go, then a frame.
 	protected static void PressKey(KeyCode key)
 	{

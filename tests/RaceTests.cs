@@ -33,7 +33,13 @@ public class RaceTests : GameTest
 	[Fact]
 	public void PlayerCarSpeedsUpDriftsFillsNitroBoostsBrakesAndPicksUp()
 	{
+		// The device's grade is read first, else the game's first look at it would undo the one
+		// set here.
+		GlobalDefine.init(false);
 		GlobalDefine.SetQuality(GlobalDefine.QualityGrade_TWO);
+		// Past the tutorial races, the road lays its nitro pick-ups.
+		GamePreferences.Instance.TutorialGame0 = false;
+		GamePreferences.Instance.TutorialGame1 = false;
 		GameScene scene = RaceSceneBuilder.Race(0, dataPath);
 		RaceSceneBuilder.TapDialog();
 		XCarController car = scene.cars[0];
@@ -42,6 +48,25 @@ public class RaceTests : GameTest
 		Assert.InRange(car.currentSpeedKPH, car.topSpeedKPH * 0.95f, car.topSpeedKPH * 1.01f);
 		Vector3 behind = car.transform.position - Camera.main.transform.position;
 		Assert.InRange(Vector3.Dot(behind, car.transform.forward), 3f, 9f);
+		// The gauge starts half full; the two pick-ups on the way (40% each) fill it.
+		Assert.Equal(1f, scene.nitroPercent.percent);
+
+		// Nitro shows the flames, their texture stepping, and the speed lines, and sounds.
+		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
+		Run(0.1f);
+		Assert.True(car.nitroParticleL.activeSelf);
+		Assert.Equal(new Vector2(0.5f, 0.5f), car.nitroParticleL.GetComponent<CarTrailFire>().animMaterial.GetTextureOffset("_MainTex"));
+		Assert.True(Singleton<FXManager>.Instance.particleSpeedLine.gameObject.activeSelf);
+		Assert.True(Playing("nitro"));
+		Run(1.4f);
+		Assert.True(car.nitroing);
+		Assert.True(car.currentSpeedKPH > car.topSpeedKPH * 1.1f);
+		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
+		RaceSceneBuilder.Press(scene.inputBrakeL, true);
+		float speed = car.currentSpeedKPH;
+		Run(1f);
+		Assert.True(car.currentSpeedKPH < speed - 30);
+		RaceSceneBuilder.Press(scene.inputBrakeL, false);
 
 		float gauge = scene.nitroPercent.percent;
 		RaceSceneBuilder.Press(scene.inputSteerR, true);
@@ -58,24 +83,6 @@ public class RaceTests : GameTest
 		Run(1f);
 		Assert.Equal(XCarController.CarState.Run, car.state);
 		Assert.False(car.suspensionRL.skidSmoke.IsAlive(false));
-
-		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
-		Run(1.5f);
-		Assert.True(car.nitroing);
-		Assert.True(car.currentSpeedKPH > car.topSpeedKPH * 1.1f);
-		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/nitroL"));
-		RaceSceneBuilder.Press(scene.inputBrakeL, true);
-		float speed = car.currentSpeedKPH;
-		Run(1f);
-		Assert.True(car.currentSpeedKPH < speed - 30);
-		RaceSceneBuilder.Press(scene.inputBrakeL, false);
-
-		gauge = scene.nitroPercent.percent;
-		GameObject pickup = RaceSceneBuilder.Box("NOSYellow", Var.LAYER_NOSEffect, car.transform.position + car.transform.forward * 6 + Vector3.up, new Vector3(3, 3, 3), true);
-		pickup.AddComponent<NOSTimer>();
-		Run(0.5f);
-		Assert.False(pickup.activeSelf);
-		Assert.True(scene.nitroPercent.percent > gauge + 0.3f);
 	}
 
 	// Job 13: road system.
@@ -294,6 +301,13 @@ public class RaceTests : GameTest
 		Object.Destroy(wall);
 		Assert.Equal(0.1f, Time.timeScale);
 		Assert.True(GameObject.Find("FXManager/spark/sparkFX0").activeSelf);
+		// The shadow projector shows under the wreck and keeps its rotation as the car flips.
+		Transform projector = car.transform.Find("car/Shadow projector");
+		Quaternion level = projector.rotation;
+		car.transform.rotation *= Quaternion.Euler(0, 0, 30);
+		EngineLoop.Step(0.02f);
+		Assert.True(projector.gameObject.activeSelf);
+		Assert.Equal(0f, Vector3.Angle(level * Vector3.up, projector.up), 1);
 		DataTask noCrash = ItemManager.Instance.dataLevel.taskList[1];
 		Assert.Equal(Var.TASK_NO_CRASH, noCrash.type);
 		Assert.Equal(1, noCrash.countx);
@@ -328,12 +342,28 @@ public class RaceTests : GameTest
 		return renderer.material;
 	}
 
-	// Job 15: effects and small behaviours.
+	// Job 15: effects and small behaviours, as the race and menu scenes hold them.
 	[Fact]
 	public void EffectsAndSmallBehavioursDoTheirVisibleThing()
 	{
+		// A reversed level, waiting for its start.
+		GameScene scene = RaceSceneBuilder.Race(3, dataPath);
+		Assert.True(ItemManager.Instance.dataLevel.is_reverse);
+		XCarController car = scene.cars[0];
+		// Its arrows point the other way.
+		ArrowCollection arrows = GameObject.Find("Scenery/Arrows").GetComponent<ArrowCollection>();
+		Assert.Equal(new Vector2(0, 0.5f), arrows.arrowNormalArray[0].renderer.material.GetTextureOffset("_MainTex"));
+		Assert.Equal(new Vector2(0, 0.5f), arrows.arrowAnimationArray[0].renderer.material.GetTextureOffset("_MainTex"));
+		Assert.True(arrows.arrowAnimationArray[0].isPlaying);
+
+		// The loading screen's circle spins.
+		Transform circle = GameObject.Find("UIGameRoot/UIGameLoading/circle").transform;
+		float turn = circle.localEulerAngles.z;
+		EngineLoop.Step(0.02f);
+		Assert.Equal(2f, (turn - circle.localEulerAngles.z + 360) % 360, 2);
+
 		// Pooled effects follow, finish, switch off and are reused.
-		FXManager fx = RaceSceneBuilder.Effects();
+		FXManager fx = Singleton<FXManager>.Instance;
 		GameObject target = Make("target", new Vector3(5, 0, 5));
 		GameObject boom = fx.CarExplosion(Vector3.zero);
 		boom.GetComponent<FXDestroyMove>().Init(target.transform);
@@ -344,18 +374,22 @@ public class RaceTests : GameTest
 		Assert.Same(boom, fx.CarExplosion(Vector3.one));
 		fx.NOSGet(Vector3.up, "NOSBlue");
 		Assert.Equal(Vector3.up, GameObject.Find("FXManager/nosBlue/nosBlueFX0").transform.position);
-		fx.particleSpeedLine = Make("speedLine", Vector3.zero).AddComponent<ParticleSystem>();
-		fx.ShowSpeedLine(true);
-		Assert.True(fx.particleSpeedLine.gameObject.activeSelf);
+
+		// The reflection camera mirrors the main camera's height across the road.
+		NewBehaviourScript reflection = GameObject.Find("Scenery/RoadSurface").GetComponent<NewBehaviourScript>();
+		Assert.Equal(-Camera.main.transform.position.y, reflection.cam.transform.position.y, 3);
+
+		// The sky dome on the camera, turned down the reversed road, keeps level.
+		Assert.Equal(0f, Vector3.Angle(Vector3.forward, Camera.main.transform.Find("SkyDome").forward), 1);
+
+		// Lights against the camera: the headlights show only when they face it.
+		LensFlare headlight = car.transform.Find("car/lights/lightFL").GetComponent<LensFlare>();
+		Assert.Equal(0f, headlight.brightness);
+		car.transform.rotation *= Quaternion.Euler(0, 180, 0);
+		EngineLoop.Step(0.02f);
+		Assert.Equal(1f, headlight.brightness);
 
 		// Texture and shader animations.
-		Material fire = new Material(Shader.Find("Fire"));
-		GameObject trail = Make("trail", Vector3.zero);
-		trail.SetActive(false);
-		CarTrailFire trailFire = trail.AddComponent<CarTrailFire>();
-		trailFire.animMaterial = fire;
-		trailFire.PartFire = new GameObject[0];
-		trail.SetActive(true);
 		GameObject fade = Make("fade", Vector3.zero);
 		Material fadeMaterial = Paint(fade);
 		BlackFadeInOutShader fader = fade.AddComponent<BlackFadeInOutShader>();
@@ -365,30 +399,12 @@ public class RaceTests : GameTest
 		Transform[] path = { Make("from", Vector3.zero).transform, Make("to", new Vector3(10, 0, 0)).transform };
 		MoveTween mover = Make("mover", Vector3.zero).AddComponent<MoveTween>();
 		mover.Reset(path, 1, 0);
-		CircleAnimation circle = Make("circle", Vector3.zero).AddComponent<CircleAnimation>();
-		circle.isStopped = false;
-		Run(0.06f);
-		Assert.Equal(new Vector2(0.5f, 0.5f), fire.GetTextureOffset("_MainTex"));
-		Assert.Equal(354f, circle.transform.localEulerAngles.z, 2);
-		Run(0.44f);
+		Run(0.5f);
 		Assert.Equal(0.5f, fadeMaterial.GetFloat("_Alpha"), 1);
 		Assert.Equal(5f, mover.transform.position.x, 0);
 		Run(0.6f);
 		Assert.True(faded);
 		Assert.Equal(new Vector3(10, 0, 0), mover.transform.position);
-
-		// Lights against the camera.
-		GameObject cameraObject = Make("camera", new Vector3(0, 0, -10));
-		GameObject lamp = Make("lamp", Vector3.zero);
-		lamp.transform.forward = Vector3.back;
-		LightRay ray = RaceSceneBuilder.Add<LensFlare>(lamp.transform, "ray").gameObject.AddComponent<LightRay>();
-		ray.cameraTransform = cameraObject.transform;
-		ray.lights = ray.GetComponent<LensFlare>();
-		EngineLoop.Step(0.02f);
-		Assert.Equal(1f, ray.lights.brightness);
-		lamp.transform.forward = Vector3.forward;
-		EngineLoop.Step(0.02f);
-		Assert.Equal(0f, ray.lights.brightness);
 
 		// UI widgets.
 		GameObject coins = Make("coins", Vector3.zero);
@@ -424,63 +440,19 @@ public class RaceTests : GameTest
 		Assert.False(input.pressed);
 		Assert.Equal(Vector3.one, button.transform.localScale);
 
-		// Objects kept upright, fitted or coloured.
-		GameObject turning = Make("turning", Vector3.zero);
-		SkyDome sky = RaceSceneBuilder.Add<SkyDome>(turning.transform, "sky");
-		FixedAxisY fixedAxis = RaceSceneBuilder.Add<FixedAxisY>(turning.transform, "fixed");
-		fixedAxis.transform.rotation = Quaternion.Euler(0, 30, 0);
-		EngineLoop.Step(0.02f);
-		turning.transform.rotation = Quaternion.Euler(0, 90, 0);
-		EngineLoop.Step(0.02f);
-		Assert.Equal(0f, Vector3.Angle(Vector3.forward, sky.transform.forward), 1);
-		Assert.Equal(0f, Vector3.Angle(Quaternion.Euler(0, 30, 0) * Vector3.forward, fixedAxis.transform.forward), 1);
-		GameObject picture = Make("picture", Vector3.zero);
-		picture.SetActive(false);
-		picture.AddComponent<GUITexture>().pixelInset = new Rect(10, 20, 100, 50);
-		picture.AddComponent<PicFitScreen>();
-		picture.AddComponent<GUITextureColor>().color = Color.red;
+		// The menu's backdrop picture is fitted to the screen and tinted.
+		EngineLoop.Reset();
+		MenuSceneBuilder.Build();
 		Screen.width = 1600;
 		Screen.height = 960;
 		PicFitScreen.flag = false;
-		picture.SetActive(true);
 		EngineLoop.Step(0.02f);
-		Assert.Equal(new Rect(20, 40, 200, 100), picture.guiTexture.pixelInset);
-		Assert.Equal(Color.red, picture.guiTexture.color);
+		GameObject picture = GameObject.Find("Backdrop");
+		Assert.Equal(new Rect(0, 0, 1600, 960), picture.guiTexture.pixelInset);
+		Assert.Equal(Color.gray, picture.guiTexture.color);
 
-		// Arrows of a reversed level point the other way.
-		GamePreferences.Instance.MissionIndex = 3;
-		Assert.True(ItemManager.Instance.dataLevel.is_reverse);
-		GameObject arrows = Make("arrows", Vector3.zero);
-		arrows.SetActive(false);
-		ArrowCollection collection = arrows.AddComponent<ArrowCollection>();
-		GameObject arrow = RaceSceneBuilder.Child(arrows.transform, "arrow", Vector3.zero).gameObject;
-		Material arrowMaterial = Paint(arrow);
-		GameObject animated = RaceSceneBuilder.Child(arrows.transform, "animated", Vector3.zero).gameObject;
-		Material animatedMaterial = Paint(animated);
-		Animation arrowAnimation = animated.AddComponent<Animation>();
-		arrowAnimation.animations = new AnimationClip[] { new AnimationClip("zhishiUVReverse", 1) };
-		collection.arrowNormalArray = new GameObject[] { arrow };
-		collection.arrowAnimationArray = new Animation[] { arrowAnimation };
-		arrows.SetActive(true);
-		Assert.Equal(new Vector2(0, 0.5f), arrowMaterial.GetTextureOffset("_MainTex"));
-		Assert.Equal(new Vector2(0, 0.5f), animatedMaterial.GetTextureOffset("_MainTex"));
-		Assert.True(arrowAnimation.isPlaying);
-
-		// The reflection camera mirrors the main camera's height across the plane.
-		GameObject mirror = Make("mirror", Vector3.zero);
-		mirror.SetActive(false);
-		Paint(mirror);
-		NewBehaviourScript reflection = mirror.AddComponent<NewBehaviourScript>();
-		reflection.cam = Make("reflectionCamera", new Vector3(0, 5, 0)).AddComponent<Camera>();
-		reflection.maincamera = Make("mainCamera", new Vector3(0, 3, 0)).AddComponent<Camera>();
-		reflection.reflectplane = Make("plane", new Vector3(0, 1, 0));
-		mirror.SetActive(true);
-		Run(1.1f);
-		Assert.Equal(-1f, reflection.cam.transform.position.y, 3);
-
-		// A kept object goes when the application quits.
-		GameObject kept = Make("kept", Vector3.zero);
-		kept.AddComponent<DontDestroyed>();
+		// The game's configs, kept from scene to scene, go when the application quits.
+		GameObject kept = GameObject.Find("XGameConfigs");
 		Application.Quit();
 		EngineLoop.Step(0.02f);
 		Assert.True(kept == null);

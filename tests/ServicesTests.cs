@@ -177,25 +177,17 @@ public class ServicesTests : GameTest
 	public void SoundStaysSilentWhileSwitchedOff()
 	{
 		GamePreferences.Instance.IsSoundOn = false;
-		GameObject go = new GameObject("sound");
-		go.SetActive(false);
-		SoundManager sound = go.AddComponent<SoundManager>();
-		AudioClip clip = Resources.Load("music/menu") as AudioClip;
-		sound.clips = new AudioClip[] { clip };
-		sound.engineSource = go.AddComponent<AudioSource>();
-		sound.engineSource.clip = clip;
-		go.SetActive(true);
-		AudioSource click = go.GetComponents<AudioSource>()[1];
+		RaceSceneBuilder.Sound();
 
 		SoundManager.PlaySound(0, true, false);
 		SoundManager.PlayEngineSound(true);
-		Assert.False(click.isPlaying);
-		Assert.False(sound.engineSource.isPlaying);
+		Assert.False(Playing("click"));
+		Assert.False(Playing("engine"));
 
 		GamePreferences.Instance.IsSoundOn = true;
 		SoundManager.PlaySound(0, true, false);
 		SoundManager.PlayEngineSound(true);
-		Assert.True(click.isPlaying);
-		Assert.True(sound.engineSource.isPlaying);
+		Assert.True(Playing("click"));
+		Assert.True(Playing("engine"));
 	}
 }

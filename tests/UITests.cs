@@ -119,6 +119,7 @@ public class UITests : GameTest
 		int coins = GamePreferences.Instance.GetMoney(1);
 
 		Tap(bonus.buttonBonus[0].FindChild("button"));
+		Assert.True(Playing("click"));
 		Assert.Equal(coins + Var.dailyReward[0], GamePreferences.Instance.GetMoney(1));
 		Assert.Equal(-1, Platform.GetBonusCount());
 		Assert.Equal("BG_day1get", bonus.buttonBonus[0].FindChild("bg").GetComponent<UISprite>().spriteName);
@@ -199,8 +200,9 @@ public class UITests : GameTest
 		warning.Show(DialogWarning.WARNING_NO_NETWORK);
 		Assert.Equal("no network access!", warning.textContent.text);
 		Tap(warning.buttonClose);
+		Tap(((DialogDemo)manager.ShowDialog(DialogDemo.DialogName)).buttonClose);
 		EngineLoop.Run(0.3f, 0.02f);
-		foreach (string name in new string[] { "DialogPromote", "DialogRate", "DialogTask", "DialogWarnRaceType", "DialogWarning" })
+		foreach (string name in new string[] { "DialogPromote", "DialogRate", "DialogTask", "DialogWarnRaceType", "DialogWarning", "DialogDemo" })
 			Assert.False(Find(name).activeSelf);
 	}
 
@@ -324,21 +326,15 @@ public class UITests : GameTest
 	public void MenuCameraIgnoresDragsOnTheUI()
 	{
 		CameraMove cameraMove = BuildMenuScene();
-		GameObject nguiCamera = MenuSceneBuilder.Add(null, "NGUICamera");
-		cameraMove.nguiCamera = nguiCamera.AddComponent<Camera>();
 		EngineLoop.Step(0.02f);
-		// In the car view the camera orbits the car, and a drag turns the orbit.
+		// In the car view the camera orbits the car, and a drag away from the buttons turns the orbit.
 		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_VIEW_CAR_TAP));
 		EngineLoop.Step(0.02f);
 		float yaw = cameraMove.cameraTBOrbit.IdealYaw;
-		FingerGestures.Drag(cameraMove.gameObject, new Vector2(400, 240), new Vector2(10, 0));
+		FingerGestures.Drag(cameraMove.gameObject, new Vector2(100, 100), new Vector2(10, 0));
 		Assert.NotEqual(yaw, cameraMove.cameraTBOrbit.IdealYaw);
 
-		// A UI button right under the touch holds the drag back.
-		GameObject button = MenuSceneBuilder.Add(null, "UIButton");
-		button.layer = LayerMask.NameToLayer("NGUI");
-		button.AddComponent<BoxCollider>();
-		button.transform.position = new Vector3(0, 0, 5);
+		// A drag that starts on a button (the top bar's, in the middle of the screen) is held back.
 		yaw = cameraMove.cameraTBOrbit.IdealYaw;
 		FingerGestures.Drag(cameraMove.gameObject, new Vector2(400, 240), new Vector2(10, 0));
 		Assert.Equal(yaw, cameraMove.cameraTBOrbit.IdealYaw);
