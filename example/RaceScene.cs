@@ -210,8 +210,8 @@ public static class RaceSceneBuilder
 	/// laps it in a knock-out race. Three sections, as SetDataLevel takes them: grid s starts section
 	/// s, which ends at finish line s+1; a lap race laps to finish line s; a reversed race runs from
 	/// grid s+1 back to finish line s. Each finish line spans its side of the road and lies 40 behind
-	/// the node behind its grid, so cars cross it before they aim past that node. The traffic lane,
-	/// if any, is laid before the fix-up, which puts it on the road.
+	/// the node behind its grid, so cars cross it before they aim past that node. The traffic lanes
+	/// (on the first two sections), if any, are laid before the fix-up, which puts them on the road.
 	/// </summary>
 	public static XRoadSystem Road(bool traffic = false)
 	{
@@ -245,7 +245,10 @@ public static class RaceSceneBuilder
 		}
 		road.npcNodeArray = new XNodeNPC[0];
 		if (traffic)
-			TrafficNode(road, new Vector3(60, 0, 300), new Vector3(60, 0, 200), new Vector3(60, 0, 100));
+		{
+			TrafficNode(road, new Vector3(-3, 0, 600), new Vector3(-3, 0, 700), new Vector3(-3, 0, 800));
+			TrafficNode(road, new Vector3(-3, 0, 2500), new Vector3(-3, 0, 2600), new Vector3(-3, 0, 2700));
+		}
 		road.FixPathNodeData();
 		go.SetActive(true);
 		return road;
@@ -436,10 +439,16 @@ public static class RaceSceneBuilder
 		foreach (StartingPointArray points in road.startingPointArray)
 			foreach (Transform point in points.startingPoints)
 				point.gameObject.AddComponent<StartingPoint>();
+		// Two pick-up slots ahead of each grid, one group a section.
 		road.nitroPrefabBlue = EngineLoop.CreatePrefab("NOSBlue");
-		foreach (Vector3 position in new Vector3[] { new Vector3(0, 0, 120), new Vector3(0, 0, 240), new Vector3(60, 0, 200) })
-			road.AddNitroRegion(position, 0);
-		road.nosAccPosArray = new Transform[] { road.nitroRegions[0].parent };
+		Vector3[] slots = { new Vector3(0, 0, 240), new Vector3(0, 0, 320), new Vector3(0, 0, 2280), new Vector3(0, 0, 2360), new Vector3(60, 0, 1720), new Vector3(60, 0, 1640) };
+		road.nosAccPosArray = new Transform[3];
+		for (int s = 0; s < 3; s++)
+		{
+			road.AddNitroRegion(slots[2 * s], 0);
+			road.nosAccPosArray[s] = road.AddNitroRegion(slots[2 * s + 1], 0).transform.parent;
+			road.nosAccPosArray[s].name = "_NitroRegion" + s;
+		}
 
 		GameObject scenery = new GameObject("Scenery");
 		scenery.SetActive(false);

@@ -139,7 +139,7 @@ public class RaceTests : GameTest
 		GameObject cameraObject = new GameObject("MainCamera");
 		cameraObject.tag = "MainCamera";
 		cameraObject.AddComponent<Camera>();
-		cameraObject.transform.position = new Vector3(0, 0, 150);
+		cameraObject.transform.position = new Vector3(0, 0, 450);
 		GameScene.isGameStarted = true;
 
 		Run(0.1f);
@@ -148,7 +148,7 @@ public class RaceTests : GameTest
 		Assert.True(npc.gameObject.activeSelf);
 		Assert.False(npc.isAvailable);
 		Run(2f);
-		Assert.InRange(npc.transform.position.z, 290f, 296f);
+		Assert.InRange(npc.transform.position.z, 604f, 610f);
 		Assert.Equal(0f, npc.transform.position.y, 1);
 
 		cameraObject.transform.position = new Vector3(0, 0, -200);
