@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -213,6 +214,16 @@ public static class MenuSceneBuilder
 			sound.clips[i] = names[i] == null ? null : Clip(names[i]);
 		go.SetActive(true);
 		return sound;
+	}
+
+	// The names of the clips the scene's SoundManager is playing.
+	public static List<string> Playing()
+	{
+		List<string> clips = new List<string>();
+		foreach (AudioSource source in GameObject.Find("SoundManager").GetComponentsInChildren<AudioSource>())
+			if (source.isPlaying)
+				clips.Add(source.clip.name);
+		return clips;
 	}
 
 	/// <summary>

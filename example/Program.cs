@@ -211,9 +211,9 @@ static class Program
 	// Notes the clips of the scene's SoundManager that are playing.
 	static void Listen()
 	{
-		foreach (AudioSource source in GameObject.Find("SoundManager").GetComponentsInChildren<AudioSource>())
-			if (source.isPlaying && !sounds.Contains(source.clip.name))
-				sounds.Add(source.clip.name);
+		foreach (string clip in MenuSceneBuilder.Playing())
+			if (!sounds.Contains(clip))
+				sounds.Add(clip);
 	}
 
 	static int Shown(Component[] items)

@@ -37,10 +37,7 @@ public abstract class GameTest : IDisposable
 	// Whether the scene's SoundManager is playing the clip.
 	protected static bool Playing(string clip)
 	{
-		foreach (AudioSource source in GameObject.Find("SoundManager").GetComponentsInChildren<AudioSource>())
-			if (source.isPlaying && source.clip.name == clip)
-				return true;
-		return false;
+		return MenuSceneBuilder.Playing().Contains(clip);
 	}
 
 	// A key pressed and let go, then a frame.
