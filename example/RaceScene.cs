@@ -369,6 +369,8 @@ public static class RaceSceneBuilder
 		GameObject root = new GameObject("UIGameRoot");
 		root.SetActive(false);
 		Transform t = root.transform;
+		// The UI root sits below the road, where its buttons' colliders are out of the cars' way.
+		t.position = new Vector3(0, -100, 0);
 		Camera uiCamera = Add<Camera>(Child(t, "UIGameRoot3D", Vector3.zero), "CameraUI3D");
 		root.AddComponent<UIEventManager>();
 		root.AddComponent<UIStateManager>();
@@ -433,8 +435,6 @@ public static class RaceSceneBuilder
 	/// </summary>
 	static void Parts(XRoadSystem road, GameScene scene)
 	{
-		// The UI root sits below the road, where its buttons' colliders are out of the cars' way.
-		scene.transform.position = new Vector3(0, -100, 0);
 		Sound();
 		foreach (StartingPointArray points in road.startingPointArray)
 			foreach (Transform point in points.startingPoints)
