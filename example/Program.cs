@@ -41,6 +41,8 @@ static class Program
 			// nitro pick-ups.
 			GamePreferences.Instance.TutorialGame0 = false;
 			GamePreferences.Instance.TutorialGame1 = false;
+			// The player has painted his car white (preset 4).
+			GamePreferences.Instance.UpdateCarColorData(GamePreferences.Instance.UserCarIndex, 4);
 			Race(home, 0);
 			Race(home, 1);
 		}
@@ -126,9 +128,12 @@ static class Program
 		foreach (XCarController car in scene.cars)
 			grid += " " + car.name + (car.isAICar ? "" : " (player)");
 		Print(grid);
-		ShaderReaderNew paint = scene.cars[0].transform.Find("car/body").GetComponent<ShaderReaderNew>();
-		Color colour = paint.renderer.material.GetColor("_Color");
-		Print("paint: preset " + paint.colorIndex + ", colour " + colour.r + " " + colour.g + " " + colour.b);
+		foreach (XCarController car in scene.cars)
+		{
+			ShaderReaderNew paint = car.transform.Find("car/body").GetComponent<ShaderReaderNew>();
+			Color colour = paint.renderer.material.GetColor("_Color");
+			Print("paint " + car.name + ": preset " + paint.colorIndex + ", colour " + colour.r + " " + colour.g + " " + colour.b);
+		}
 		int pickups = 0;
 		foreach (Transform slot in scene.roadSystem.nitroRegions)
 			pickups += slot.GetComponentsInChildren<NOSTimer>(true).Length;

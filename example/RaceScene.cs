@@ -38,6 +38,15 @@ public static class RaceSceneBuilder
 	/// "Collider"; wheels and their suspensions; "AI Inputs/Steer" (XAIInput) and "AI Inputs/Brake"
 	/// (XButtonInput); the crash clips.
 	/// </summary>
+	// The car's "body", painted by ShaderReaderNew.
+	static Transform PaintedBody(Transform car)
+	{
+		Transform body = Child(car, "body", Vector3.zero);
+		body.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Car/Paint"));
+		body.gameObject.AddComponent<ShaderReaderNew>();
+		return body;
+	}
+
 	public static GameObject CarPrefab(string name)
 	{
 		GameObject root = EngineLoop.CreatePrefab(name);
@@ -66,10 +75,7 @@ public static class RaceSceneBuilder
 		Material fire = new Material(Shader.Find("Fire"));
 		Child(car, "FX_NOS1", new Vector3(-0.4f, 0.3f, -2)).gameObject.AddComponent<CarTrailFire>().animMaterial = fire;
 		Child(car, "FX_NOS2", new Vector3(0.4f, 0.3f, -2)).gameObject.AddComponent<CarTrailFire>().animMaterial = fire;
-		Transform body = Child(car, "body", Vector3.zero);
-		body.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Car/Paint"));
-		body.gameObject.AddComponent<ShaderReaderNew>();
-		Child(body, "shadow", Vector3.zero);
+		Child(PaintedBody(car), "shadow", Vector3.zero);
 		BoxCollider collider = Add<BoxCollider>(car, "Collider");
 		collider.center = new Vector3(0, 0.4f, 0);
 		collider.size = new Vector3(2, 1, 4);
@@ -124,7 +130,7 @@ public static class RaceSceneBuilder
 	}
 
 	/// <summary>
-	/// Bundles of every car of the tables (the race car and the garage car), as streaming assets
+	/// Bundles of every car of the tables (the race car and the painted garage car), as streaming assets
 	/// (bundled cars) and, when downloaded, in the persistent data folder (cars the game
 	/// downloads).
 	/// </summary>
@@ -135,7 +141,9 @@ public static class RaceSceneBuilder
 		foreach (DataCar data in DataLoader.GetCarDataArray())
 		{
 			string bundle = data.carCode + "all.unity3d";
-			AssetBundle.Register(bundle, CarPrefab(data.carCode), EngineLoop.CreatePrefab("Garage" + data.carCode));
+			GameObject garageCar = EngineLoop.CreatePrefab("Garage" + data.carCode);
+			PaintedBody(garageCar.transform);
+			AssetBundle.Register(bundle, CarPrefab(data.carCode), garageCar);
 			File.WriteAllBytes(Path.Combine(Application.streamingAssetsPath, bundle), new byte[1]);
 			if (downloaded)
 				File.WriteAllBytes(Path.Combine(Application.persistentDataPath, bundle), new byte[1]);
@@ -255,9 +263,19 @@ public static class RaceSceneBuilder
 	}
 
 	// A race button that goes by its ButtonIds number.
-	static void RaceButton(Transform parent, string name, int buttonId)
+	// A race button with its pressed look (XButton).
+	static GameObject RaceButton(Transform parent, string name, int buttonId)
 	{
-		MenuSceneBuilder.Button(parent.gameObject, name).GetComponent<ButtonClickListener>().buttonId = buttonId;
+		GameObject button = MenuSceneBuilder.Button(parent.gameObject, name).gameObject;
+		button.GetComponent<ButtonClickListener>().buttonId = buttonId;
+		button.AddComponent<XButton>();
+		return button;
+	}
+
+	// A key that works the button as a finger on it does (XKeyInput).
+	static void Key(Component button, KeyCode key)
+	{
+		button.gameObject.AddComponent<XKeyInput>().keycode = key;
 	}
 
 	public static XCarNPC NpcPrefab(string name, NPCType type)
@@ -351,8 +369,9 @@ public static class RaceSceneBuilder
 	/// <summary>
 	/// The race UI root: UIStateManager and UIEventManager with the loading and running states,
 	/// the task and race-type dialogs, and GameScene wired to the road, the camera, the player's
-	/// buttons, the pause panel with its resume button, the rank markers and the minimap. The follow
-	/// camera is a separate object tagged MainCamera, with the arrow that guides the way.
+	/// buttons, the pause panel with its resume button, the rank markers and the minimap. The arrow
+	/// keys steer and brake, space fires nitro and R resets the car. The follow camera is a separate
+	/// object tagged MainCamera, with the arrow that guides the way.
 	/// </summary>
 	public static GameScene Race(XRoadSystem road)
 	{
@@ -387,11 +406,14 @@ public static class RaceSceneBuilder
 		scene.inputSteerR = Button(controls, "steerR");
 		scene.inputBrakeL = Button(controls, "brakeL");
 		scene.inputBrakeR = Button(controls, "brakeR");
+		Key(scene.inputSteerL, KeyCode.LeftArrow);
+		Key(scene.inputSteerR, KeyCode.RightArrow);
+		Key(scene.inputBrakeL, KeyCode.DownArrow);
 		scene.nitroPercent = Add<TweenPath>(controls, "nitro");
-		RaceButton(controls, "nitroL", ButtonIds.BUTTON_GAME_NITRO_L);
+		Key(RaceButton(controls, "nitroL", ButtonIds.BUTTON_GAME_NITRO_L).transform, KeyCode.Space);
 		RaceButton(controls, "nitroR", ButtonIds.BUTTON_GAME_NITRO_R);
 		RaceButton(controls, "pause", ButtonIds.BUTTON_GAME_Pause);
-		RaceButton(controls, "reset", ButtonIds.BUTTON_GAME_Reset);
+		Key(RaceButton(controls, "reset", ButtonIds.BUTTON_GAME_Reset).transform, KeyCode.R);
 		scene.pausePanel = Child(t, "PausePanel", Vector3.zero).gameObject;
 		MenuSceneBuilder.Button(scene.pausePanel, ButtonIds.BUTTON_GAME_PAUSE_RESUME);
 		scene.pausePanel.SetActive(false);

@@ -116,8 +116,8 @@ public class GameScene : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Makes the car from its loaded bundle, gives it the stats of data and stands it on point,
-	/// waiting for StartGame. AI cars drive through XAICar with the brake input under
+	/// Makes the car from its loaded bundle, gives it the stats and paint of data and stands it on
+	/// point, waiting for StartGame. AI cars drive through XAICar with the brake input under
 	/// "AI Inputs/Brake".
 	/// </summary>
 	XCarController CreateCar(UserCarData data, Transform point, int id, bool isAI, float speedRatio)
@@ -131,6 +131,7 @@ public class GameScene : MonoBehaviour
 		car.raceType = dataLevel.race_type;
 		car.roadSystem = roadSystem;
 		car.carData = data;
+		go.transform.FindChild("car/body").GetComponent<ShaderReaderNew>().SetColorIndex(data.ColorIndex, true);
 		car.carCode = dataCar.carCode;
 		car.carLevelInt = dataCar.carLevelInt;
 		car.maxAcceleration = data.MaxAcceleration;

@@ -38,7 +38,8 @@ public class SceneMainMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Loads the player's garage car and stands it where the menu camera's orbit looks.
+	/// Loads the player's garage car in its stored paint and stands it where the menu camera's orbit
+	/// looks.
 	/// </summary>
 	IEnumerator LoadGarageCar(int carIndex)
 	{
@@ -46,7 +47,8 @@ public class SceneMainMenu : MonoBehaviour
 		string carName = "Garage" + DataLoader.GetCarDataArray()[carIndex].carCode;
 		if (cameraMove != null)
 		{
-			GameHelper.CreateGameObject(XGameConfigs.instance.GetLoadedCarPrefab(carName), cameraMove.cameraTBOrbit.target, carName);
+			GameObject car = GameHelper.CreateGameObject(XGameConfigs.instance.GetLoadedCarPrefab(carName), cameraMove.cameraTBOrbit.target, carName);
+			car.transform.FindChild("body").GetComponent<ShaderReaderNew>().SetColorIndex(GamePreferences.Instance.GetUserCarData(carIndex).ColorIndex, true);
 		}
 	}
 }

@@ -571,7 +571,7 @@ public class XCarController : MonoBehaviour
 
 		// Invincible time
 		invincibleTime -= Time.deltaTime;
-		if(invincibleTime < 0) {
+		if(invincibleTime <= 0) {
 			invincibleTime = 0;
 			if(gameObject.layer != Var.LAYER_Car) {
 				gameObject.layer = Var.LAYER_Car;

@@ -133,10 +133,10 @@ public class DataTests : GameTest
 			typeof(ShaderDataNewManager).GetField("_instance", Statics).SetValue(null, null);
 			Resources.UnloadUnusedAssets();
 			manager = ShaderDataNewManager.Instance;
-			Assert.Equal(8, paint.index);
-			Assert.Equal(new Color(0.5f, 0f, 0.5f, 1f), manager.GetShaderParameter(8).mainColor);
+			Assert.Equal(9, paint.index);
+			Assert.Equal(new Color(0.5f, 0f, 0.5f, 1f), manager.GetShaderParameter(9).mainColor);
 			Assert.Equal(0.9f, manager.GetShaderParameter(1).shininess);
-			Assert.Equal(9, manager.GetAvailableColorIndex());
+			Assert.Equal(10, manager.GetAvailableColorIndex());
 		}
 		finally
 		{
@@ -191,8 +191,8 @@ public class DataTests : GameTest
 	public void NextFreeColorIndexSkipsATakenOne()
 	{
 		ShaderDataNewManager.filePath = Path.Combine(dataPath, "shaderDataNew.txt");
-		ShaderDataNewManager.Instance.SaveParameter(new ShaderParametersNew { index = 9 });
-		// Eight presets: the search starts at 9, which is taken.
-		Assert.Equal(10, ShaderDataNewManager.Instance.GetAvailableColorIndex());
+		ShaderDataNewManager.Instance.SaveParameter(new ShaderParametersNew { index = 10 });
+		// Nine presets: the search starts at 10, which is taken.
+		Assert.Equal(11, ShaderDataNewManager.Instance.GetAvailableColorIndex());
 	}
 }

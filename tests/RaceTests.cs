@@ -288,15 +288,18 @@ public class RaceTests : GameTest
 	[Fact]
 	public void BackKeyPausesTheRaceAndGameResumeRestartsIt()
 	{
-		GameObject panel = RaceSceneBuilder.Race(0, dataPath).pausePanel;
+		GameScene scene = RaceSceneBuilder.Race(0, dataPath);
+		GameObject panel = scene.pausePanel;
 		RaceSceneBuilder.TapDialog();
 		Run(1f);
 		PressKey(KeyCode.Escape);
+		Run(0.1f);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(panel.activeSelf);
 		UICamera.Tap(panel.transform.Find(ButtonIds.BUTTON_GAME_PAUSE_RESUME).gameObject);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(panel.activeSelf);
+		Assert.True(scene.cars[0].transform.Find("car/body").gameObject.activeSelf);
 		UICamera.Tap(GameObject.Find("UIGameRoot/Controls/pause"));
 		Assert.Equal(0f, Time.timeScale);
 	}
@@ -323,6 +326,39 @@ public class RaceTests : GameTest
 		Run(0.5f);
 		Assert.True(car.IsGameOver());
 		Assert.Equal(1, GameScene.playerRank);
+	}
+
+	// Job 12: the keys work the race buttons.
+	[Fact]
+	public void HeldArrowKeySteersAndSpaceFiresNitro()
+	{
+		GameScene scene = RaceSceneBuilder.Race(0, dataPath);
+		RaceSceneBuilder.TapDialog();
+		XCarController car = scene.cars[0];
+		Run(3f);
+		Input.SetKey(KeyCode.LeftArrow, true);
+		Run(0.5f);
+		Input.SetKey(KeyCode.LeftArrow, false);
+		// The road runs north: steering left turns the car to the west.
+		Assert.True(car.transform.forward.x < -0.05f);
+		PressKey(KeyCode.Space);
+		Assert.True(car.nitroing);
+	}
+
+	// Job 17: the stored paint reaches the cars.
+	[Fact]
+	public void CarsWearTheirStoredPaint()
+	{
+		GamePreferences.Instance.UpdateCarColorData(GamePreferences.Instance.UserCarIndex, 4);
+		GameScene scene = RaceSceneBuilder.Race(1, dataPath);
+		Assert.Equal(new Color(0.95f, 0.95f, 0.95f, 1f), Paint(scene.cars[0]));
+		// The racers' table gives them no colour: index 0.
+		Assert.Equal(new Color(0.35f, 0.35f, 0.38f, 1f), Paint(scene.cars[1]));
+	}
+
+	static Color Paint(XCarController car)
+	{
+		return car.transform.Find("car/body").renderer.material.GetColor("_Color");
 	}
 
 	// Job 12: crash and reset.

@@ -232,6 +232,7 @@ public class UITests : GameTest
 	public void MenuCameraTakesTheShotOfEachState()
 	{
 		RaceSceneBuilder.RegisterCars(dataPath, false);
+		GamePreferences.Instance.UpdateCarColorData(0, 4);
 		CameraMove cameraMove = BuildMenuScene();
 		Camera camera = cameraMove.GetComponent<Camera>();
 		EngineLoop.Step(0.02f);
@@ -248,7 +249,10 @@ public class UITests : GameTest
 		UICamera.Tap(Find("UIMainMenu/" + ButtonIds.BUTTON_VIEW_CAR_TAP));
 		EngineLoop.Run(0.1f, 0.02f);
 		Assert.True(cameraMove.cameraTBOrbit.enabled);
-		Assert.Equal("Garage" + DataLoader.GetCarDataArray()[0].carCode, cameraMove.cameraTBOrbit.target.GetChild(0).name);
+		Transform garageCar = cameraMove.cameraTBOrbit.target.GetChild(0);
+		Assert.Equal("Garage" + DataLoader.GetCarDataArray()[0].carCode, garageCar.name);
+		// in the paint the player chose
+		Assert.Equal(new Color(0.95f, 0.95f, 0.95f, 1f), garageCar.Find("body").renderer.material.GetColor("_Color"));
 		Assert.Equal(new Rect(0, 0, 1, 1), camera.rect);
 
 		// Shop: after the fade, the camera sweeps between the shop poses at field of view 35.

@@ -7,5 +7,9 @@ namespace UnityEngine
 		Escape = 27,
 		Space = 32,
 		G = 103,
+		R = 114,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
 	}
 }
