@@ -31,13 +31,6 @@ public static class RaceSceneBuilder
 		return new AnimationCurve(new Keyframe(0, start), new Keyframe(1, end));
 	}
 
-	/// <summary>
-	/// A car as its bundle holds it: body "car" with shadow projector (held level by FixedAxisY),
-	/// brake lights (LensFlare and LensFlareSensor), headlights (LensFlare and LightRay), nitro slots
-	/// with their flames (CarTrailFire), the painted "body" (ShaderReaderNew), "body/shadow" and the
-	/// "Collider"; wheels and their suspensions; "AI Inputs/Steer" (XAIInput) and "AI Inputs/Brake"
-	/// (XButtonInput); the crash clips.
-	/// </summary>
 	// The car's "body", painted by ShaderReaderNew.
 	static Transform PaintedBody(Transform car)
 	{
@@ -47,6 +40,13 @@ public static class RaceSceneBuilder
 		return body;
 	}
 
+	/// <summary>
+	/// A car as its bundle holds it: body "car" with shadow projector (held level by FixedAxisY),
+	/// brake lights (LensFlare and LensFlareSensor), headlights (LensFlare and LightRay), nitro slots
+	/// with their flames (CarTrailFire), the painted "body" (ShaderReaderNew), "body/shadow" and the
+	/// "Collider"; wheels and their suspensions; "AI Inputs/Steer" (XAIInput) and "AI Inputs/Brake"
+	/// (XButtonInput); the crash clips.
+	/// </summary>
 	public static GameObject CarPrefab(string name)
 	{
 		GameObject root = EngineLoop.CreatePrefab(name);
@@ -130,8 +130,8 @@ public static class RaceSceneBuilder
 	}
 
 	/// <summary>
-	/// Bundles of every car of the tables (the race car and the painted garage car), as streaming assets
-	/// (bundled cars) and, when downloaded, in the persistent data folder (cars the game
+	/// Bundles of every car of the tables (the race car and the painted garage car), as streaming
+	/// assets (bundled cars) and, when downloaded, in the persistent data folder (cars the game
 	/// downloads).
 	/// </summary>
 	public static void RegisterCars(string folder, bool downloaded = true)
@@ -262,8 +262,7 @@ public static class RaceSceneBuilder
 		return road;
 	}
 
-	// A race button that goes by its ButtonIds number.
-	// A race button with its pressed look (XButton).
+	// A race button that goes by its ButtonIds number, with its pressed look (XButton).
 	static GameObject RaceButton(Transform parent, string name, int buttonId)
 	{
 		GameObject button = MenuSceneBuilder.Button(parent.gameObject, name).gameObject;
