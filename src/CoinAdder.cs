@@ -52,6 +52,7 @@ public class CoinAdder : MonoBehaviour {
 
 		if(target == coinCount)
 		{
+			coinCountTarget = target;
 			UpdateText();
 			return;
 		}

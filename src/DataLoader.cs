@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -189,6 +190,9 @@ public class DataLoader
 			mapSeasons[seasonIndex].rank2_got+=(level.rank==2?1:0);
 			mapSeasons[seasonIndex].rank3_got+=(level.rank==3?1:0);
 		}
+		// The running totals from this season on take the new stars.
+		for(int i=seasonIndex;i<mapSeasons.Length;i++)
+			mapSeasons[i].star_got_all=mapSeasons[i].star_got+(i>0?mapSeasons[i-1].star_got_all:0);
 	}
 
 
@@ -253,7 +257,7 @@ public class DataLoader
 		for(int i=1;i<=count;i++){
 			int ii = i-1;
 			String[] items = lines[i].Split(',');
-			if(items.Length<25 || Utils.isNull(items[0])){
+			if(items.Length<26 || Utils.isNull(items[0])){
 				
 				Var.MAX_CAR_COUNT = ii;
 				break;
@@ -270,17 +274,17 @@ public class DataLoader
 			tempDatas[ii].buyPrice = Utils.parseInt(items[4]);
 			
 			tempDatas[ii].topSpeed = Utils.parseInt(items[5]);
-			tempDatas[ii].maxAcceleration = float.Parse(items[6]);
-			tempDatas[ii].nitroAcceleration = float.Parse(items[7]);
-			tempDatas[ii].driftNitroRatio = float.Parse(items[8]);
-			tempDatas[ii].brakeAcceleration = float.Parse(items[9]);
-			tempDatas[ii].driftAcceleration = float.Parse(items[10]);
-			tempDatas[ii].maxSteerAngle = float.Parse(items[11]);
-			tempDatas[ii].maxAccelTime = float.Parse(items[12]);
+			tempDatas[ii].maxAcceleration = float.Parse(items[6], CultureInfo.InvariantCulture);
+			tempDatas[ii].nitroAcceleration = float.Parse(items[7], CultureInfo.InvariantCulture);
+			tempDatas[ii].driftNitroRatio = float.Parse(items[8], CultureInfo.InvariantCulture);
+			tempDatas[ii].brakeAcceleration = float.Parse(items[9], CultureInfo.InvariantCulture);
+			tempDatas[ii].driftAcceleration = float.Parse(items[10], CultureInfo.InvariantCulture);
+			tempDatas[ii].maxSteerAngle = float.Parse(items[11], CultureInfo.InvariantCulture);
+			tempDatas[ii].maxAccelTime = float.Parse(items[12], CultureInfo.InvariantCulture);
 			tempDatas[ii].controlScore = Utils.parseInt(items[13]);
 			tempDatas[ii].initScore = Utils.parseInt(items[14]);
 			tempDatas[ii].maxScore = Utils.parseInt(items[15]);
-			tempDatas[ii].offsetY = float.Parse(items[16]);
+			tempDatas[ii].offsetY = float.Parse(items[16], CultureInfo.InvariantCulture);
 			tempDatas[ii].offsetZ=(ii>=0 && ii<zOffset.Length)?zOffset[ii]:0;
 			// DataCar must already allocate colorIndex with at least 7 slots.
 			tempDatas[ii].colorIndex[0]=Utils.parseInt(items[17]);	
@@ -397,8 +401,8 @@ public class DataLoader
             carDataArray[ii].upgradePrice[upgraeAddup - 1] = Utils.parseInt(items[2]);
             carDataArray[ii].upgradeTime[upgraeAddup - 1] = Utils.parseInt(items[3]);
             carDataArray[ii].upgradeTopSpeed[upgraeAddup] = Utils.parseInt(items[5]);
-            carDataArray[ii].upgradeMaxAcceleration[upgraeAddup] = float.Parse(items[7]);
-            carDataArray[ii].upgradeMaxAccelTime[upgraeAddup] = float.Parse(items[17]);
+            carDataArray[ii].upgradeMaxAcceleration[upgraeAddup] = float.Parse(items[7], CultureInfo.InvariantCulture);
+            carDataArray[ii].upgradeMaxAccelTime[upgraeAddup] = float.Parse(items[17], CultureInfo.InvariantCulture);
             carDataArray[ii].scoreTotal[upgraeAddup] = Utils.parseInt(items[21]);
 
             carDataArray[ii].upgradeTopSpeed[upgraeAddup] += carDataArray[ii].upgradeTopSpeed[upgraeAddup - 1];
@@ -410,16 +414,16 @@ public class DataLoader
             // previous one.
             if (upgradeIndex >= 15 && upgradeIndex < 20)
             {
-                carDataArray[ii].upgradeNitroAcceleration[upgradeIndex - 14] = float.Parse(items[9]);
+                carDataArray[ii].upgradeNitroAcceleration[upgradeIndex - 14] = float.Parse(items[9], CultureInfo.InvariantCulture);
                 carDataArray[ii].upgradeNitroAcceleration[upgradeIndex - 14] += carDataArray[ii].upgradeNitroAcceleration[upgradeIndex - 15];
             }
             // Only the second group (rows 5 to 9) feeds brake, drift, steer and control score,
             // also as running totals.
             if (upgradeIndex >= 5 && upgradeIndex < 10)
             {
-                carDataArray[ii].upgradeBrakeAcceleration[upgradeIndex - 4] = float.Parse(items[11]);
-                carDataArray[ii].upgradeDriftAcceleration[upgradeIndex - 4] = float.Parse(items[13]);
-                carDataArray[ii].upgradeMaxSteerAngle[upgradeIndex - 4] = float.Parse(items[15]);
+                carDataArray[ii].upgradeBrakeAcceleration[upgradeIndex - 4] = float.Parse(items[11], CultureInfo.InvariantCulture);
+                carDataArray[ii].upgradeDriftAcceleration[upgradeIndex - 4] = float.Parse(items[13], CultureInfo.InvariantCulture);
+                carDataArray[ii].upgradeMaxSteerAngle[upgradeIndex - 4] = float.Parse(items[15], CultureInfo.InvariantCulture);
                 carDataArray[ii].scoreControl[upgradeIndex - 4] = Utils.parseInt(items[19]);
 
                 carDataArray[ii].upgradeBrakeAcceleration[upgradeIndex - 4] += carDataArray[ii].upgradeBrakeAcceleration[upgradeIndex - 5];
@@ -445,7 +449,7 @@ public class DataLoader
 		int index=0;
 		// Blank lines and rows under 9 fields are skipped. The array is shrunk afterwards to the
 		// rows kept.
-		for(int i=1;i<count;i++){
+		for(int i=1;i<=count;i++){
 			
 			if(Utils.isNull(lines[i]))continue;
 			String[] items = lines[i].Split(',');
@@ -541,8 +545,8 @@ public class DataLoader
                 }
             }
 			mapSeasons[i].star_got_all=mapSeasons[i].star_got;
-			// Adds only the previous season's own stars. For example, 30, 25, 10 give 30, 55, 35.
-			if(i>0)mapSeasons[i].star_got_all+=mapSeasons[i-1].star_got;
+			// Adds the previous season's running total. For example, 30, 25, 10 give 30, 55, 65.
+			if(i>0)mapSeasons[i].star_got_all+=mapSeasons[i-1].star_got_all;
         }
 		// levelList holds all 80 levels in file order. AI rows are matched to it by position.
 		GetAIData(levelList);

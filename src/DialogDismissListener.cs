@@ -93,7 +93,7 @@ public class DialogDismissListener : MonoBehaviour
 					AnimationClip clip = childAnimations[i].clip;
 					if (clip != null)
 					{
-						childAnimations[i][clip.name].time += RealTime.deltaTime;
+						childAnimations[i][clip.name].time += childAnimations[i][clip.name].speed * RealTime.deltaTime;
 						childAnimations[i].Sample();
 					}
 				}

@@ -79,6 +79,7 @@ public class DialogExit : Dialog, OnButtonClickListener
 		case 12://更多
 		{
 			Platform.ShowMoreGames();
+			Platform.HideFullScreenSmall();
 			Dismiss();
 			break;
 		}

@@ -138,9 +138,32 @@ public class DownloadManager : Singleton<DownloadManager>
             byte[] buffer = www.bytes;
             // File.Create overwrites any earlier copy. Zip files go to namePathZip, others
             // straight to namePath.
-            System.IO.Stream outStream = System.IO.File.Create(file.IsZipFile ? file.namePathZip : file.namePath);
-            outStream.Write(buffer, 0, buffer.Length);
-            outStream.Close();
+            System.IO.Stream outStream = null;
+            try
+            {
+                outStream = System.IO.File.Create(file.IsZipFile ? file.namePathZip : file.namePath);
+                outStream.Write(buffer, 0, buffer.Length);
+                outStream.Close();
+            }
+            catch (Exception e)
+            {
+                // A file that can't be written (disk full, path not writable) fails the download,
+                // and no part of it is left to pass for a loaded asset.
+                Debug.Log("download could not be saved:" + e.Message);
+                if (outStream != null)
+                {
+                    outStream.Dispose();
+                }
+                Utils.DeleteFile(file.IsZipFile ? file.namePathZip : file.namePath);
+                www.Dispose();
+                currentDownload = null;
+                file.errorCode = ErrorCode.Failed;
+                file.downloadProgress = 0f;
+                file.downloadThread = null;
+                file.IsRemoveFromQueueNeed = true;
+                file.OnFinished();
+                yield break;
+            }
             www.Dispose();
 
             GamePreferences.Instance.SetDownloadVersion(file.name);
@@ -203,15 +226,14 @@ public class FileCompress
     public void CompressFileLZMA()
     {
         Encoder encoder = new Encoder();
-        System.IO.FileStream srcFile = new System.IO.FileStream(srcFileName, System.IO.FileMode.Open);
-        System.IO.FileStream destFile = new System.IO.FileStream(destFileName, System.IO.FileMode.Create);
-        encoder.WriteCoderProperties(destFile);
-        destFile.Write(System.BitConverter.GetBytes(srcFile.Length), 0, 8);
-        encoder.Code(srcFile, destFile, srcFile.Length, -1, null);
-        destFile.Flush();
-        destFile.Close();
-
-        srcFile.Close();
+        using (System.IO.FileStream srcFile = new System.IO.FileStream(srcFileName, System.IO.FileMode.Open))
+        using (System.IO.FileStream destFile = new System.IO.FileStream(destFileName, System.IO.FileMode.Create))
+        {
+            encoder.WriteCoderProperties(destFile);
+            destFile.Write(System.BitConverter.GetBytes(srcFile.Length), 0, 8);
+            encoder.Code(srcFile, destFile, srcFile.Length, -1, null);
+            destFile.Flush();
+        }
     }
 }
 
@@ -269,9 +291,10 @@ public class FileDecompress
             System.ComponentModel.BackgroundWorker worker = sender as System.ComponentModel.BackgroundWorker;
             Decoder decoder = new Decoder();
             System.IO.FileStream srcFile = new System.IO.FileStream(srcFileName, System.IO.FileMode.Open);
-            System.IO.FileStream destFile = new System.IO.FileStream(destFileName, System.IO.FileMode.Create);
+            System.IO.FileStream destFile = null;
             try
             {
+                destFile = new System.IO.FileStream(destFileName, System.IO.FileMode.Create);
                 byte[] properties = new byte[5];
                 // Reads the 13-byte header FileCompress writes; the 8-byte length tells the
                 // decoder where output ends.
@@ -284,8 +307,11 @@ public class FileDecompress
             }
             finally
             {
-                destFile.Flush();
-                destFile.Close();
+                if (destFile != null)
+                {
+                    destFile.Flush();
+                    destFile.Close();
+                }
                 srcFile.Close();
             }
         }

@@ -431,7 +431,6 @@ public class GamePreferences
         _onlineTimeOld += (int)((DateTime.Now.Ticks - timeStart) / 10000000 / 60);
         Debug.Log("_onlineTimeOld: " + _onlineTimeOld);
         PlayerPrefs.SetInt("OnlineTime" + dateString, _onlineTimeOld);
-        _onlineTimeOld = 0;
         timeStart = DateTime.Now.Ticks;
     }
 
@@ -1020,8 +1019,7 @@ public class GamePreferences
         return data != null && data.owned;
     }
     /// <summary>
-    /// Saves under "userCarItem" + car index, while loading reads by list position. The two agree
-    /// only while each car sits at the list position equal to its index.
+    /// Saves under "userCarItem" + list position, the key LoadUserCarDataList reads.
     /// </summary>
     public void UpdateCarColorStatus(int index, int colorIndex, int Color, int status)
     {
@@ -1035,7 +1033,7 @@ public class GamePreferences
             userCarDataList[i].colorStatus[colorIndex] = status;
 
             userCarDataList[i].ColorIndex = Color;
-            string key = "userCarItem" + index;
+            string key = "userCarItem" + i;
             PlayerPrefsExtend.Save(key, userCarDataList[i]);
 
             Debug.Log("update user colorIndex: " + index + "  " + colorIndex);
@@ -1057,7 +1055,7 @@ public class GamePreferences
                 userCarDataList[i].colorStatus[j] = status;
             }
 
-            string key = "userCarItem" + index;
+            string key = "userCarItem" + i;
             PlayerPrefsExtend.Save(key, userCarDataList[i]);
 
             break;
@@ -1074,7 +1072,7 @@ public class GamePreferences
             }
 
             userCarDataList[i].ColorIndex = colorIndex;
-            string key = "userCarItem" + index;
+            string key = "userCarItem" + i;
             PlayerPrefsExtend.Save(key, userCarDataList[i]);
 
             Debug.Log("update user colorIndex: " + index + "  " + colorIndex);
@@ -1094,7 +1092,7 @@ public class GamePreferences
             userCarDataList[i].suspensionLevel = suspensionLevel;
             userCarDataList[i].transmissionLevel = transmissionLevel;
             userCarDataList[i].nitroLevel = nitroLevel;
-            string key = "userCarItem" + index;
+            string key = "userCarItem" + i;
             PlayerPrefsExtend.Save(key, userCarDataList[i]);
             break;
         }
@@ -1130,7 +1128,7 @@ public class GamePreferences
                 continue;
             }
             userCarDataList[i].owned = true;
-            string key = "userCarItem" + index;
+            string key = "userCarItem" + i;
             PlayerPrefsExtend.Save(key, userCarDataList[i]);
             break;
         }

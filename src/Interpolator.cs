@@ -90,10 +90,9 @@ public class Interpolator {
 	
 	public void SetToEnd()
 	{
-		// This does not set done or recompute the value from start and end, so Get returns 1 until
-		// the next Update.
+		// This does not set done, so the next Update completes the interpolator.
 		timer = duration;
-		value = 1f;
+		value = end;
 	}
 
 	public void Update ()
@@ -107,9 +106,8 @@ public class Interpolator {
 		// Clamping keeps the timer within the duration, so extra frame time after the end never
 		// overshoots the target value.
 		timer = Mathf.Clamp(timer, 0, duration);
-		// A zero duration gives 0/0 or x/0 here, and Clamp01 does not turn NaN into a valid
-		// fraction.
-		float percent = Mathf.Clamp01(timer / duration);
+		// A zero duration is at its end at once.
+		float percent = duration > 0 ? Mathf.Clamp01(timer / duration) : 1f;
 		
 		switch(type)
 		{

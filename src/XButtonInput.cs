@@ -66,7 +66,7 @@ public class XButtonInput : XInput
         if (mainInput.pressed)
         {
             // At 2.5 per second, a maxValue of 1 is reached 0.4 seconds after pressing.
-            mainInput.inputValue += deltaPerSecond * Time.deltaTime;
+            mainInput.inputValue += Mathf.Sign(mainInput.maxValue) * deltaPerSecond * Time.deltaTime;
             if ((mainInput.maxValue > 0 && mainInput.inputValue > mainInput.maxValue) || (mainInput.maxValue < 0 && mainInput.inputValue < mainInput.maxValue))
             {
                 mainInput.inputValue = mainInput.maxValue;
@@ -74,7 +74,7 @@ public class XButtonInput : XInput
         }
         else
         {
-            mainInput.inputValue -= deltaPerSecond * Time.deltaTime;
+            mainInput.inputValue -= Mathf.Sign(mainInput.maxValue) * deltaPerSecond * Time.deltaTime;
             if ((mainInput.maxValue > 0 && mainInput.inputValue < 0) || (mainInput.maxValue < 0 && mainInput.inputValue > 0))
             {
                 mainInput.inputValue = 0;

@@ -293,7 +293,7 @@ public class XCarCamera : MonoBehaviour
         }
 
         wrotationAngleZ = -sign * steerAmount * factor / 5;
-        crotationAngleZ = Mathf.SmoothDampAngle(currRotationAngleZ, wrotationAngleZ, ref yzVelocity, 0.3f);
+        crotationAngleZ = Mathf.SmoothDampAngle(uiCamera3D.transform.eulerAngles.z, wrotationAngleZ, ref uiZVelocity, 0.3f);
 
         // Needs uiCamera3D whenever isRotateWithSteer is on.
         currentEulerAngles = uiCamera3D.transform.eulerAngles;
@@ -319,6 +319,7 @@ public class XCarCamera : MonoBehaviour
     float wrotationAngleZ;
     float crotationAngleZ;
     float yzVelocity;
+    float uiZVelocity;
 
     private float GetFactor(float velo)
     {

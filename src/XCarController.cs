@@ -1645,6 +1645,7 @@ public class XCarController : MonoBehaviour
 		// the air nitro is cut. Above 75 degrees the AI is reset and the player crashes with type
 		// -1.
 		if(tempAngle > 60f && floating) {
+			nitroing = false;
 			SetNitroState(NosState.None);
 		}
 

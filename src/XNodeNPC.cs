@@ -50,9 +50,10 @@ public class XNodeNPC : MonoBehaviour {
 
 		if (npcGenerated) {
 			
-			// Resets the flag when the car was destroyed or returned to the pool elsewhere.
+			// Lets the car go when it was destroyed or returned to the pool elsewhere.
 			if (carNPC == null || carNPC.isAvailable) {
 				
+				carNPC = null;
 				npcGenerated = false;		
 			}
 		}

@@ -1412,9 +1412,10 @@ public class XRoadSystem : MonoBehaviour {
         }
 
         // starting points
-        if (startingPointArray == null)
+        if (startingPointArray == null || startingPointArray.Length == 0)
         {
             startingPointArray = new StartingPointArray[1];
+            startingPointArray[0] = new StartingPointArray();
         }
 
         if (startingPointArray[0].startingPoints == null)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -43,14 +44,31 @@ public class DataTests : GameTest
 		return car.transform.Find("car/body").GetComponent<ShaderReaderNew>();
 	}
 
+	// A shipped table file beside the program.
+	static string TablePath(string name)
+	{
+		return Path.Combine(AppContext.BaseDirectory, "Resources", "data", name + ".txt");
+	}
+
 	[Fact]
 	public void TablesLoad()
 	{
-		DataLoader.LoadDatas();
+		// On a device whose locale writes decimal commas.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			DataLoader.LoadDatas();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 
 		DataCar[] cars = DataLoader.GetCarDataArray();
 		Assert.Equal(new[] { "jy01", "jy02", "jy05", "jy15" }, Array.ConvertAll(cars, c => c.carCode));
 		Assert.Equal(new[] { 2, 1, 0, 3 }, Array.ConvertAll(cars, c => c.carLevelInt));
+		Assert.Equal(4.5f, cars[0].nitroAcceleration);
 		Assert.Equal(new[] { 0, 2, 4, 7, 10, 14 }, cars[0].upgradeTopSpeed[0..6]);
 		Assert.Equal(new[] { 1, 3 }, Var.SpecialOfferCarIndex);
 
@@ -143,6 +161,55 @@ public class DataTests : GameTest
 			File.WriteAllText(path, shipped);
 			Resources.UnloadUnusedAssets();
 		}
+	}
+
+	[Fact]
+	public void TablesAreReadToTheirLastRow()
+	{
+		string cars = File.ReadAllText(TablePath("carInit"));
+		string achievements = File.ReadAllText(TablePath("achieve"));
+		try
+		{
+			// A car row short of its last column ends the car list; the achievement file's last
+			// row has no line break.
+			File.WriteAllText(TablePath("carInit"), cars + "jy09,Short Row,B,1,500,140,13,5.0,1.0,-17,-6.0,17,8.0,95,130,210,0,1,2,3,4,5,6,7,0\n");
+			File.WriteAllText(TablePath("achieve"), achievements.TrimEnd('\n'));
+			Resources.UnloadUnusedAssets();
+			DataLoader.mapSeasons = null;
+			DataLoader.achievementList = null;
+			DataLoader.LoadDatas();
+
+			Assert.Equal(4, DataLoader.GetCarDataArray().Length);
+			Assert.NotNull(DataLoader.GetAchievement(Var.ACHIEVEMENT_UpgradeCar * 100 + 1));
+			Assert.NotNull(DataLoader.GetLevel(true, 3, 19));
+		}
+		finally
+		{
+			File.WriteAllText(TablePath("carInit"), cars);
+			File.WriteAllText(TablePath("achieve"), achievements);
+			Resources.UnloadUnusedAssets();
+		}
+	}
+
+	[Fact]
+	public void SeasonStarTotalsRunOnAcrossSeasons()
+	{
+		// Every level of the first three seasons won with three stars, but the very first.
+		for (int season = 0; season < 3; season++)
+		{
+			for (int level = 0; level < 20; level++)
+			{
+				GamePreferences.Instance.SetLevelStar(season, level, season + level == 0 ? 0 : 3);
+			}
+		}
+		ResetTables();
+		DataLoader.LoadDatas();
+		Assert.Equal(new[] { 57, 117, 177, 177 }, Array.ConvertAll(DataLoader.mapSeasons, s => s.star_got_all));
+
+		GamePreferences.Instance.SetLevelStar(0, 0, 3);
+		DataLoader.UpdateDataLevels(0, 0);
+		Assert.Equal(new[] { 60, 120, 180, 180 }, Array.ConvertAll(DataLoader.mapSeasons, s => s.star_got_all));
+		Assert.True(DataLoader.mapSeasons[3].star_got_all >= DataLoader.mapSeasons[3].star_need);
 	}
 
 	[Fact]

@@ -84,7 +84,7 @@ public class DownloadTests : GameTest
 	}
 
 	[Fact]
-	public void MissingFileAndNoNetworkEndInFailed()
+	public void MissingOrUnwritableFileAndNoNetworkEndInFailed()
 	{
 		DownloadProgress progress = NewProgress();
 		new GameObject("downloader").AddComponent<DownloadManager>();
@@ -102,6 +102,21 @@ public class DownloadTests : GameTest
 		AssetBase offline = null;
 		AssetManager.Instance.GetCar("jy15", asset => offline = asset);
 		Assert.Equal(ErrorCode.Failed, offline.errorCode);
+
+		// Back online, a download the game can't write fails too, and the next one still runs.
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		File.WriteAllBytes(Path.Combine(cdnFolder, "jy15all.unity3d"), bundleBytes);
+		Directory.CreateDirectory(missing.namePath);
+		AssetBase unwritable = null;
+		AssetManager.Instance.GetCar("jy15", asset => unwritable = asset);
+		RunUntil(() => unwritable != null);
+		EngineLoop.Step(0.02f);
+		Assert.Equal(ErrorCode.Failed, unwritable.errorCode);
+		Directory.Delete(missing.namePath);
+		AssetBase fetched = null;
+		AssetManager.Instance.GetCar("jy15", asset => fetched = asset);
+		RunUntil(() => fetched != null);
+		Assert.True(fetched.isLoaded);
 	}
 
 	[Fact]

@@ -36,6 +36,13 @@ public class RaceTests : GameTest
 		car.position = scene.roadSystem.GetCurrentFinishLine().position - car.forward * 4 + Vector3.down * 0.5f;
 	}
 
+	// A roll in degrees, from -180 to 180.
+	static float Roll(Transform camera)
+	{
+		float z = camera.eulerAngles.z;
+		return z > 180 ? z - 360 : z;
+	}
+
 	// Job 12: driving.
 	[Fact]
 	public void PlayerCarSpeedsUpDriftsFillsNitroBoostsBrakesAndPicksUp()
@@ -86,6 +93,9 @@ public class RaceTests : GameTest
 		RaceSceneBuilder.Press(scene.inputBrakeL, false);
 		Run(1f);
 		Assert.True(scene.nitroPercent.percent > gauge + 0.05f);
+		// The camera leans into the turn; the race UI's camera only a little.
+		Assert.True(Roll(Camera.main.transform) < -3f);
+		Assert.InRange(Roll(GameObject.Find("UIGameRoot/UIGameRoot3D/CameraUI3D").transform), -0.5f, 0f);
 		RaceSceneBuilder.Press(scene.inputSteerR, false);
 		Run(1f);
 		Assert.Equal(XCarController.CarState.Run, car.state);
@@ -106,6 +116,10 @@ public class RaceTests : GameTest
 			Assert.Contains(road.pathNodes[i], next.prePoints);
 		}
 		Assert.Equal("StartingPoint5", road.startingPointArray[0].startingPoints[5].name);
+		// The editor's first starting point on a road that has none yet.
+		XRoadSystem newRoad = new GameObject("newRoad").AddComponent<XRoadSystem>();
+		GameObject first = newRoad.AddStartingPoint(Vector3.zero);
+		Assert.Same(first.transform, newRoad.startingPointArray[0].startingPoints[0]);
 
 		road.SetDataLevel(DataLoader.GetLevel(true, 0, 0));
 		road.CalcDisToEndXPathNode();
@@ -512,6 +526,14 @@ public class RaceTests : GameTest
 		EngineLoop.Step(0.02f);
 		Assert.False(input.pressed);
 		Assert.Equal(Vector3.one, button.transform.localScale);
+		// An input whose maximum is negative ramps down to it, and back up to 0 once let go.
+		input.maxValue = -1;
+		Input.SetKey(KeyCode.Space, true);
+		Run(1f);
+		Assert.Equal(-1f, input.inputValue);
+		Input.SetKey(KeyCode.Space, false);
+		Run(0.5f);
+		Assert.Equal(0f, input.inputValue);
 
 		// The menu's backdrop picture is fitted to the screen and tinted.
 		EngineLoop.Reset();

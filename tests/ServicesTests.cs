@@ -27,6 +27,12 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void ProgressStoreSurvivesARestart()
 	{
+		// A store whose car list holds car 3 second, as an earlier catalog order left it.
+		UserCarData first = new UserCarData(0), second = new UserCarData(3);
+		GamePreferences.Destroy();
+		PlayerPrefs.SetInt("userCarCount", 2);
+		PlayerPrefsExtend.Save("userCarItem0", first);
+		PlayerPrefsExtend.Save("userCarItem1", second);
 		GamePreferences prefs = GamePreferences.Instance;
 		int coinsShown = 0;
 		prefs.coinAddListener += (count, animate) => coinsShown = count;
@@ -42,10 +48,13 @@ public class ServicesTests : GameTest
 		prefs.SetLevelRank(2015, 1);
 		long offer = prefs.GetSpecialOfferTime(0);
 		Assert.Equal(150, coinsShown);
-		PlayerPrefs.DeleteKey("OnlineTime" + DateTime.Now.ToShortDateString());
+		string onlineTime = "OnlineTime" + DateTime.Now.ToShortDateString();
+		PlayerPrefs.DeleteKey(onlineTime);
 
 		Restart();
 
+		Assert.True(PlayerPrefs.HasKey(onlineTime));
+		PlayerPrefs.SetInt(onlineTime, 12);
 		prefs = GamePreferences.Instance;
 		Assert.Equal(150, prefs.GetMoney(1));
 		Assert.Equal(5, prefs.GetMoney(2));
@@ -61,7 +70,10 @@ public class ServicesTests : GameTest
 		Assert.Equal(1, prefs.GetLevelRank(2, 15));
 		Assert.InRange(prefs.GetSpecialOfferTime(0), offer - 5, offer);
 		Assert.False(prefs.IsFirstOpen);
-		Assert.True(PlayerPrefs.HasKey("OnlineTime" + DateTime.Now.ToShortDateString()));
+		// Saved again (as on each pause), today's minutes stay counted.
+		prefs.SavePlayTime();
+		prefs.SavePlayTime();
+		Assert.Equal(12, PlayerPrefs.GetInt(onlineTime));
 	}
 
 	[Fact]
@@ -130,6 +142,10 @@ public class ServicesTests : GameTest
 		lerp.Update(5);
 		Assert.Equal(10f, lerp.Get());
 		Assert.True(lerp.IsCompleted());
+		Interpolator instant = Interpolator.CREATE(Interpolator.EaseType.Linear, 0, 10, 0);
+		instant.Update(0.02f);
+		Assert.Equal(10f, instant.Get());
+		Assert.True(instant.IsCompleted());
 
 		CircleQueue<int> queue = new CircleQueue<int>(3);
 		for (int i = 1; i <= 4; i++)
@@ -148,6 +164,10 @@ public class ServicesTests : GameTest
 		GameHelper.SetActive(root, false);
 		Assert.False(child.activeSelf);
 		Assert.Same(child.transform, GameHelper.GetChildren(root.transform)[0]);
+		root.transform.position = new Vector3(0, 10, 0);
+		GameObject placed = XUtils.Tools.InstantiateUI(child, root.transform, new Vector3(1, 2, 0));
+		Assert.Same(root.transform, placed.transform.parent);
+		Assert.Equal(new Vector3(1, 12, 0), placed.transform.position);
 	}
 
 	// Days pass: the last claim lies that many days further back, as a restart then finds it.

@@ -24,6 +24,7 @@ namespace XUtils
         public static GameObject InstantiateUI(Object prefab, Transform parent)
         {
             GameObject obj = Object.Instantiate(prefab) as GameObject;
+            obj.transform.parent = parent;
             obj.transform.position = Vector3.zero;
             obj.transform.rotation = Quaternion.identity;
 
@@ -36,6 +37,7 @@ namespace XUtils
         public static GameObject InstantiateUI(Object prefab, Transform parent, Vector3 localPos)
         {
             GameObject obj = Object.Instantiate(prefab) as GameObject;
+            obj.transform.parent = parent;
             obj.transform.position = Vector3.zero;
             obj.transform.rotation = Quaternion.identity;
 
