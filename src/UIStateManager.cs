@@ -160,6 +160,11 @@ public class UIStateManager : Singleton<UIStateManager>
 			return dialog;
 		}
 		shownDialogs.Add(dialog);
+		// A dialog still closing is switched off first, so it opens afresh instead of being hidden.
+		if (dialog.gameObject.activeSelf && dialog.IsDismissing())
+		{
+			GameHelper.SetActive(dialog.gameObject, false);
+		}
 		GameHelper.SetActive(dialog.gameObject, true);
 		dialog.Init(DIALOG_DEPTH_BASE + shownDialogs.Count * DIALOG_DEPTH_STEP);
 		return dialog;

@@ -733,11 +733,12 @@ public class XCarController : MonoBehaviour
 			inputBrakeL.pressed = false;
 		}
 
-		if(!gameOver && aiNitroingActivited) {
-			// Rubber banding. A larger rank number is further back, so an AI behind the player
-			// boosts. Two or more places behind, its tank is raised to at least 20% (1.32 s). It
-			// stops boosting once it is ahead.
-			if(!nitroing && currentRank > GameScene.playerRank) {
+		if(!gameOver && autoGas && aiNitroingActivited) {
+			// Rubber banding, once the race runs. A larger rank number is further back, so an AI
+			// behind the player boosts. Two or more places behind, its tank is raised to at least
+			// 20% (1.32 s); one place behind, it boosts only with fuel left. It stops boosting once
+			// it is ahead or its tank is empty.
+			if(!nitroing && currentRank > GameScene.playerRank && (nitroTime > 0f || currentRank > GameScene.playerRank + 1)) {
 				if(currentRank > GameScene.playerRank + 1 && nitroTime < nitroMaxTime * 0.2f) {
 					nitroTime = nitroMaxTime * 0.2f;
 				}
@@ -746,7 +747,7 @@ public class XCarController : MonoBehaviour
 				inputBrakeL.pressed = false;
 				SetNitroState(NosState.Nitroing);
 			}
-			if(nitroing && currentRank < GameScene.playerRank) {
+			if(nitroing && (currentRank < GameScene.playerRank || nitroTime <= 0f)) {
 				nitroing = false;
 				SetNitroState(NosState.None);
 			}

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -203,10 +204,18 @@ public class RaceTests : GameTest
 		Assert.Same(road.startingPointArray[1].startingPoints, road.GetStartingPoints());
 		Assert.Same(road.finishLineTrigger[2], road.GetCurrentFinishLine());
 		Assert.False(scene.carCamera.directionGuide.gameObject.activeSelf);
+		// No rival fires its nitro on the grid.
+		Assert.DoesNotContain(scene.cars, c => c.nitroing);
 
 		RaceSceneBuilder.TapDialog();
 		Assert.True(GameScene.isGameStarted);
-		Run(4f);
+		// A rival's nitro goes out with its tank.
+		FieldInfo tank = typeof(XCarController).GetField("nitroTime", BindingFlags.NonPublic | BindingFlags.Instance);
+		for (int i = 0; i < 200; i++)
+		{
+			EngineLoop.Step(0.02f);
+			Assert.DoesNotContain(scene.cars, c => c.nitroing && (float)tank.GetValue(c) <= 0f);
+		}
 		XCarController ai = scene.cars[1];
 		Assert.True(ai.isAICar);
 		Assert.True(ai.currentTargetIndex > 56);

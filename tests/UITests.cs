@@ -282,6 +282,11 @@ public class UITests : GameTest
 		Assert.False(exit.IsDismissing());
 		PressKey(KeyCode.Escape);
 		Assert.True(exit.IsDismissing());
+		// Pressed again while it closes, the menu's exit dialog opens afresh and stays.
+		PressKey(KeyCode.Escape);
+		EngineLoop.Run(0.3f, 0.02f);
+		Assert.True(exit.gameObject.activeSelf);
+		Assert.False(exit.IsDismissing());
 	}
 
 	[Fact]
