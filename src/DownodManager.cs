@@ -138,10 +138,11 @@ public class DownloadManager : Singleton<DownloadManager>
             byte[] buffer = www.bytes;
             // File.Create overwrites any earlier copy. Zip files go to namePathZip, others
             // straight to namePath.
+            string savePath = file.IsZipFile ? file.namePathZip : file.namePath;
             System.IO.Stream outStream = null;
             try
             {
-                outStream = System.IO.File.Create(file.IsZipFile ? file.namePathZip : file.namePath);
+                outStream = System.IO.File.Create(savePath);
                 outStream.Write(buffer, 0, buffer.Length);
                 outStream.Close();
             }
@@ -154,7 +155,7 @@ public class DownloadManager : Singleton<DownloadManager>
                 {
                     outStream.Dispose();
                 }
-                Utils.DeleteFile(file.IsZipFile ? file.namePathZip : file.namePath);
+                Utils.DeleteFile(savePath);
                 www.Dispose();
                 currentDownload = null;
                 file.errorCode = ErrorCode.Failed;
