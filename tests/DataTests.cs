@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 (game tables), 3 (car upgrades) and 17 (paint presets), on the data shipped in Resources.
+/// Game tables, car upgrades and paint presets, on the data shipped in Resources.
 /// </summary>
 public class DataTests : GameTest
 {

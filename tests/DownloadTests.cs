@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 10 (car download) and 11 (start-up and car bundles). jy01 is a bundled car, jy15 one the
+/// Car download, start-up and car bundles. jy01 is a bundled car, jy15 one the
 /// game downloads (carInit's needDownload).
 /// </summary>
 public class DownloadTests : GameTest

@@ -44,7 +44,7 @@ public class RaceTests : GameTest
 		return z > 180 ? z - 360 : z;
 	}
 
-	// Job 12: driving.
+	// Driving.
 	[Fact]
 	public void PlayerCarSpeedsUpDriftsFillsNitroBoostsBrakesAndPicksUp()
 	{
@@ -103,7 +103,7 @@ public class RaceTests : GameTest
 		Assert.False(car.suspensionRL.skidSmoke.IsAlive(false));
 	}
 
-	// Job 13: road system.
+	// Road system.
 	[Fact]
 	public void RoadIsLinkedSetUpForTheLevelAndMeasured()
 	{
@@ -144,7 +144,7 @@ public class RaceTests : GameTest
 		Assert.True(Vector3.Angle(direction, Vector3.forward) < 0.1f);
 	}
 
-	// Job 13: traffic.
+	// Traffic.
 	[Fact]
 	public void TrafficSpawnsAwayFromTheCameraDrivesItsPathAndGoesBackToThePool()
 	{
@@ -190,7 +190,7 @@ public class RaceTests : GameTest
 		Assert.Equal(1, none);
 	}
 
-	// Job 14: race control.
+	// Race control.
 	[Fact]
 	public void RaceStartsAfterTheDialogRanksTheCarsAndRecordsTheResult()
 	{
@@ -351,7 +351,7 @@ public class RaceTests : GameTest
 		Assert.Equal(1, GameScene.playerRank);
 	}
 
-	// Job 12: the keys work the race buttons.
+	// The keys work the race buttons.
 	[Fact]
 	public void HeldArrowKeySteersAndSpaceFiresNitro()
 	{
@@ -368,7 +368,7 @@ public class RaceTests : GameTest
 		Assert.True(car.nitroing);
 	}
 
-	// Job 17: the stored paint reaches the cars.
+	// The stored paint reaches the cars.
 	[Fact]
 	public void CarsWearTheirStoredPaint()
 	{
@@ -384,7 +384,7 @@ public class RaceTests : GameTest
 		return car.transform.Find("car/body").renderer.material.GetColor("_Color");
 	}
 
-	// Job 12: crash and reset.
+	// Crash and reset.
 	[Fact]
 	public void HeadOnWallHitWrecksThePlayerTurnsTheCameraAndResetsTheCar()
 	{
@@ -438,7 +438,7 @@ public class RaceTests : GameTest
 		return renderer.material;
 	}
 
-	// Job 15: effects and small behaviours, as the race and menu scenes hold them.
+	// Effects and small behaviours, as the race and menu scenes hold them.
 	[Fact]
 	public void EffectsAndSmallBehavioursDoTheirVisibleThing()
 	{
@@ -562,7 +562,7 @@ public class RaceTests : GameTest
 		Assert.True(kept == null);
 	}
 
-	// Job 12: traffic collision.
+	// Traffic collision.
 	[Fact]
 	public void RunningIntoTrafficSlowsThePlayerButATrunkWrecksIt()
 	{

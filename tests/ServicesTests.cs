@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 (progress store), 16 (quality grade), 18 (music), 19 (utilities), and the rules of the
+/// Progress store, quality grade, music, utilities, and the rules of the
 /// platform services under them.
 /// </summary>
 public class ServicesTests : GameTest
