@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class DialogDismissListener : MonoBehaviour
 {
 	//对话框dismiss的整个时间，让动画播放完成，这个时间没有什么准确性，所以我都是用动画时长加0.02比较合适
-	private const float DIALOG_DISMISS_DURATIONX = 0.19f;
+	private const float DIALOG_DISMISS_DURATION = 0.19f;
 	
 	private List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -103,7 +103,7 @@ public class DialogDismissListener : MonoBehaviour
 		{
 			return;
 		}
-		if (Time.realtimeSinceStartup - startTime > DIALOG_DISMISS_DURATIONX)
+		if (Time.realtimeSinceStartup - startTime > DIALOG_DISMISS_DURATION)
 		{
 			//动画播放完毕，隐藏对话框
 			this.gameObject.SetActiveRecursively(false);
