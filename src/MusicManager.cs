@@ -80,15 +80,15 @@ public class MusicManager : MonoBehaviour {
 		
 		if(on)
 		{	
-			bool isMenu = false;
+			bool trackUnchanged = false;
 			if(Application.loadedLevelName.Equals(GameHelper.SCENE_GARAGE))
-				isMenu = LoadMusic(-1);
+				trackUnchanged = LoadMusic(-1);
 			else
-				isMenu = LoadMusic(0);
+				trackUnchanged = LoadMusic(0);
 			
 			// If the current track is unchanged and already playing, it keeps going instead of
 			// restarting.
-			if(isMenu && audio.isPlaying)
+			if(trackUnchanged && audio.isPlaying)
 				return;
 			
 			
