@@ -153,7 +153,7 @@ public static class MenuSceneBuilder
 		warnRace.buttonOK = Button(warnRace.gameObject, "ok");
 		warnRace.textTitle = Widget<UILabel>(warnRace.gameObject, "title");
 		warnRace.textContent = Widget<UILabel>(warnRace.gameObject, "content");
-		warnRace.sceneRaceType = Widget<UISprite>(warnRace.gameObject, "raceType");
+		warnRace.spriteRaceType = Widget<UISprite>(warnRace.gameObject, "raceType");
 	}
 
 	// The car shop with the download progress of a car: ring, percentage and the stars shown

@@ -6,7 +6,7 @@ public class DialogWarnRaceType : Dialog,OnButtonClickListener {
    public UIButton buttonOK;
    public UILabel textTitle;
    public UILabel textContent;
-   public UISprite sceneRaceType;
+   public UISprite spriteRaceType;
    
    public const int WARNING_NO_NETWORK = 0;
    static string[] textWarn = new string[]{
@@ -39,7 +39,7 @@ public class DialogWarnRaceType : Dialog,OnButtonClickListener {
 		textContent.color = Color.white;
 		// The sprite uses the unclamped raceType, so each type needs its own ICON_MatchType sprite
 		// even when its text was clamped.
-		sceneRaceType.spriteName = "ICON_MatchType" + raceType;
+		spriteRaceType.spriteName = "ICON_MatchType" + raceType;
 		
 		Debug.Log("dialog race type: show");
 		uiPanel.SetDirty();

@@ -192,7 +192,7 @@ public class UITests : GameTest
 		Tap(task.buttonClose);
 		DialogWarnRaceType warnRace = (DialogWarnRaceType)manager.ShowDialog(DialogWarnRaceType.DialogName);
 		warnRace.Show(2);
-		Assert.Equal("ICON_MatchType2", warnRace.sceneRaceType.spriteName);
+		Assert.Equal("ICON_MatchType2", warnRace.spriteRaceType.spriteName);
 		Tap(warnRace.buttonOK);
 		Assert.Equal(new string[] { "StartGame", "StartGame" }, functions.calls.ToArray());
 
