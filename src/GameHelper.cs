@@ -105,11 +105,11 @@ public class GameHelper
 	public static Transform[] GetChildren (Transform root)
 	{
 		// Children come in sibling order; the array is empty when root has none.
-		Transform[] transform = new Transform[root.childCount];
+		Transform[] children = new Transform[root.childCount];
 		for (int i=0; i<root.childCount; i++) {
-			transform [i] = root.GetChild (i);
+			children [i] = root.GetChild (i);
 		}
-		return transform;
+		return children;
 	}
 	
 	public static void ApplyPrefab (GameObject go)
@@ -292,13 +292,13 @@ public class GameHelper
 		animation [animName].speed = 1 / Time.timeScale;
 	}
 	
-	public static void InitButtonClickListener (MonoBehaviour xx, int buttonId, OnButtonClickListener listener)
+	public static void InitButtonClickListener (MonoBehaviour script, int buttonId, OnButtonClickListener listener)
 	{
-		if (xx == null) {
+		if (script == null) {
 			return;
 		}
 		
-		InitButtonClickListener (xx.gameObject, buttonId, listener);
+		InitButtonClickListener (script.gameObject, buttonId, listener);
 	}
 	
 	public static void InitButtonClickListener (GameObject go, int buttonId, OnButtonClickListener listener)
