@@ -10,11 +10,11 @@ public class DialogExit : Dialog, OnButtonClickListener
 	public GameObject buttonCancel;
 
 	/// <summary>
-	/// Layout offsets: yy moves the title up and the buttons down, and xx spaces the buttons
+	/// Layout offsets: verticalOffset moves the title up and the buttons down, and buttonSpacing spaces the buttons
 	/// sideways.
 	/// </summary>
-	float yy = 170;
-	float xx = 145;
+	float verticalOffset = 170;
+	float buttonSpacing = 145;
 
 	public override void Awake () 
 	{
@@ -40,11 +40,11 @@ public class DialogExit : Dialog, OnButtonClickListener
 		{
 			Debug.Log("11111111111111");
 			Platform.ShowFullScreenExitSmall();
-			title.transform.localPosition = new Vector3(0, yy, 0);
+			title.transform.localPosition = new Vector3(0, verticalOffset, 0);
 			
-			buttonExit.transform.localPosition = new Vector3(-xx, -yy, 0);
-			buttonMoreGame.transform.localPosition = new Vector3(0, -yy, 0);
-			buttonCancel.transform.localPosition = new Vector3(xx, -yy, 0);	
+			buttonExit.transform.localPosition = new Vector3(-buttonSpacing, -verticalOffset, 0);
+			buttonMoreGame.transform.localPosition = new Vector3(0, -verticalOffset, 0);
+			buttonCancel.transform.localPosition = new Vector3(buttonSpacing, -verticalOffset, 0);	
 			Platform.HideFeatureView();
 		}
 		else
@@ -52,9 +52,9 @@ public class DialogExit : Dialog, OnButtonClickListener
 			Debug.Log("22222222222");
 			title.transform.localPosition = new Vector3(0, 100, 0);
 			
-			buttonExit.transform.localPosition = new Vector3(-xx, 0, 0);
+			buttonExit.transform.localPosition = new Vector3(-buttonSpacing, 0, 0);
 			buttonMoreGame.transform.localPosition = new Vector3(0, 0, 0);
-			buttonCancel.transform.localPosition = new Vector3(xx, 0, 0);	
+			buttonCancel.transform.localPosition = new Vector3(buttonSpacing, 0, 0);	
 			Platform.ShowFeatureView();
 		}
 	}
@@ -115,8 +115,8 @@ public class DialogExit : Dialog, OnButtonClickListener
 
 		// These targets match the centred layout in OnEnable's else branch.
 		TweenPosition.Begin (title, 0.2f, new Vector3 (0, 100, 0));	
-		TweenPosition.Begin (buttonExit, 0.2f, new Vector3 (-xx, 0, 0));		
+		TweenPosition.Begin (buttonExit, 0.2f, new Vector3 (-buttonSpacing, 0, 0));		
 		TweenPosition.Begin (buttonMoreGame, 0.2f, new Vector3 (0, 0, 0));		
-		TweenPosition.Begin (buttonCancel, 0.2f, new Vector3 (xx, 0, 0));	
+		TweenPosition.Begin (buttonCancel, 0.2f, new Vector3 (buttonSpacing, 0, 0));	
 	}
 }
