@@ -100,15 +100,13 @@ public class DialogSettings : Dialog
                 ResetButtonStatus();
                 break;
             case 14://切换到操控方式0
-                int currentControlType = GamePreferences.Instance.ControlType;
                 // Choosing the current type again does nothing.
-                if (currentControlType == 0) break;
+                if (GamePreferences.Instance.ControlType == 0) break;
                 GamePreferences.Instance.ControlType = 0;
                 ResetButtonStatus();
                 break;
             case 15://切换到操控方式1
-                int controlType = GamePreferences.Instance.ControlType;
-                if (controlType == 1) break;
+                if (GamePreferences.Instance.ControlType == 1) break;
                 GamePreferences.Instance.ControlType = 1;
                 ResetButtonStatus();
                 break;
