@@ -64,12 +64,12 @@ public class DialogSettings : Dialog
         SetOnOrOff(buttonDirectionGuide, "BT_on", "BT_off", pref.IsDirectionArrowShow);
         
         // A control type other than 0 or 1 leaves both markers as they were.
-        if (pref.ControlType == 0)
+        if (pref.ControlType == Var.CONTROL_TYPE_BUTTONSTEER)
         {
             GameHelper.SetActive(spriteControl0, true);
             GameHelper.SetActive(spriteControl1, false);
         }
-        else if (pref.ControlType == 1)
+        else if (pref.ControlType == Var.CONTROL_TYPE_SENSORSTEER)
         {
             GameHelper.SetActive(spriteControl0, false);
             GameHelper.SetActive(spriteControl1, true);
@@ -101,13 +101,13 @@ public class DialogSettings : Dialog
                 break;
             case 14://切换到操控方式0
                 // Choosing the current type again does nothing.
-                if (GamePreferences.Instance.ControlType == 0) break;
-                GamePreferences.Instance.ControlType = 0;
+                if (GamePreferences.Instance.ControlType == Var.CONTROL_TYPE_BUTTONSTEER) break;
+                GamePreferences.Instance.ControlType = Var.CONTROL_TYPE_BUTTONSTEER;
                 ResetButtonStatus();
                 break;
             case 15://切换到操控方式1
-                if (GamePreferences.Instance.ControlType == 1) break;
-                GamePreferences.Instance.ControlType = 1;
+                if (GamePreferences.Instance.ControlType == Var.CONTROL_TYPE_SENSORSTEER) break;
+                GamePreferences.Instance.ControlType = Var.CONTROL_TYPE_SENSORSTEER;
                 ResetButtonStatus();
                 break;
 			case 17://开启关闭方向指南
