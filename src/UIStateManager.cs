@@ -52,12 +52,12 @@ public class UIStateManager : Singleton<UIStateManager>
 		GamePreferences pref = GamePreferences.Instance;
 		if (coinAdder != null)
 		{
-			coinAdder.AddMoney(pref.GetMoney(1), false);
+			coinAdder.AddMoney(pref.GetMoney(Var.BUY_TYPE_COIN), false);
 			pref.coinAddListener += coinAdder.AddMoney;
 		}
 		if (goldAdder != null)
 		{
-			goldAdder.AddMoney(pref.GetMoney(2), false);
+			goldAdder.AddMoney(pref.GetMoney(Var.BUY_TYPE_GOLD), false);
 			pref.goldAddListener += goldAdder.AddMoney;
 		}
 	}
