@@ -190,7 +190,7 @@ public static class RaceSceneBuilder
 		GameObject go = new GameObject("FXManager");
 		go.SetActive(false);
 		FXManager fx = go.AddComponent<FXManager>();
-		fx.stikeObjectPooling = Pool(go.transform, "spark");
+		fx.strikeObjectPooling = Pool(go.transform, "spark");
 		fx.carDestroyPooling = Pool(go.transform, "explosion");
 		fx.carDestroyPooling.prefab.AddComponent<FXDestroyMove>();
 		fx.nosParticleBluePooling = Pool(go.transform, "nosBlue");

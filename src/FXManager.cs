@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class FXManager : Singleton<FXManager> {
 
-	public ObjectPooling stikeObjectPooling;
+	public ObjectPooling strikeObjectPooling;
 	public ObjectPooling carDestroyPooling;
 	public ObjectPooling nosParticleBluePooling;
 	public ObjectPooling nosParticleYellowPooling;
@@ -23,12 +23,12 @@ public class FXManager : Singleton<FXManager> {
 
 	public void CollisionSpark(Collision collision,float carSpeed)
 	{
-		if(stikeObjectPooling == null)
+		if(strikeObjectPooling == null)
 		{
 			return ;
 		}
 		
-		stikeObjectPooling.CollisionSpark(collision,carSpeed);
+		strikeObjectPooling.CollisionSpark(collision,carSpeed);
 	}
 	
 	public void NOSGet(Vector3 nosPosition,string name)
