@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class BlackFadeInOutShader : MonoBehaviour 
 {
-	public float startAlhpa;
+	public float startAlpha;
 	public float endAlpha;
 	public float alpha;
 
@@ -25,7 +25,7 @@ public class BlackFadeInOutShader : MonoBehaviour
 	public void Init(float start, float alpha, float time)
 	{
 		isFinishedCalled = false;
-		startAlhpa = start;
+		startAlpha = start;
 		endAlpha = alpha;
         interpolator.Init(0, 1, time);
     }
@@ -40,7 +40,7 @@ public class BlackFadeInOutShader : MonoBehaviour
 		interpolator.Update(Time.deltaTime);
 
 		// For example, start 1 and end 0 at progress 0.25 give 0.75.
-		alpha = Mathf.Lerp(startAlhpa, endAlpha, interpolator.Get());
+		alpha = Mathf.Lerp(startAlpha, endAlpha, interpolator.Get());
 		
 		renderer.material.SetFloat("_Alpha", alpha);
 
