@@ -5,7 +5,7 @@ public class LightRay : MonoBehaviour
 {
 	public Transform cameraTransform;
 
-	static Vector3 STANDARD_FOWARD;
+	static Vector3 STANDARD_FORWARD;
 
 	public LensFlare lights;
 	public bool isBack;
@@ -43,7 +43,7 @@ public class LightRay : MonoBehaviour
 
 		// This field is static, so all instances share it, and it is rewritten every Update before
 		// use.
-		STANDARD_FOWARD = lightForward;
+		STANDARD_FORWARD = lightForward;
 
 		Vector3 camToLightVector;
 		float angle;			
@@ -51,7 +51,7 @@ public class LightRay : MonoBehaviour
 
 		// The angle is 0 when the light points straight at the camera.
 		camToLightVector = -cameraTransform.transform.forward;
-		angle = Vector3.Angle(camToLightVector, STANDARD_FOWARD);
+		angle = Vector3.Angle(camToLightVector, STANDARD_FORWARD);
 		targetAlpha = 1;		
 
 		//how much are we looking at the lens flare?
