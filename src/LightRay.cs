@@ -14,7 +14,7 @@ public class LightRay : MonoBehaviour
 	public float xLookAtEndAngle = 25;
 	public float xAlphaLerpEndAngle = 75;
 
-	public float yAlphaLerpStarAngle = 15;
+	public float yAlphaLerpStartAngle = 15;
 	public float yAlphaLerpEndAngle = 30;
 
 	void Awake()
@@ -80,7 +80,7 @@ public class LightRay : MonoBehaviour
 			
 			if(angleX < yAlphaLerpEndAngle)
 			{
-				alpha = (angleX-yAlphaLerpStarAngle)/(yAlphaLerpEndAngle-yAlphaLerpStarAngle);
+				alpha = (angleX-yAlphaLerpStartAngle)/(yAlphaLerpEndAngle-yAlphaLerpStartAngle);
 				alpha = targetAlpha * Mathf.Clamp01(1-alpha);
 				
 				lights.brightness = alpha;
