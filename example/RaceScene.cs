@@ -479,7 +479,7 @@ public static class RaceSceneBuilder
 		animated.animations = new AnimationClip[] { new AnimationClip("zhishiUVReverse", 1) };
 		arrows.arrowAnimationArray = new Animation[] { animated };
 		NewBehaviourScript mirror = Painted(scenery.transform, "RoadSurface").AddComponent<NewBehaviourScript>();
-		mirror.cubmap = new Cubemap();
+		mirror.cubemap = new Cubemap();
 		mirror.cam = Add<Camera>(null, "ReflectionCamera");
 		mirror.maincamera = scene.carCamera.camera;
 		mirror.reflectplane = mirror.gameObject;

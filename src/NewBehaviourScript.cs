@@ -3,7 +3,7 @@ using DG.Tweening;
 
 public class NewBehaviourScript : MonoBehaviour
 {
-    public Cubemap cubmap;
+    public Cubemap cubemap;
     public Camera cam;
     public Camera maincamera;
     public GameObject reflectplane;
@@ -21,8 +21,8 @@ public class NewBehaviourScript : MonoBehaviour
         // Mirrors only the height across the plane: plane y=1 and camera y=3 give y=-1; x and z
         // stay.
         cam.transform.position = new Vector3(cam.transform.position.x, reflectplane.transform.position.y*2-maincamera.transform.position.y, cam.transform.position.z);
-        cam.camera.RenderToCubemap(cubmap);
+        cam.camera.RenderToCubemap(cubemap);
 
-        curMat.SetTexture("_Cubemap", cubmap);
+        curMat.SetTexture("_Cubemap", cubemap);
     }
 }
