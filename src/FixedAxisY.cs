@@ -6,17 +6,17 @@ using UnityEngine;
 /// </summary>
 public class FixedAxisY : MonoBehaviour
 {
-    private Quaternion identityRotate;
+    private Quaternion startRotation;
 
     // Use this for initialization
     void Start()
     {
-        identityRotate = transform.rotation;
+        startRotation = transform.rotation;
     }
 
     // Update is called once per frame
     void Update()
     {
-        transform.rotation = identityRotate;
+        transform.rotation = startRotation;
     }
 }
