@@ -31,7 +31,7 @@ public class ShaderDataNewManager
     /// Entries are matched by their index field, not by list position. SaveParameter keeps that
     /// field unique.
     /// </summary>
-    private List<ShaderParametersNew> shaderDataDict = new List<ShaderParametersNew>();
+    private List<ShaderParametersNew> shaderDataList = new List<ShaderParametersNew>();
 
     StreamWriter writer;
 	public static string fileName = "shaderDataNew";
@@ -67,11 +67,11 @@ public class ShaderDataNewManager
 
     public ShaderParametersNew GetShaderParameter(int index)
     {
-        for (int i = 0; i < shaderDataDict.Count; i++)
+        for (int i = 0; i < shaderDataList.Count; i++)
         {
-            if (shaderDataDict[i].index == index)
+            if (shaderDataList[i].index == index)
             {
-                return shaderDataDict[i];
+                return shaderDataList[i];
             }
         }
 
@@ -80,9 +80,9 @@ public class ShaderDataNewManager
 
 	public bool HaveShaderParameter(int index)
 	{		
-        for (int i = 0; i < shaderDataDict.Count; i++)
+        for (int i = 0; i < shaderDataList.Count; i++)
 		{
-			if (shaderDataDict[i].index == index)
+			if (shaderDataList[i].index == index)
 			{
 				return true;
 			}
@@ -98,7 +98,7 @@ public class ShaderDataNewManager
     /// </summary>
     public int GetAvailableColorIndex()
 	{
-		int count = shaderDataDict.Count;
+		int count = shaderDataList.Count;
 
 		int colorIndex = count + 1;
 
@@ -107,7 +107,7 @@ public class ShaderDataNewManager
 			bool found = true;
 			for (int i = 0; i < count; i++)
 			{
-				if (shaderDataDict[i].index == colorIndex)
+				if (shaderDataList[i].index == colorIndex)
 				{
 					found = false;
 					break;
@@ -138,9 +138,9 @@ public class ShaderDataNewManager
 
         //check if colorIndex already exist
         bool alreadyExist=false;
-        for(int i=0; i < shaderDataDict.Count; i++)
+        for(int i=0; i < shaderDataList.Count; i++)
         {
-			if(shaderDataDict[i].index == item.index)
+			if(shaderDataList[i].index == item.index)
 			{
 				alreadyExist = true;
 				break;
@@ -149,22 +149,22 @@ public class ShaderDataNewManager
 
 		if(!alreadyExist)
 		{
-			shaderDataDict.Add(item);
+			shaderDataList.Add(item);
 	        SaveData();
 		}
 		else
 		{
 			Debug.Log("colorIndex=" + item.index + "is already exist!, replacing it now!");
-			for(int i=0; i<shaderDataDict.Count; i++)
+			for(int i=0; i<shaderDataList.Count; i++)
 			{
-				if(shaderDataDict[i].index == item.index)
+				if(shaderDataList[i].index == item.index)
 				{
-					shaderDataDict.RemoveAt(i);
+					shaderDataList.RemoveAt(i);
 					break;
 				}
 			}
 			
-			shaderDataDict.Add(item);
+			shaderDataList.Add(item);
 			SaveData();			
 		}
 	}
@@ -177,7 +177,7 @@ public class ShaderDataNewManager
         // SaveData leaves an extra empty element, which is never read.
         string[] lines = setupFileText.Split("\n"[0]);
 
-        shaderDataDict.Clear();
+        shaderDataList.Clear();
 
         // An empty or one-line text leaves the list empty. The count must not exceed the preset
         // lines present, or the indexing throws.
@@ -201,22 +201,22 @@ public class ShaderDataNewManager
             item.rimPower = Utils.parseFloat(lines[j+7]);
             item.shlightingScale = Utils.parseFloat(lines[j+8]);
 
-            shaderDataDict.Add(item);
+            shaderDataList.Add(item);
         }
     }
 
     private void SaveData()
 	{
-		int shaderCount = shaderDataDict.Count;
+		int shaderCount = shaderDataList.Count;
 		// For example, 2 presets give 19 lines.
 		string[] lines = new string[shaderCount * ITEM_COUNT + 1];
 
 		lines[0] = string.Empty + shaderCount;
 
 		int j;
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-            ShaderParametersNew item = shaderDataDict[i];
+            ShaderParametersNew item = shaderDataList[i];
 			
 			j = i * ITEM_COUNT + 1;
 
