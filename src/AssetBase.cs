@@ -26,7 +26,7 @@ public class AssetBase
 	public bool isLoaded;
 	public Action<AssetBase> onFinish;
 
-	private bool isCompressFinish = false;
+	private bool isDecompressFinish = false;
 
 	public bool IsDownloadSuccess { get; set; }
 	public bool IsDownloading { get; set; }
@@ -37,9 +37,9 @@ public class AssetBase
 		get { return Var.DOWNLOAD_zip_file; }
 	}
 
-	public bool IsCompressFinish
+	public bool IsDecompressFinish
 	{
-		get { return isCompressFinish; }
+		get { return isDecompressFinish; }
 	}
 
 	/// <summary>
@@ -66,7 +66,7 @@ public class AssetBase
 	/// </summary>
 	public void StartDecompress()
 	{
-		isCompressFinish = false;
+		isDecompressFinish = false;
 		FileDecompress decompress = new FileDecompress(namePathZip, namePath, OnDecompressFinish);
 		decompress.DecompressFileLZMA();
 	}
@@ -80,7 +80,7 @@ public class AssetBase
 			IsDownloadSuccess = false;
 		}
 		Utils.DeleteFile(namePathZip);
-		isCompressFinish = true;
+		isDecompressFinish = true;
 		OnFinished();
 	}
 

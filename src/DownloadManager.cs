@@ -196,10 +196,10 @@ public class DownloadManager : Singleton<DownloadManager>
     IEnumerator StartDecompress(AssetBase file)
     {
         file.StartDecompress();
-        // Polls once per frame; the coroutine only ends once IsCompressFinish is set.
+        // Polls once per frame; the coroutine only ends once IsDecompressFinish is set.
         while (true)
         {
-            if (file.IsCompressFinish)
+            if (file.IsDecompressFinish)
             {
                 break;
             }
