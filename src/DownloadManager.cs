@@ -246,7 +246,7 @@ public class FileDecompress
 {
     private string srcFileName;
     private string destFileName;
-    private System.ComponentModel.BackgroundWorker compressWorker;
+    private System.ComponentModel.BackgroundWorker decompressWorker;
     public Action<bool> Finish;
     /// <summary>
     /// Only constructors set this true, so a failure stays recorded for later Decompress calls on
@@ -272,18 +272,18 @@ public class FileDecompress
     }
     public void Cancel()
     {
-        if (compressWorker != null && compressWorker.IsBusy)
+        if (decompressWorker != null && decompressWorker.IsBusy)
         {
-            compressWorker.CancelAsync();
+            decompressWorker.CancelAsync();
         }
     }
     public void Decompress()
     {
-        compressWorker = new System.ComponentModel.BackgroundWorker();
-        compressWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(DoDecompress);
-        compressWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(DecompressFinish);
-        compressWorker.WorkerSupportsCancellation = true;
-        compressWorker.RunWorkerAsync();
+        decompressWorker = new System.ComponentModel.BackgroundWorker();
+        decompressWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(DoDecompress);
+        decompressWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(DecompressFinish);
+        decompressWorker.WorkerSupportsCancellation = true;
+        decompressWorker.RunWorkerAsync();
     }
     public void DoDecompress(object sender, System.ComponentModel.DoWorkEventArgs e)
     {
