@@ -360,7 +360,7 @@ public static class RaceSceneBuilder
 		for (int i = 0; i < map.playerFlag.Length; i++)
 			map.playerFlag[i] = Painted(go.transform, "flag" + i);
 		map.finishLine = Painted(go.transform, "finishLine");
-		road.mimiMapTexture = new Texture2D();
+		road.miniMapTexture = new Texture2D();
 		go.SetActive(true);
 		return map;
 	}

@@ -96,7 +96,7 @@ public class GameScene : MonoBehaviour
 		}
 		if (miniMap != null)
 		{
-			miniMap.SetMiniMap(roadSystem.mimiMapTexture, roadSystem.miniMapScale);
+			miniMap.SetMiniMap(roadSystem.miniMapTexture, roadSystem.miniMapScale);
 		}
 		UpdateRank();
 

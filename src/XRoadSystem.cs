@@ -38,7 +38,7 @@ public class XRoadSystem : MonoBehaviour {
     public GameObject nitroPrefabBlue;
     public GameObject nitroPrefabYellow;
 
-    public Texture mimiMapTexture;
+    public Texture miniMapTexture;
     public float miniMapScale = 0.1f;
 
     public DataStartingPoint test;
