@@ -910,9 +910,9 @@ public class XRoadSystem : MonoBehaviour {
                 continue;
             }
 
-            bool nos_preorry = false;
+            bool isBlue = false;
 
-            nitroRegions[i].name = nos_preorry ? "NOSBlue" : "NOSYellow";
+            nitroRegions[i].name = isBlue ? "NOSBlue" : "NOSYellow";
             GameObject obj = GameHelper.CreateEmptyGameObject(nitroRegions[i], nitroRegions[i].name);
             obj.transform.parent = nitroRegions[i].parent;
             DestroyImmediate(nitroRegions[i].GetComponent<SphereCollider>().gameObject);
