@@ -361,11 +361,11 @@ public class XRoadSystem : MonoBehaviour {
             GameHelper.SetActive(nt.gameObject, tempFloat < 30000f);
         }
 
-        // cameraPosi holds the position of the last node that has or just got an NPC, starting at
+        // lastSpawnPos holds the position of the last node that has or just got an NPC, starting at
         // the origin. A new NPC is spawned only if its node is more than 100 units from the camera
         // (sqr 10000) and more than 100 units from that node, which spaces traffic out along the
         // order of npcNodeArray.
-        Vector3 cameraPosi = Vector3.zero;
+        Vector3 lastSpawnPos = Vector3.zero;
         for (int i = 0; i < npcNodeArray.Length; i++)
         {
             // Check runs on every node each frame before the distance tests.
@@ -380,17 +380,17 @@ public class XRoadSystem : MonoBehaviour {
             }
             else if (npcNodeArray[i].npcGenerated)
             {
-                cameraPosi = npcNodeArray[i].transform.position;
+                lastSpawnPos = npcNodeArray[i].transform.position;
                 npcNodeArray[i].WarningXCar(tempFloat < 900);
             }
             else
             {
-                float cameraToTargetDis = (npcNodeArray[i].transform.position - cameraPosi).sqrMagnitude;
+                float lastSpawnSqrDis = (npcNodeArray[i].transform.position - lastSpawnPos).sqrMagnitude;
 
-                if (tempFloat > 10000f && cameraToTargetDis > 10000f)
+                if (tempFloat > 10000f && lastSpawnSqrDis > 10000f)
                 {
                     npcNodeArray[i].GenerateNPC();
-                    cameraPosi = npcNodeArray[i].transform.position;
+                    lastSpawnPos = npcNodeArray[i].transform.position;
                 }
             }
         }
