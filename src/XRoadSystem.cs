@@ -437,8 +437,8 @@ public class XRoadSystem : MonoBehaviour {
         // neighbour, so the widest angle picks the segment the position is on.
         Vector3 currentNodePos = pathNodes[index].transform.position;
 
-        int minAngle1NodeIndex = -1;
-        int minAngle2NodeIndex = -1;
+        int maxAnglePreIndex = -1;
+        int maxAngleNextIndex = -1;
 
         len = pathNodes[index].prePoints.Length;
         for (int i = 0; i < len; i++)
@@ -450,7 +450,7 @@ public class XRoadSystem : MonoBehaviour {
             {
                 angle1 = tempFloat;
 
-                minAngle1NodeIndex = i;
+                maxAnglePreIndex = i;
             }
         }
 
@@ -465,19 +465,19 @@ public class XRoadSystem : MonoBehaviour {
             {
                 angle2 = tempFloat;
 
-                minAngle2NodeIndex = i;
+                maxAngleNextIndex = i;
             }
         }
 
         //从一边往另一边
         if (angle1 > angle2)
         {
-            return antiClockwise ? pathNodes[index].prePoints[minAngle1NodeIndex].index : index;
+            return antiClockwise ? pathNodes[index].prePoints[maxAnglePreIndex].index : index;
         }
         //从另一边往这边
         else
         {
-            return antiClockwise ? index : pathNodes[index].nextPoints[minAngle2NodeIndex].index;
+            return antiClockwise ? index : pathNodes[index].nextPoints[maxAngleNextIndex].index;
         }
     }
 
@@ -502,8 +502,8 @@ public class XRoadSystem : MonoBehaviour {
 
         Vector3 curPathNodePos = pathNodes[curPathNodeIndex].transform.position;
 
-        int minAngle1NodeIndex = -1;
-        int minAngle2NodeIndex = -1;
+        int maxAnglePreIndex = -1;
+        int maxAngleNextIndex = -1;
 
         len = pathNodes[curPathNodeIndex].prePoints.Length;
         for (int i = 0; i < len; i++)
@@ -516,7 +516,7 @@ public class XRoadSystem : MonoBehaviour {
             {
                 angle1 = tempFloat;
 
-                minAngle1NodeIndex = i;
+                maxAnglePreIndex = i;
             }
         }
 
@@ -530,25 +530,25 @@ public class XRoadSystem : MonoBehaviour {
             if (angle2 < tempFloat)
             {
                 angle2 = tempFloat;
-                minAngle2NodeIndex = i;
+                maxAngleNextIndex = i;
             }
         }
 
         if (angle1 > angle2)
         {
-            Vector3 tempNode = pathNodes[curPathNodeIndex].prePoints[minAngle1NodeIndex].transform.position;
+            Vector3 tempNode = pathNodes[curPathNodeIndex].prePoints[maxAnglePreIndex].transform.position;
 
             player.position = (0.5f + carController.offsetY) * Vector3.up + GetNearestPointOnLine(curPathNodePos, tempNode, pos);
 
-            carController.currentTargetIndex = antiClockwise ? pathNodes[curPathNodeIndex].prePoints[minAngle1NodeIndex].index : curPathNodeIndex;
+            carController.currentTargetIndex = antiClockwise ? pathNodes[curPathNodeIndex].prePoints[maxAnglePreIndex].index : curPathNodeIndex;
 
             return antiClockwise ? tempNode - curPathNodePos : curPathNodePos - tempNode;
         }
         else
         {
-            Vector3 tempNode = pathNodes[curPathNodeIndex].nextPoints[minAngle2NodeIndex].transform.position;
+            Vector3 tempNode = pathNodes[curPathNodeIndex].nextPoints[maxAngleNextIndex].transform.position;
 
-            carController.currentTargetIndex = antiClockwise ? curPathNodeIndex : pathNodes[curPathNodeIndex].nextPoints[minAngle2NodeIndex].index;
+            carController.currentTargetIndex = antiClockwise ? curPathNodeIndex : pathNodes[curPathNodeIndex].nextPoints[maxAngleNextIndex].index;
             
             player.position = (0.5f + carController.offsetY) * Vector3.up + GetNearestPointOnLine(tempNode, curPathNodePos, pos);
 
@@ -578,8 +578,8 @@ public class XRoadSystem : MonoBehaviour {
 
         Vector3 curPathNodePos = pathNodes[curPathNodeIndex].transform.position;
 
-        int minAngle1NodeIndex = -1;
-        int minAngle2NodeIndex = -1;
+        int maxAnglePreIndex = -1;
+        int maxAngleNextIndex = -1;
 
         len = pathNodes[curPathNodeIndex].prePoints.Length;
         for (int i = 0; i < len; i++)
@@ -591,7 +591,7 @@ public class XRoadSystem : MonoBehaviour {
             if (angle1 < tempFloat)
             {
                 angle1 = tempFloat;
-                minAngle1NodeIndex = i;
+                maxAnglePreIndex = i;
             }
         }
 
@@ -606,24 +606,24 @@ public class XRoadSystem : MonoBehaviour {
             {
                 angle2 = tempFloat;
 
-                minAngle2NodeIndex = i;
+                maxAngleNextIndex = i;
             }
         }
 
         Vector3 tempNode;
         if (angle1 > angle2)
         {
-            tempNode = pathNodes[curPathNodeIndex].prePoints[minAngle1NodeIndex].transform.position;
+            tempNode = pathNodes[curPathNodeIndex].prePoints[maxAnglePreIndex].transform.position;
 
-            carController.currentTargetIndex = antiClockwise ? pathNodes[curPathNodeIndex].prePoints[minAngle1NodeIndex].index : curPathNodeIndex;
+            carController.currentTargetIndex = antiClockwise ? pathNodes[curPathNodeIndex].prePoints[maxAnglePreIndex].index : curPathNodeIndex;
 
             player.position = (0.5f + carController.offsetY) * Vector3.up + GetNearestPointOnLine(curPathNodePos, tempNode, pos);
         }
         else
         {
-            tempNode = pathNodes[curPathNodeIndex].nextPoints[minAngle2NodeIndex].transform.position;
+            tempNode = pathNodes[curPathNodeIndex].nextPoints[maxAngleNextIndex].transform.position;
 
-            carController.currentTargetIndex = antiClockwise ? curPathNodeIndex : pathNodes[curPathNodeIndex].nextPoints[minAngle2NodeIndex].index;
+            carController.currentTargetIndex = antiClockwise ? curPathNodeIndex : pathNodes[curPathNodeIndex].nextPoints[maxAngleNextIndex].index;
 
             player.position = (0.5f + carController.offsetY) * Vector3.up + GetNearestPointOnLine(tempNode, curPathNodePos, pos); 
         }
