@@ -1324,21 +1324,21 @@ public class XRoadSystem : MonoBehaviour {
         }
 
         // nitro 位置
-        int container = nitroRegions == null ? 0 : nitroRegions.Length;
+        int count = nitroRegions == null ? 0 : nitroRegions.Length;
         if (nitroRegions == null)
         {
             nitroRegions = new Transform[1];
         }
         else
         {
-            Array.Resize<Transform>(ref nitroRegions, container + 1);
+            Array.Resize<Transform>(ref nitroRegions, count + 1);
         }
 
-        GameObject obj = GameHelper.CreateGameObjectNoIdentity(type == 0 ? nitroPrefabBlue : nitroPrefabYellow, nitroRegionRoot, nitroPrefabBlue.name + container);
+        GameObject obj = GameHelper.CreateGameObjectNoIdentity(type == 0 ? nitroPrefabBlue : nitroPrefabYellow, nitroRegionRoot, nitroPrefabBlue.name + count);
         obj.transform.position = position + Vector3.up;
 
         obj.layer = Var.LAYER_NOSEffect;
-        nitroRegions[container] = obj.transform;
+        nitroRegions[count] = obj.transform;
 
         return obj;
     }
@@ -1353,11 +1353,11 @@ public class XRoadSystem : MonoBehaviour {
         }
 
         // nitro 位置
-        int container = nitroRegions == null ? 0 : nitroRegions.Length;
+        int count = nitroRegions == null ? 0 : nitroRegions.Length;
 
 		// A region within 1 unit of an existing one is not added and null is returned, so callers
 		// must expect null.
-		for (int i = 0; i < container; i++) {
+		for (int i = 0; i < count; i++) {
 			Vector3 delta=nitroRegions[i].position-position;
 			if(delta.magnitude<1f)
 			{
@@ -1373,16 +1373,16 @@ public class XRoadSystem : MonoBehaviour {
         }
         else
         {
-            Array.Resize<Transform>(ref nitroRegions, container + 1);
+            Array.Resize<Transform>(ref nitroRegions, count + 1);
         }
 
-		GameObject obj = GameHelper.CreateGameObjectNoIdentity (nitroPrefabBlue, nitroRegionRoot, "NOSBlue" + container);
+		GameObject obj = GameHelper.CreateGameObjectNoIdentity (nitroPrefabBlue, nitroRegionRoot, "NOSBlue" + count);
         obj.transform.position = position;
 		obj.transform.localEulerAngles = angles;
 		obj.transform.localScale = scale;
 
         obj.layer = Var.LAYER_NOSEffect;
-        nitroRegions[container] = obj.transform;
+        nitroRegions[count] = obj.transform;
 
         return obj;
     }
@@ -1502,25 +1502,25 @@ public class XRoadSystem : MonoBehaviour {
         }
 
         // npc nodes
-        int contanier = npcNodeArray == null ? 0 : npcNodeArray.Length;
+        int count = npcNodeArray == null ? 0 : npcNodeArray.Length;
         if (npcNodeArray == null)
         {
             npcNodeArray = new XNodeNPC[1];
         }
         else
         {
-            Array.Resize<XNodeNPC>(ref npcNodeArray, contanier + 1);
+            Array.Resize<XNodeNPC>(ref npcNodeArray, count + 1);
         }
 
         // position
-        GameObject obj = GameHelper.CreateEmptyGameObject(npcNodeRoot, "NPCNode" + contanier);
+        GameObject obj = GameHelper.CreateEmptyGameObject(npcNodeRoot, "NPCNode" + count);
         // The spawn node sits one unit above the given position, while its own path node is added
         // at the original position.
         obj.transform.position = position + Vector3.up;
        
 		obj.layer = Var.LAYER_Default;
-        npcNodeArray[contanier] = obj.AddComponent<XNodeNPC>();
-        npcNodeArray[contanier].AddPathNode(position);
+        npcNodeArray[count] = obj.AddComponent<XNodeNPC>();
+        npcNodeArray[count].AddPathNode(position);
 
         return obj;
     }
