@@ -845,8 +845,8 @@ public class XRoadSystem : MonoBehaviour {
         if (nosAccPosArray == null || nosAccPosArray.Length == 0 || nitroRegions == null || nitroRegions.Length == 0)
         {
             nosAccPosArray = new Transform[3];
-            int value2 = 0;
-            int container = 0;
+            int sectionCount = 0;
+            int regionCount = 0;
 
             for (int i = 0; i < 3; i++)
             {
@@ -854,8 +854,8 @@ public class XRoadSystem : MonoBehaviour {
 
                 if (nosAccPosArray[i] != null)
                 {
-                    value2 = i + 1;
-                    container += nosAccPosArray[i].childCount;
+                    sectionCount = i + 1;
+                    regionCount += nosAccPosArray[i].childCount;
                 }
                 else
                 {
@@ -863,16 +863,16 @@ public class XRoadSystem : MonoBehaviour {
                 }
             }
 
-            Array.Resize<Transform>(ref nosAccPosArray, value2);
+            Array.Resize<Transform>(ref nosAccPosArray, sectionCount);
 
-            nitroRegions = new Transform[container];
+            nitroRegions = new Transform[regionCount];
 
-            int displayBlockIndex = 0;
-            for (int i = 0; i < value2; i++)
+            int regionIndex = 0;
+            for (int i = 0; i < sectionCount; i++)
             {
                 for (int j = 0; j < nosAccPosArray[i].childCount; j++)
                 {
-                    nitroRegions[displayBlockIndex++] = nosAccPosArray[i].GetChild(j);
+                    nitroRegions[regionIndex++] = nosAccPosArray[i].GetChild(j);
                 }
             }
         }
@@ -929,7 +929,7 @@ public class XRoadSystem : MonoBehaviour {
         if (startingPointArray == null || startingPointArray.Length==0)
         {
             Transform[] startingPointRoot = new Transform[3];
-            int value = 0;
+            int sectionCount = 0;
 
             for (int i = 0; i < 3; i++)
             {
@@ -937,7 +937,7 @@ public class XRoadSystem : MonoBehaviour {
 
                 if (startingPointRoot[i] != null)
                 {
-                    value = i + 1;
+                    sectionCount = i + 1;
                 }
                 else
                 {
@@ -945,9 +945,9 @@ public class XRoadSystem : MonoBehaviour {
                 }
             }
 
-            startingPointArray = new StartingPointArray[value];
+            startingPointArray = new StartingPointArray[sectionCount];
 
-            for (int i = 0; i < value; i++)
+            for (int i = 0; i < sectionCount; i++)
             {
                 startingPointArray[i]=new StartingPointArray();
                 startingPointArray[i].startingPoints = new Transform[6];
@@ -966,7 +966,7 @@ public class XRoadSystem : MonoBehaviour {
                 continue;
             }
 
-            int value = 0;
+            int pointCount = 0;
             for (int j = 0; j < startingPointArray[i].startingPoints.Length; j++)
             {
                 Transform trans = startingPointArray[i].startingPoints[j];
@@ -975,7 +975,7 @@ public class XRoadSystem : MonoBehaviour {
                     continue;
                 }
 
-                trans.name = "StartingPoint" + value;
+                trans.name = "StartingPoint" + pointCount;
 
                 // >>fixing the position
                 RaycastHit hit;
@@ -989,13 +989,13 @@ public class XRoadSystem : MonoBehaviour {
                     Debug.Log("shit no road detected!");
                 }
 
-                startingPointArray[i].startingPoints[value] = trans;
-                value++;
+                startingPointArray[i].startingPoints[pointCount] = trans;
+                pointCount++;
             }
 
-            if (value != startingPointArray[i].startingPoints.Length)
+            if (pointCount != startingPointArray[i].startingPoints.Length)
             {
-                Array.Resize<Transform>(ref startingPointArray[i].startingPoints, value);
+                Array.Resize<Transform>(ref startingPointArray[i].startingPoints, pointCount);
             }
         }
 
@@ -1014,7 +1014,7 @@ public class XRoadSystem : MonoBehaviour {
 
         if (roadBlocks != null)
         {
-            int container = 0;
+            int blockCount = 0;
             for (int i = 0; i < roadBlocks.Length; i++)
             {
                 if (roadBlocks[i] == null)
@@ -1022,12 +1022,12 @@ public class XRoadSystem : MonoBehaviour {
                     continue;
                 }
 
-                roadBlocks[container++] = roadBlocks[i];
+                roadBlocks[blockCount++] = roadBlocks[i];
             }
 
-            if (container != roadBlocks.Length)
+            if (blockCount != roadBlocks.Length)
             {
-                Array.Resize<Transform>(ref roadBlocks, container);
+                Array.Resize<Transform>(ref roadBlocks, blockCount);
             }
         }
 
