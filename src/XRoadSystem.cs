@@ -160,7 +160,7 @@ public class XRoadSystem : MonoBehaviour {
             startpointIndex = mapSection;
             AddNOSAccel(dataLevel.race_type,mapSection);
 
-            finishpointIndex = dataLevel.race_type == 5 ? mapSection : (mapSection + 1) % startingPointArray.Length;
+            finishpointIndex = dataLevel.race_type == Var.RACE_TYPE_CIRCLE ? mapSection : (mapSection + 1) % startingPointArray.Length;
 
             if (roadBlocks != null && roadBlocks.Length > startpointIndex * 2)
             {
@@ -172,7 +172,7 @@ public class XRoadSystem : MonoBehaviour {
             startpointIndex = (mapSection + 1) % startingPointArray.Length;
             AddNOSAccel(dataLevel.race_type,mapSection);
 
-            finishpointIndex = dataLevel.race_type == 5 ? startpointIndex : mapSection;
+            finishpointIndex = dataLevel.race_type == Var.RACE_TYPE_CIRCLE ? startpointIndex : mapSection;
 
             if (roadBlocks != null && roadBlocks.Length > startpointIndex * 2 + 1)
             {
@@ -189,7 +189,7 @@ public class XRoadSystem : MonoBehaviour {
 
         // Race type 2 has no finish line: all triggers are hidden and GetCurrentFinishLine returns
         // null.
-        if (dataLevel.race_type == 2)
+        if (dataLevel.race_type == Var.RACE_TYPE_ELIMINATION)
         {
             for (int i = 0; i < finishLineTrigger.Length; i++)
             {
@@ -198,7 +198,7 @@ public class XRoadSystem : MonoBehaviour {
 
             currentFinishLine = null;
         }
-        else if (dataLevel.race_type == 5)
+        else if (dataLevel.race_type == Var.RACE_TYPE_CIRCLE)
         {
             for (int i = 0; i < finishLineTrigger.Length; i++)
             {
@@ -245,14 +245,14 @@ public class XRoadSystem : MonoBehaviour {
         
         nitroCurrentList.Clear();
 
-        if (raceType == 4 || GlobalDefine.IsGalaxyY())
+        if (raceType == Var.RACE_TYPE_NOS || GlobalDefine.IsGalaxyY())
         {
             return;
         }
 
         // Race types 5 and 2 enable every nitro section. Other types enable only the current map
         // section. Race type 4 spawns none.
-        if (raceType == 5 || raceType == 2)
+        if (raceType == Var.RACE_TYPE_CIRCLE || raceType == Var.RACE_TYPE_ELIMINATION)
         {
             for (int i = 0; i < nosAccPosArray.Length; i++)
             {
