@@ -373,42 +373,42 @@ public class DataLoader
         carDataArray[ii].scoreTotal = new int[arrayCount];
 
         int upgradeIndex = 0;
-        int upgraeAddup = 0;
+        int upgradeSlot = 0;
         for (; upgradeIndex < 20 && upgradeIndex <= count; upgradeIndex++)
         {
             // Columns: 1 price type, 2 price, 3 time, 5 speed, 7 accel, 9 nitro, 11 brake, 13
             // drift, 15 steer, 17 accel time, 19 control score, 21 total score.
             String[] items = lines[upgradeIndex + 2].Split(',');
             // The first row of each group inserts the zero base slot and moves past it.
-            if (upgraeAddup % 6 == 0)
+            if (upgradeSlot % 6 == 0)
             {
-                carDataArray[ii].upgradeTopSpeed[upgraeAddup] = 0;
-                carDataArray[ii].upgradeMaxAcceleration[upgraeAddup] = 0;
-                if (upgraeAddup == 0)
+                carDataArray[ii].upgradeTopSpeed[upgradeSlot] = 0;
+                carDataArray[ii].upgradeMaxAcceleration[upgradeSlot] = 0;
+                if (upgradeSlot == 0)
                 {
-                    carDataArray[ii].upgradeNitroAcceleration[upgraeAddup] = 0;
-                    carDataArray[ii].upgradeBrakeAcceleration[upgraeAddup] = 0;
-                    carDataArray[ii].upgradeDriftAcceleration[upgraeAddup] = 0;
-                    carDataArray[ii].upgradeMaxSteerAngle[upgraeAddup] = 0f;
-                    carDataArray[ii].scoreControl[upgraeAddup] = 0;
+                    carDataArray[ii].upgradeNitroAcceleration[upgradeSlot] = 0;
+                    carDataArray[ii].upgradeBrakeAcceleration[upgradeSlot] = 0;
+                    carDataArray[ii].upgradeDriftAcceleration[upgradeSlot] = 0;
+                    carDataArray[ii].upgradeMaxSteerAngle[upgradeSlot] = 0f;
+                    carDataArray[ii].scoreControl[upgradeSlot] = 0;
                 }
-                carDataArray[ii].scoreTotal[upgraeAddup] = 0;
-                upgraeAddup++;
+                carDataArray[ii].scoreTotal[upgradeSlot] = 0;
+                upgradeSlot++;
             }
             // Price and time sit one slot before the stat they buy, at the slot of the current
             // level. Slot g*6+5 never gets a price.
-            carDataArray[ii].upgradePriceType[upgraeAddup - 1] = Utils.parseInt(items[1]);
-            carDataArray[ii].upgradePrice[upgraeAddup - 1] = Utils.parseInt(items[2]);
-            carDataArray[ii].upgradeTime[upgraeAddup - 1] = Utils.parseInt(items[3]);
-            carDataArray[ii].upgradeTopSpeed[upgraeAddup] = Utils.parseInt(items[5]);
-            carDataArray[ii].upgradeMaxAcceleration[upgraeAddup] = float.Parse(items[7], CultureInfo.InvariantCulture);
-            carDataArray[ii].upgradeMaxAccelTime[upgraeAddup] = float.Parse(items[17], CultureInfo.InvariantCulture);
-            carDataArray[ii].scoreTotal[upgraeAddup] = Utils.parseInt(items[21]);
+            carDataArray[ii].upgradePriceType[upgradeSlot - 1] = Utils.parseInt(items[1]);
+            carDataArray[ii].upgradePrice[upgradeSlot - 1] = Utils.parseInt(items[2]);
+            carDataArray[ii].upgradeTime[upgradeSlot - 1] = Utils.parseInt(items[3]);
+            carDataArray[ii].upgradeTopSpeed[upgradeSlot] = Utils.parseInt(items[5]);
+            carDataArray[ii].upgradeMaxAcceleration[upgradeSlot] = float.Parse(items[7], CultureInfo.InvariantCulture);
+            carDataArray[ii].upgradeMaxAccelTime[upgradeSlot] = float.Parse(items[17], CultureInfo.InvariantCulture);
+            carDataArray[ii].scoreTotal[upgradeSlot] = Utils.parseInt(items[21]);
 
-            carDataArray[ii].upgradeTopSpeed[upgraeAddup] += carDataArray[ii].upgradeTopSpeed[upgraeAddup - 1];
-            carDataArray[ii].upgradeMaxAcceleration[upgraeAddup] += carDataArray[ii].upgradeMaxAcceleration[upgraeAddup - 1];
-            carDataArray[ii].upgradeMaxAccelTime[upgraeAddup] += carDataArray[ii].upgradeMaxAccelTime[upgraeAddup - 1];
-            carDataArray[ii].scoreTotal[upgraeAddup] += carDataArray[ii].scoreTotal[upgraeAddup - 1];
+            carDataArray[ii].upgradeTopSpeed[upgradeSlot] += carDataArray[ii].upgradeTopSpeed[upgradeSlot - 1];
+            carDataArray[ii].upgradeMaxAcceleration[upgradeSlot] += carDataArray[ii].upgradeMaxAcceleration[upgradeSlot - 1];
+            carDataArray[ii].upgradeMaxAccelTime[upgradeSlot] += carDataArray[ii].upgradeMaxAccelTime[upgradeSlot - 1];
+            carDataArray[ii].scoreTotal[upgradeSlot] += carDataArray[ii].scoreTotal[upgradeSlot - 1];
 
             // Only the fourth group (rows 15 to 19) feeds nitro slots 1 to 5, each added to the
             // previous one.
@@ -431,7 +431,7 @@ public class DataLoader
                 carDataArray[ii].upgradeMaxSteerAngle[upgradeIndex - 4] += carDataArray[ii].upgradeMaxSteerAngle[upgradeIndex - 5];
                 carDataArray[ii].scoreControl[upgradeIndex - 4] += carDataArray[ii].scoreControl[upgradeIndex - 5];
             }
-            upgraeAddup++;
+            upgradeSlot++;
         }
     }
 	private static void LoadAchievementData(){
