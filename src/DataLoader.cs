@@ -65,43 +65,43 @@ public class DataLoader
 			int id=list[i].id_big;
 			switch(list[i].id_big){
 			// id_big 3 to 6 map to scene indexes 0 to 3.
-			case 3:
+			case Var.ACHIEVEMENT_SceneNewYork:
 				list [i].count_completed=gamePref.GetSceneFinished(0,list[i].dailyRefresh);
 				break;
-			case 4:
+			case Var.ACHIEVEMENT_ScenePairs:
 				list [i].count_completed=gamePref.GetSceneFinished(1,list[i].dailyRefresh);
 				break;
-			case 5:
+			case Var.ACHIEVEMENT_SceneRio:
 				list [i].count_completed=gamePref.GetSceneFinished(2,list[i].dailyRefresh);
 				break;
-			case 6:
+			case Var.ACHIEVEMENT_SceneMoscow:
 				list [i].count_completed=gamePref.GetSceneFinished(3,list[i].dailyRefresh);
 				break;
-			case 2:
-			case 15:	
-			case 16:
-			case 17:
+			case Var.ACHIEVEMENT_WinInaRow:
+			case Var.ACHIEVEMENT_CrashTimes:	
+			case Var.ACHIEVEMENT_Destroy:
+			case Var.ACHIEVEMENT_Failed:
 				list [i].count_completed=gamePref.GetAchievementCount(id,list[i].dailyRefresh,0);
 				break;
-			case 18:
+			case Var.ACHIEVEMENT_UpgradeCar:
 				list [i].count_completed=gamePref.GetAllUpgradeCarCount();
 				break;
-			case 8:
-			case 12:
+			case Var.ACHIEVEMENT_Car_A:
+			case Var.ACHIEVEMENT_Car_A_All:
 				list[i].count_completed=gamePref.carCount[0];
 				break;
-			case 7:
-			case 11:
+			case Var.ACHIEVEMENT_Car_B:
+			case Var.ACHIEVEMENT_Car_B_All:
 				list[i].count_completed=gamePref.carCount[1];
 				break;
-			case 10:
+			case Var.ACHIEVEMENT_Car_C_All:
 				list[i].count_completed=gamePref.carCount[2];
 				break;
-			case 9:
-			case 13:
+			case Var.ACHIEVEMENT_Car_S:
+			case Var.ACHIEVEMENT_Car_S_All:
 				list[i].count_completed=gamePref.carCount[3];
 				break;
-			case 14:
+			case Var.ACHIEVEMENT_Car_All:
 				list[i].count_completed=gamePref.carOwnedCount;
 				break;
 			}
