@@ -120,19 +120,19 @@ public class DataLoader
 		// The type codes match those returned by GetTaskType. Code 0 or any unknown code gives an
 		// empty string.
 		switch(task.type){
-		case 1:
+		case Var.TASK_CHAMPION:
 			return "Win the champion";
-		case 2:
+		case Var.TASK_TOP:
 			return "Win Top 2";
-		case 3:
+		case Var.TASK_CRASH:
 			return string.Format("Crash no more than {0} time"+(task.count>1?"s":string.Empty),task.count);
-		case 4:
+		case Var.TASK_DESTROY:
 			return string.Format("Destroy {0} car"+(task.count>1?"s":string.Empty),task.count);
-		case 5:
+		case Var.TASK_TIME_LIMITED:
 			return string.Format("Finish in {0} seconds",task.count);
-		case 6:
+		case Var.TASK_NO_CRASH:
 			return "No Crash";
-		case 7:
+		case Var.TASK_DRIFT:
 			return string.Format("Drift {0} meters",task.count);
 		}
 		return string.Empty;
@@ -658,13 +658,13 @@ public class DataLoader
     {
         task = task.Trim();
         // Matches exactly and case-sensitively after trimming. Unknown text gives 0.
-        if (task.Equals("No crash")) return 6;
-        if (task.Equals("Champion")) return 1;
-        if (task.Equals("Win top 2")) return 2;
-        if (task.Equals("Destroy")) return 4;
-        if (task.Equals("Drift")) return 7;
-        if (task.Equals("Time")) return 5;
-        if (task.Equals("Crash")) return 3;
+        if (task.Equals("No crash")) return Var.TASK_NO_CRASH;
+        if (task.Equals("Champion")) return Var.TASK_CHAMPION;
+        if (task.Equals("Win top 2")) return Var.TASK_TOP;
+        if (task.Equals("Destroy")) return Var.TASK_DESTROY;
+        if (task.Equals("Drift")) return Var.TASK_DRIFT;
+        if (task.Equals("Time")) return Var.TASK_TIME_LIMITED;
+        if (task.Equals("Crash")) return Var.TASK_CRASH;
         return 0;
     }
 
