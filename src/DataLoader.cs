@@ -574,9 +574,9 @@ public class DataLoader
 			// Levels 0 and 2 are forced to race type 1 with no opponents.
 			if(i==0 || i==2){
 				racerCount=0;			
-				level.race_type = 1;
+				level.race_type = Var.RACE_TYPE_CLASSIC;
 			}
-            else if (level.race_type == 3)
+            else if (level.race_type == Var.RACE_TYPE_1VS1)
             {
                 racerCount = 1;
             }
@@ -632,7 +632,7 @@ public class DataLoader
 			level.taskList[i].count=Utils.parseInt(items[6 +i*3+ 1]);
 			level.taskList[i].reward=Utils.parseInt(items[6 +i*3+ 2]);
 		}
-		if(level.race_type == 5)level.is_reverse = false;
+		if(level.race_type == Var.RACE_TYPE_CIRCLE)level.is_reverse = false;
 		return level;
 	}
 
