@@ -526,11 +526,11 @@ public class DataLoader
             {
                 DataLevel level = GetDataLevel(lines[index++]);
                 mapSeasons[i].levels[j] = level;
-                int levelIndex = i * 1000 + j;
-                level.finished = gamePref.GetLevelFinished(levelIndex);
-                level.star_get = gamePref.GetLevelStar(levelIndex);
-                level.rank = gamePref.GetLevelRank(levelIndex);
-                mapSeasons[i].levels[j].keyIndex = levelIndex;
+                int levelKey = i * 1000 + j;
+                level.finished = gamePref.GetLevelFinished(levelKey);
+                level.star_get = gamePref.GetLevelStar(levelKey);
+                level.rank = gamePref.GetLevelRank(levelKey);
+                mapSeasons[i].levels[j].keyIndex = levelKey;
 				mapSeasons[i].star_got += level.star_get;
 				mapSeasons[i].rank1_got += (level.rank == 1 ? 1 : 0);
                 mapSeasons[i].rank2_got += (level.rank == 2 ? 1 : 0);
@@ -541,7 +541,7 @@ public class DataLoader
 				// left untouched if no level is finished.
 				if(level.finished)
                 {
-                    gamePref.MaxLevelFinished = levelIndex;
+                    gamePref.MaxLevelFinished = levelKey;
                 }
             }
 			mapSeasons[i].star_got_all=mapSeasons[i].star_got;
