@@ -88,55 +88,55 @@ public class DataCar
         // Levels clamp to 0..5. Engine reads upgradeTopSpeed[0..5] and transmission reads
         // [12..17]. Engine 3 with transmission 7 gives topSpeed + [3] + [17], so the array needs
         // at least 18 entries.
-        engineLevel = Mathf.Clamp(engineLevel, 0, 5);
-        transmissionLevel = Mathf.Clamp(transmissionLevel, 0, 5);
-        return this.topSpeed + (this.upgradeTopSpeed[engineLevel] + this.upgradeTopSpeed[12 + transmissionLevel]);
+        engineLevel = Mathf.Clamp(engineLevel, 0, Var.MAX_UPGRADE_LEVEL);
+        transmissionLevel = Mathf.Clamp(transmissionLevel, 0, Var.MAX_UPGRADE_LEVEL);
+        return this.topSpeed + (this.upgradeTopSpeed[engineLevel] + this.upgradeTopSpeed[Var.TRANSMISSION_BASE + transmissionLevel]);
     }
 
     public float GetMaxAccleration(int engineLevel, int transmissionLevel)
     {
-        engineLevel = Mathf.Clamp(engineLevel, 0, 5);
-        transmissionLevel = Mathf.Clamp(transmissionLevel, 0, 5);
+        engineLevel = Mathf.Clamp(engineLevel, 0, Var.MAX_UPGRADE_LEVEL);
+        transmissionLevel = Mathf.Clamp(transmissionLevel, 0, Var.MAX_UPGRADE_LEVEL);
         // Same engine and transmission layout as GetTopSpeed.
-        return this.maxAcceleration + this.upgradeMaxAcceleration[engineLevel] + this.upgradeMaxAcceleration[12 + transmissionLevel];
+        return this.maxAcceleration + this.upgradeMaxAcceleration[engineLevel] + this.upgradeMaxAcceleration[Var.TRANSMISSION_BASE + transmissionLevel];
     }
 
     public float GetMaxAccelTime(int engineLevel, int transmissionLevel)
     {
-        engineLevel = Mathf.Clamp(engineLevel, 0, 5);
-        transmissionLevel = Mathf.Clamp(transmissionLevel, 0, 5);
+        engineLevel = Mathf.Clamp(engineLevel, 0, Var.MAX_UPGRADE_LEVEL);
+        transmissionLevel = Mathf.Clamp(transmissionLevel, 0, Var.MAX_UPGRADE_LEVEL);
         // Upgrades subtract here, so higher levels shorten the acceleration time.
-        return this.maxAccelTime - this.upgradeMaxAccelTime[engineLevel] - this.upgradeMaxAccelTime[12 + transmissionLevel];
+        return this.maxAccelTime - this.upgradeMaxAccelTime[engineLevel] - this.upgradeMaxAccelTime[Var.TRANSMISSION_BASE + transmissionLevel];
     }
 
     public float GetNitroAcceleration(int nitroLevel)
     {
-        nitroLevel = Mathf.Clamp(nitroLevel, 0, 5);
+        nitroLevel = Mathf.Clamp(nitroLevel, 0, Var.MAX_UPGRADE_LEVEL);
         return this.nitroAcceleration + this.upgradeNitroAcceleration[nitroLevel];
     }
 
     public float GetControlScore(int controlLevel)
     {
-        controlLevel = Mathf.Clamp(controlLevel, 0, 5);
+        controlLevel = Mathf.Clamp(controlLevel, 0, Var.MAX_UPGRADE_LEVEL);
 
         return this.controlScore + this.scoreControl[controlLevel];
     }
 
     public float GetBrakeAcceleration(int suspensionLevel)
     {
-        suspensionLevel = Mathf.Clamp(suspensionLevel, 0, 5);
+        suspensionLevel = Mathf.Clamp(suspensionLevel, 0, Var.MAX_UPGRADE_LEVEL);
         return this.brakeAcceleration + this.upgradeBrakeAcceleration[suspensionLevel];
     }
 
     public float GetDriftAcceleration(int suspensionLevel)
     {
-        suspensionLevel = Mathf.Clamp(suspensionLevel, 0, 5);
+        suspensionLevel = Mathf.Clamp(suspensionLevel, 0, Var.MAX_UPGRADE_LEVEL);
         return this.driftAcceleration + this.upgradeDriftAcceleration[suspensionLevel];
     }
 
     public float GetMaxSteerAngle(int suspensionLevel)
     {
-        suspensionLevel = Mathf.Clamp(suspensionLevel, 0, 5);
+        suspensionLevel = Mathf.Clamp(suspensionLevel, 0, Var.MAX_UPGRADE_LEVEL);
         return this.maxSteerAngle + this.upgradeMaxSteerAngle[suspensionLevel];
     }
 
