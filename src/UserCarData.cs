@@ -140,7 +140,7 @@ public class UserCarData
 			}
 			// 5 is the top level for every part, the same limit IsReachMaxLevel and GetUpgradeTime
 			// use.
-			return carData.GetTopSpeed(5, 5);
+			return carData.GetTopSpeed(Var.MAX_UPGRADE_LEVEL, Var.MAX_UPGRADE_LEVEL);
 		}
 	}
 
@@ -217,7 +217,7 @@ public class UserCarData
 			{
 				return 1;
 			}
-            return carData.GetMaxAccleration(5, 5);
+            return carData.GetMaxAccleration(Var.MAX_UPGRADE_LEVEL, Var.MAX_UPGRADE_LEVEL);
 		}
 	}
 
@@ -265,7 +265,7 @@ public class UserCarData
 			{
 				return 1;
 			}
-			return carData.GetMaxAccelTime(5, 5);
+			return carData.GetMaxAccelTime(Var.MAX_UPGRADE_LEVEL, Var.MAX_UPGRADE_LEVEL);
 		}
 	}
 
@@ -313,7 +313,7 @@ public class UserCarData
 			{
 				return 1;
 			}
-			return carData.GetNitroAcceleration(5);
+			return carData.GetNitroAcceleration(Var.MAX_UPGRADE_LEVEL);
 		}
 	}
 	//----------------------------------------------控制
@@ -362,7 +362,7 @@ public class UserCarData
 			{
 				return 1;
 			}
-            return carData.GetControlScore(5);
+            return carData.GetControlScore(Var.MAX_UPGRADE_LEVEL);
 		}
 	}
 
@@ -462,16 +462,16 @@ public class UserCarData
 	
 	public void UpgradeFull()
 	{
-		engineLevel = 5;
-		transmissionLevel = 5;
-		suspensionLevel = 5;
-		nitroLevel = 5;
+		engineLevel = Var.MAX_UPGRADE_LEVEL;
+		transmissionLevel = Var.MAX_UPGRADE_LEVEL;
+		suspensionLevel = Var.MAX_UPGRADE_LEVEL;
+		nitroLevel = Var.MAX_UPGRADE_LEVEL;
 		// A time of 0 clears the stored timer of each part; all four parts are at level 5 from
 		// here on.
-		GamePreferences.Instance.SetUpgradeCar(index, 0, 5, 0);
-		GamePreferences.Instance.SetUpgradeCar(index, 1, 5, 0);
-		GamePreferences.Instance.SetUpgradeCar(index, 2, 5, 0);
-		GamePreferences.Instance.SetUpgradeCar(index, 3, 5, 0);
+		GamePreferences.Instance.SetUpgradeCar(index, 0, Var.MAX_UPGRADE_LEVEL, 0);
+		GamePreferences.Instance.SetUpgradeCar(index, 1, Var.MAX_UPGRADE_LEVEL, 0);
+		GamePreferences.Instance.SetUpgradeCar(index, 2, Var.MAX_UPGRADE_LEVEL, 0);
+		GamePreferences.Instance.SetUpgradeCar(index, 3, Var.MAX_UPGRADE_LEVEL, 0);
 		GamePreferences.Instance.UpgradeCarParts(index, engineLevel, suspensionLevel, transmissionLevel, nitroLevel);
 	}
 	
@@ -504,7 +504,7 @@ public class UserCarData
 	public long GetUpgradeTime(int partIndex)
 	{
 		int level = GetCurrentLevel(partIndex);
-		if (level >= 5)
+		if (level >= Var.MAX_UPGRADE_LEVEL)
 		{
 			return 0;
 		}
@@ -522,7 +522,7 @@ public class UserCarData
 	public long GetUpgradeTimeTotal(int partIndex)
 	{
 		int level = GetCurrentLevel(partIndex);
-		if (level >= 5)
+		if (level >= Var.MAX_UPGRADE_LEVEL)
 		{
 			return 0;
 		}
@@ -531,7 +531,7 @@ public class UserCarData
 
 	public bool IsReachMaxLevel()
 	{
-		if (engineLevel < 5 || suspensionLevel < 5 || transmissionLevel < 5 || nitroLevel < 5)
+		if (engineLevel < Var.MAX_UPGRADE_LEVEL || suspensionLevel < Var.MAX_UPGRADE_LEVEL || transmissionLevel < Var.MAX_UPGRADE_LEVEL || nitroLevel < Var.MAX_UPGRADE_LEVEL)
 		{
 			return false;
 		}
