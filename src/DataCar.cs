@@ -37,7 +37,7 @@ public class DataCar
 
     public float maxAccelTime;
 
-    public int[] colorIndex = new int[7];
+    public int[] colorIndex = new int[Var.MAX_COLOR_INDEX_COUNT];
 
     public int controlScore;
 

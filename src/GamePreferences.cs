@@ -867,9 +867,9 @@ public class GamePreferences
         {
             string key = "userCarItem" + i;
             UserCarData data = PlayerPrefsExtend.GetValue<UserCarData>(key);
-            if (data.colorStatus == null || data.colorStatus.Length != 7)
+            if (data.colorStatus == null || data.colorStatus.Length != Var.MAX_COLOR_INDEX_COUNT)
             {
-                data.colorStatus = new int[7];
+                data.colorStatus = new int[Var.MAX_COLOR_INDEX_COUNT];
             }
             data.colorStatus[0] = 1;
 

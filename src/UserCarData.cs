@@ -42,7 +42,7 @@ public class UserCarData
 		index = carIndex;
 		carData = DataLoader.GetCarData(index);
 		colorIndex=carData.colorIndex[0];
-		colorStatus=new int[7];
+		colorStatus=new int[Var.MAX_COLOR_INDEX_COUNT];
 	}
 	
 	public UserCarData(DataCar carDataCar)
@@ -50,7 +50,7 @@ public class UserCarData
 		index = carDataCar.index;
 		carData = carDataCar;
 		colorIndex=carData.colorIndex[0];
-		colorStatus=new int[7];
+		colorStatus=new int[Var.MAX_COLOR_INDEX_COUNT];
 	}
 
 	/// <summary>
@@ -63,7 +63,7 @@ public class UserCarData
 		engineLevel = racer.engineLevel;
 		colorIndex = racer.colorIndex;
 		carData= DataLoader.GetCarData(index);
-		colorStatus=new int[7];
+		colorStatus=new int[Var.MAX_COLOR_INDEX_COUNT];
 	}
 	
 	//--------------------------------------------车的默认属性，由数据表定义
