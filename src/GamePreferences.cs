@@ -404,7 +404,7 @@ public class GamePreferences
             {
                 continue;
             }
-            if (list[i].id_big != 1)
+            if (list[i].id_big != Var.ACHIEVEMENT_OnlineTime)
             {
                 continue;
             }
@@ -503,11 +503,11 @@ public class GamePreferences
     
     public int GetDownloadVersion(string keyPre)
     {
-        return PlayerPrefs.GetInt("download" + keyPre, 9);
+        return PlayerPrefs.GetInt("download" + keyPre, Var.VERSION_DOWNLOAD);
     }
     public void SetDownloadVersion(string keyPre)
     {
-        PlayerPrefs.SetInt("download" + keyPre, 9);
+        PlayerPrefs.SetInt("download" + keyPre, Var.VERSION_DOWNLOAD);
     }
     
     public bool GetLevelFinished (int keyIndex)
@@ -871,7 +871,7 @@ public class GamePreferences
             {
                 data.colorStatus = new int[Var.MAX_COLOR_INDEX_COUNT];
             }
-            data.colorStatus[0] = 1;
+            data.colorStatus[0] = Var.STATUS_COLOR_UNLOCKED;
 
             if(data.index == 0)
             {
