@@ -144,26 +144,26 @@ public class GamePreferences
         if (timeSpecialOffer[index] == 0)
         {
             string key = "timeSpecialOffer" + index;
-            long timeStart = 0;
+            long timeEnd = 0;
             if (PlayerPrefs.HasKey(key))
             {
                 try
                 {
-                    timeStart = long.Parse(PlayerPrefs.GetString(key));
+                    timeEnd = long.Parse(PlayerPrefs.GetString(key));
                 }
                 catch (Exception e)
                 {
                     Debug.Log(e.Message);
-                    timeStart = now + DAY * 20;
-                    PlayerPrefs.SetString(key, timeStart.ToString());
+                    timeEnd = now + DAY * 20;
+                    PlayerPrefs.SetString(key, timeEnd.ToString());
                 }
             }
             else
             {
-                timeStart = now + DAY * 20;
-                PlayerPrefs.SetString(key, timeStart.ToString());
+                timeEnd = now + DAY * 20;
+                PlayerPrefs.SetString(key, timeEnd.ToString());
             }
-            timeSpecialOffer[index] = timeStart;
+            timeSpecialOffer[index] = timeEnd;
         }
 
         //convery to seconds
