@@ -553,8 +553,8 @@ public class Var {
 	/// </summary>
 	public static string GetRandomRacerName()
 	{
-		string n1=UnityEngine.Random.value<0.5?nameMale[UnityEngine.Random.Range(0,nameMale.Length)]:nameFemale[UnityEngine.Random.Range(0,nameFemale.Length)];
-		return n1+" "+nameFamily[UnityEngine.Random.Range(0,nameFamily.Length)];
+		string firstName=UnityEngine.Random.value<0.5?nameMale[UnityEngine.Random.Range(0,nameMale.Length)]:nameFemale[UnityEngine.Random.Range(0,nameFemale.Length)];
+		return firstName+" "+nameFamily[UnityEngine.Random.Range(0,nameFamily.Length)];
 	}
 	
 	static string[] gameTips={
