@@ -93,8 +93,7 @@ public class CircleQueue<T> {
         // oldest to newest.
         for(int i = 0; i < data.Length; ++i) {
             if(i != 0) sb.Append(", ");
-            var val = data[i];
-            sb.Append(val);
+            sb.Append(data[i]);
         }
         sb.Append(" }");
         return sb.ToString();
