@@ -10,8 +10,8 @@ public class DialogExit : Dialog, OnButtonClickListener
 	public GameObject buttonCancel;
 
 	/// <summary>
-	/// Layout offsets: verticalOffset moves the title up and the buttons down, and buttonSpacing spaces the buttons
-	/// sideways.
+	/// Layout offsets: verticalOffset moves the title up and the buttons down, and buttonSpacing
+	/// spaces the buttons sideways.
 	/// </summary>
 	float verticalOffset = 170;
 	float buttonSpacing = 145;
