@@ -346,7 +346,7 @@ public class XCarController : MonoBehaviour
 		// MM : SS
 		textTotalTimeMinute.text = Utils.FormatTimeWithMinute((int)timeTotal) + ".";
 		// Milliseconds part: 75.4567 s gives 75456 % 1000 = "456".
-		textTotalTimeSecond.text = string.Format("{0:d3}", (int)((int)(timeTotal * 1000) % 1000));
+		textTotalTimeSecond.text = string.Format("{0:d3}", (int)(timeTotal * 1000) % 1000);
 	}
 
 	/// <summary>
