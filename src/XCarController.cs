@@ -1803,7 +1803,7 @@ public class XCarController : MonoBehaviour
 			return;
 		}
 		if(visible) {
-			if(!trailRendererL.gameObject.active && GlobalDefine.GetEffectEnable(3)) {
+			if(!trailRendererL.gameObject.active && GlobalDefine.GetEffectEnable(GlobalDefine.EFFECT_CarTailRender)) {
 				trailRendererL.time = 1.5f;
 				trailRendererR.time = 1.5f;
 				GameHelper.SetActive(trailRendererL.gameObject, true);
