@@ -1310,7 +1310,7 @@ public class XCarController : MonoBehaviour
 		case CarState.Run:
 			// Reports the distance of the player's finished drift to task 7 before it is cleared.
 			if(!isAICar)
-				ItemManager.Instance.UpdateTask(7, driftDistanceInt);
+				ItemManager.Instance.UpdateTask(Var.TASK_DRIFT, driftDistanceInt);
 			nitroShiftTime = 0.0f;
 			driftDistance = 0;
 			driftDistanceInt = 0;
@@ -1323,7 +1323,7 @@ public class XCarController : MonoBehaviour
 			break;
 		case CarState.Reverse:
 			if(!isAICar)
-				ItemManager.Instance.UpdateTask(7, driftDistanceInt);
+				ItemManager.Instance.UpdateTask(Var.TASK_DRIFT, driftDistanceInt);
 			nitroShiftTime = 0.0f;
 			driftDistance = 0;
 			driftDistanceInt = 0;
@@ -1965,8 +1965,8 @@ public class XCarController : MonoBehaviour
 			return;
 		}
 		isShowingDestoryEffect = true;
-		ItemManager.Instance.UpdateTask(3, 1);
-		ItemManager.Instance.UpdateTask(6, 1);
+		ItemManager.Instance.UpdateTask(Var.TASK_CRASH, 1);
+		ItemManager.Instance.UpdateTask(Var.TASK_NO_CRASH, 1);
 		GamePreferences.Instance.AddAchievementCountBoth(15);
 		StartCoroutine(XShowDestoryScene(type));
 	}
@@ -1979,7 +1979,7 @@ public class XCarController : MonoBehaviour
 			return;
 		}
 		isShowingDestoryEffect = true;
-		ItemManager.Instance.UpdateTask(4, 1);
+		ItemManager.Instance.UpdateTask(Var.TASK_DESTROY, 1);
 		GamePreferences.Instance.AddAchievementCountBoth(16);
 		StartCoroutine(XShowDestoryScene(type));
 	}
