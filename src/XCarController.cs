@@ -1967,7 +1967,7 @@ public class XCarController : MonoBehaviour
 		isShowingDestoryEffect = true;
 		ItemManager.Instance.UpdateTask(Var.TASK_CRASH, 1);
 		ItemManager.Instance.UpdateTask(Var.TASK_NO_CRASH, 1);
-		GamePreferences.Instance.AddAchievementCountBoth(15);
+		GamePreferences.Instance.AddAchievementCountBoth(Var.ACHIEVEMENT_CrashTimes);
 		StartCoroutine(XShowDestoryScene(type));
 	}
 
@@ -1980,7 +1980,7 @@ public class XCarController : MonoBehaviour
 		}
 		isShowingDestoryEffect = true;
 		ItemManager.Instance.UpdateTask(Var.TASK_DESTROY, 1);
-		GamePreferences.Instance.AddAchievementCountBoth(16);
+		GamePreferences.Instance.AddAchievementCountBoth(Var.ACHIEVEMENT_Destroy);
 		StartCoroutine(XShowDestoryScene(type));
 	}
 	
