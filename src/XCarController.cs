@@ -301,7 +301,7 @@ public class XCarController : MonoBehaviour
 
 		// Race type 4 starts with a full tank that refills over time. Other races start half full:
 		// 3.3 s, gauge 0.5.
-		if(raceType == 4) {
+		if(raceType == Var.RACE_TYPE_NOS) {
 			nitroTime = nitroShiftTime = nitroMaxTime;
 			nitroPercentShow = nitroPercentX = nitroTime / nitroMaxTime;
 		} else {
@@ -541,7 +541,7 @@ public class XCarController : MonoBehaviour
 
 		UpdateControlValues();
 
-		if(raceType != 2) {
+		if(raceType != Var.RACE_TYPE_ELIMINATION) {
 			UpdateTimeLabel();
 		}
 		
@@ -697,7 +697,7 @@ public class XCarController : MonoBehaviour
 			}
 		}
 		
-		if(raceType == 5) {
+		if(raceType == Var.RACE_TYPE_CIRCLE) {
 			CircleNumberCheck();
 		}
 		
@@ -1063,7 +1063,7 @@ public class XCarController : MonoBehaviour
 			// During a drift only the banked base drains. nitroTime is rebuilt from base plus
 			// gain, so boosting while drifting can still net a gain.
 			if(state == CarState.Drift || state == CarState.DriftOver) {
-				if(raceType != 4) {
+				if(raceType != Var.RACE_TYPE_NOS) {
 					nitroPercentX -= Time.fixedDeltaTime / nitroMaxTime;
 				}
 			} else {
@@ -1094,7 +1094,7 @@ public class XCarController : MonoBehaviour
 			nitroPercentTemp = CalcNitroPercent();
 			nitroPercentShow = Mathf.Clamp01(nitroPercentX + nitroPercentTemp);
 			nitroTime = nitroMaxTime * nitroPercentShow;
-		} else if(raceType == 4) {
+		} else if(raceType == Var.RACE_TYPE_NOS) {
 			// In race type 4 the tank also refills outside drifts, by 2*dt/nitroMaxTime seconds
 			// per step. At 0.02 s steps that is about 0.3 s of nitro per second.
 			nitroTime += 2.0f * Time.fixedDeltaTime / nitroMaxTime;
@@ -1909,7 +1909,7 @@ public class XCarController : MonoBehaviour
 			// Each tutorial trigger fires once, and only for the player.
 			GameHelper.SetActive(Trigger.gameObject, false);
 		} else if(layer == Var.LAYER_FinishLine) {
-			if(raceType == 5) {
+			if(raceType == Var.RACE_TYPE_CIRCLE) {
 				// A lap counts only after enough checkpoints. The list is cleared for the next
 				// lap.
 				if(CheckPoints.Count >= roadSystem.minCheckPoints) {
