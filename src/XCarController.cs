@@ -820,7 +820,7 @@ public class XCarController : MonoBehaviour
 	{
 		switch(GamePreferences.Instance.ControlType)
 		{
-		case 0:
+		case Var.CONTROL_TYPE_BUTTONSTEER:
 			steerValue = 0.0f;
 			if(isAICar && inputSteer != null) {
 				steerValue = inputSteer.inputValue;
@@ -844,7 +844,7 @@ public class XCarController : MonoBehaviour
 			
 			break;
 			
-		case 1:
+		case Var.CONTROL_TYPE_SENSORSTEER:
 			steerValue = 0.0f;
 			if(isAICar && inputSteer != null) {
 				steerValue = inputSteer.inputValue;
