@@ -727,7 +727,7 @@ public class XCarController : MonoBehaviour
 		// For corners sharper than 40 degrees, the AI brakes above 75 kph and tries a drift. The
 		// drift only starts if it is steering at 80 kph or more.
 		if(Mathf.Abs(wantAngle) > 40) {
-			inputBrakeL.pressed = currentSpeedKPH > 75;
+			inputBrakeL.pressed = currentSpeedKPH > Var.AI_MIN_BRAKE_KPH;
 			FingerSwipeDrift(wantAngle > 0? FingerGestures.SwipeDirection.Right : FingerGestures.SwipeDirection.Left);
 		} else {
 			inputBrakeL.pressed = false;
