@@ -441,7 +441,7 @@ public class XCarController : MonoBehaviour
 		}
 
 		if(shadowProjector)
-		shadowProjector.GetComponent<Projector>().farClipPlane = 8;
+		shadowProjector.GetComponent<Projector>().farClipPlane = Var.MAX_PROJECT_FAR_PLANE;
 
 		GameHelper.SetActive(nitroParticleL, false);
 		GameHelper.SetActive(nitroParticleR, false);
