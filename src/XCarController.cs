@@ -1881,28 +1881,28 @@ public class XCarController : MonoBehaviour
 			string triggerName = Trigger.gameObject.name;
 			if(GamePreferences.Instance.TutorialGame0) {
 				if(triggerName.Equals("Tutorial0Setting")) {
-					GamePreferences.TutorialStep = 1;
+					GamePreferences.TutorialStep = Var.TUTORIAL_0Settings;
 					Singleton<UIStateManager>.Instance.RunFunction("Tutorial", -1);
 				}
 				else if(triggerName.Equals("Tutorial0Steer0")) {
-					GamePreferences.TutorialStep = 2;
+					GamePreferences.TutorialStep = Var.TUTORIAL_0Steer0;
 					Singleton<UIStateManager>.Instance.RunFunction("Tutorial", -1);
 				} else if(triggerName.Equals("Tutorial0Steer1")) {
-					GamePreferences.TutorialStep = 3;
+					GamePreferences.TutorialStep = Var.TUTORIAL_0Steer1;
 					Singleton<UIStateManager>.Instance.RunFunction("Tutorial", -1);
 				} else if(triggerName.Equals("Tutorial0Nitro0")) {
-					GamePreferences.TutorialStep = 4;
+					GamePreferences.TutorialStep = Var.TUTORIAL_0Nitro0;
 					Singleton<UIStateManager>.Instance.RunFunction("Tutorial", -1);
 				}
 			} else if(GamePreferences.Instance.TutorialGame1) {
 				if(triggerName.Equals("Tutorial1Drift0")) {
-					GamePreferences.TutorialStep = 6;
+					GamePreferences.TutorialStep = Var.TUTORIAL_1Drift0;
 					Singleton<UIStateManager>.Instance.RunFunction("Tutorial", -1);
 				} else if(triggerName.Equals("Tutorial1Drift1")) {
-					GamePreferences.TutorialStep = 7;
+					GamePreferences.TutorialStep = Var.TUTORIAL_1Drift1;
 					Singleton<UIStateManager>.Instance.RunFunction("Tutorial", -1);
 				} else if(triggerName.Equals("Tutorial1Drift2")) {
-					GamePreferences.TutorialStep = 8;
+					GamePreferences.TutorialStep = Var.TUTORIAL_1Drift2;
 					Singleton<UIStateManager>.Instance.RunFunction("Tutorial", -1);
 				}
 			}
