@@ -1930,8 +1930,8 @@ public class XCarController : MonoBehaviour
 	IEnumerator ShowNOSLater(GameObject nosGameObject) {
 		GameHelper.SetActive(nosGameObject, false);
 		NOSTimer timer = nosGameObject.GetComponent<NOSTimer>();
-		timer.timeDelay = 2.0f;
-		yield return new WaitForSeconds(2.0f);
+		timer.timeDelay = Var.NOS_TIME_DELAY;
+		yield return new WaitForSeconds(Var.NOS_TIME_DELAY);
 		GameHelper.SetActive(nosGameObject, true);
 	}
 
