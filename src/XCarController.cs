@@ -1403,9 +1403,9 @@ public class XCarController : MonoBehaviour
 			// AI cars only get the sound, because ShowPlayerSelfDestroyScene returns for them.
 			if(Mathf.Abs(tempAngle) < 35) {
 				if(Mathf.Abs(currentSpeedKPH) > 135) {
-					ShowPlayerSelfDestroyScene(tempVector3.x < 0? 1 : 2);
+					ShowPlayerSelfDestroyScene(tempVector3.x < 0? Var.CAR_ANIMATION_FLIP_LEFT_OVER : Var.CAR_ANIMATION_FLIP_RIGHT_OVER);
 				} else if(Mathf.Abs(currentSpeedKPH) > 50) {
-					ShowPlayerSelfDestroyScene(tempVector3.x < 0? 3 : 4);
+					ShowPlayerSelfDestroyScene(tempVector3.x < 0? Var.CAR_ANIMATION_FLIP_LEFT : Var.CAR_ANIMATION_FLIP_RIGHT);
 				} else {
 					if(!isAICar) {
 						SoundManager.PlaySound(3, true);
@@ -1458,9 +1458,9 @@ public class XCarController : MonoBehaviour
 				if ((Mathf.Abs(tempAngle) < 35 && Mathf.Abs(npcAngle) > 90) || npc.npcType == NPCType.Trunk) {
 					tempVector3 = transform.InverseTransformPoint(co.contacts[0].point);
 					if(Mathf.Abs(currentSpeedKPH) > 135) {
-						ShowPlayerSelfDestroyScene(tempVector3.x < 0? 1 : 2);
+						ShowPlayerSelfDestroyScene(tempVector3.x < 0? Var.CAR_ANIMATION_FLIP_LEFT_OVER : Var.CAR_ANIMATION_FLIP_RIGHT_OVER);
 					} else if(Mathf.Abs(currentSpeedKPH) > 50) {
-						ShowPlayerSelfDestroyScene(tempVector3.x < 0? 3 : 4);
+						ShowPlayerSelfDestroyScene(tempVector3.x < 0? Var.CAR_ANIMATION_FLIP_LEFT : Var.CAR_ANIMATION_FLIP_RIGHT);
 					} else {
 						if(!isAICar) {
 							SoundManager.PlaySound(3, true);
@@ -1504,10 +1504,10 @@ public class XCarController : MonoBehaviour
 					tempVector3 = otherCar.transform.InverseTransformPoint(co.contacts[0].point);
 					if(otherCar.currentSpeedABS * 1.2f < currentSpeedABS) {
 						AddNitroTime(nitroMaxTime * 0.25f);
-						otherCar.ShowPlayerOtherDestroyScene(tempVector3.x > 0? 2 : 1);
+						otherCar.ShowPlayerOtherDestroyScene(tempVector3.x > 0? Var.CAR_ANIMATION_FLIP_RIGHT_OVER : Var.CAR_ANIMATION_FLIP_LEFT_OVER);
 					} else if(otherCar.currentSpeedABS * 1.1f < currentSpeedABS) {
 						AddNitroTime(nitroMaxTime * 0.25f);
-						otherCar.ShowPlayerOtherDestroyScene(tempVector3.x > 0? 4 : 3);
+						otherCar.ShowPlayerOtherDestroyScene(tempVector3.x > 0? Var.CAR_ANIMATION_FLIP_RIGHT : Var.CAR_ANIMATION_FLIP_LEFT);
 					} else {
 						if(!isAICar) {
 							SoundManager.PlaySound(3, true);
@@ -1567,9 +1567,9 @@ public class XCarController : MonoBehaviour
 			tempVector3 = transform.InverseTransformPoint(co.contacts[0].point);
 			if(Mathf.Abs(tempAngle) < 35) {
 				if(Mathf.Abs(currentSpeedKPH) > 135) {
-					ShowPlayerSelfDestroyScene(tempVector3.x < 0? 1 : 2);
+					ShowPlayerSelfDestroyScene(tempVector3.x < 0? Var.CAR_ANIMATION_FLIP_LEFT_OVER : Var.CAR_ANIMATION_FLIP_RIGHT_OVER);
 				} else if(Mathf.Abs(currentSpeedKPH) > 50) {
-					ShowPlayerSelfDestroyScene(tempVector3.x < 0? 3 : 4);
+					ShowPlayerSelfDestroyScene(tempVector3.x < 0? Var.CAR_ANIMATION_FLIP_LEFT : Var.CAR_ANIMATION_FLIP_RIGHT);
 				} else {
 					if(!isAICar) {
 						SoundManager.PlaySound(3, true);
@@ -1990,7 +1990,7 @@ public class XCarController : MonoBehaviour
 	/// rank tag.
 	/// </summary>
 	IEnumerator XShowDestoryScene(int type) {
-		if(type == 1 || type == 2 || type == 0) {
+		if(type == Var.CAR_ANIMATION_FLIP_LEFT_OVER || type == Var.CAR_ANIMATION_FLIP_RIGHT_OVER || type == Var.CAR_ANIMATION_FLIP_OVER) {
 			GameHelper.SetActive(shadowProjector, false);
 			GameHelper.SetActive(carRank, false);
 		} else {
@@ -2019,19 +2019,19 @@ public class XCarController : MonoBehaviour
 			transform.parent = Singleton<AnimationBase>.Instance.transform;
 			GameHelper.ClearPosition(gameObject);
 			
-			if(type == 0) {
+			if(type == Var.CAR_ANIMATION_FLIP_OVER) {
 				carAnimation["carFlipOver"].speed = 1.0f;
 				carAnimation.Play("carFlipOver");
-			} else if(type == 1) {
+			} else if(type == Var.CAR_ANIMATION_FLIP_LEFT_OVER) {
 				carAnimation["carFlipLeft"].speed = 1.0f;
 				carAnimation.Play("carFlipLeft");
-			} else if(type == 2) {
+			} else if(type == Var.CAR_ANIMATION_FLIP_RIGHT_OVER) {
 				carAnimation["carFlipRight"].speed = 1.0f;
 				carAnimation.Play("carFlipRight");
-			} else if(type == 3) {
+			} else if(type == Var.CAR_ANIMATION_FLIP_LEFT) {
 				carAnimation["carFlipLeftx"].speed = 1.0f;
 				carAnimation.Play("carFlipLeftx");
-			} else if(type == 4) {
+			} else if(type == Var.CAR_ANIMATION_FLIP_RIGHT) {
 				carAnimation["carFlipRightx"].speed = 1.0f;
 				carAnimation.Play("carFlipRightx");
 			}
