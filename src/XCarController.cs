@@ -1525,10 +1525,10 @@ public class XCarController : MonoBehaviour
 			// Against other obstacles hit at more than 65 degrees, the car is turned along the
 			// surface. Of the two tangents, it takes the one closer to its current heading.
 			if(tempAngle > 65) {
-				Vector3 mod = Vector3.Cross(dir, Vector3.up);
-				float angle1 = Vector3.Angle(mod, transform.forward);
-				float angle2 = Vector3.Angle(-mod, transform.forward);
-				transform.forward = angle1 < angle2? mod : -mod;
+				Vector3 tangent = Vector3.Cross(dir, Vector3.up);
+				float angle1 = Vector3.Angle(tangent, transform.forward);
+				float angle2 = Vector3.Angle(-tangent, transform.forward);
+				transform.forward = angle1 < angle2? tangent : -tangent;
 				runningForward = transform.forward;
 				
 				rigidbody.angularVelocity = Vector3.zero;
