@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class XAIInput : XInput
 {
-    int deltaPerSecond = 10;
+    int gapDivisor = 10;
 
     public float target;
 
@@ -18,11 +18,11 @@ public class XAIInput : XInput
         {
             // Closes a tenth of the remaining gap each frame, whatever the frame time: from 0
             // toward 1 it gives 0.1, then 0.19.
-            inputValue -= (inputValue - target) / deltaPerSecond;
+            inputValue -= (inputValue - target) / gapDivisor;
         }
         else if (Mathf.Abs(inputValue) > 0.000001f)
         {
-            inputValue -= inputValue / deltaPerSecond;
+            inputValue -= inputValue / gapDivisor;
         }
     }
 }
