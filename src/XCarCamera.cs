@@ -249,7 +249,7 @@ public class XCarCamera : MonoBehaviour
 
         distance = Mathf.Lerp(distance, distanceIdeal, distanceDamping * Time.deltaTime);
 
-        Vector3 moveAwayFromCarCenter = carController.centerRotateCenter.position;
+        Vector3 carCenterPos = carController.centerRotateCenter.position;
         // The offset runs backwards along the eased yaw, not the car's current yaw, so the camera
         // swings round after a turn.
         Vector3 rotatedDistanceFromCarPiv = tempVector3 - currentRotation * Vector3.forward * distance;
@@ -259,7 +259,7 @@ public class XCarCamera : MonoBehaviour
         float currRotationAngleZ = transform.eulerAngles.z;
 
         // Always look at the car.
-        transform.LookAt(new Vector3(moveAwayFromCarCenter.x, moveAwayFromCarCenter.y + heightOffset, moveAwayFromCarCenter.z));
+        transform.LookAt(new Vector3(carCenterPos.x, carCenterPos.y + heightOffset, carCenterPos.z));
 
         if (!isRotateWithSteer)
             return;
