@@ -292,12 +292,12 @@ public class XCarCamera : MonoBehaviour
             transform.position = transform.position + Random.insideUnitSphere * shakeAmount * factor / 200;
         }
 
-        wrotationAngleZ = -sign * steerAmount * factor / 5;
-        crotationAngleZ = Mathf.SmoothDampAngle(uiCamera3D.transform.eulerAngles.z, wrotationAngleZ, ref uiZVelocity, 0.3f);
+        wantedUIRotationAngleZ = -sign * steerAmount * factor / 5;
+        currentUIRotationAngleZ = Mathf.SmoothDampAngle(uiCamera3D.transform.eulerAngles.z, wantedUIRotationAngleZ, ref uiZVelocity, 0.3f);
 
         // Needs uiCamera3D whenever isRotateWithSteer is on.
         currentEulerAngles = uiCamera3D.transform.eulerAngles;
-        uiCamera3D.transform.eulerAngles = new Vector3(currentEulerAngles.x, currentEulerAngles.y, crotationAngleZ);
+        uiCamera3D.transform.eulerAngles = new Vector3(currentEulerAngles.x, currentEulerAngles.y, currentUIRotationAngleZ);
 
         if (isShakeUI)
         {
@@ -316,8 +316,8 @@ public class XCarCamera : MonoBehaviour
     float currentRotationAngleZ;
     Vector3 wantedPosition;
     Vector3 currentVelocity;
-    float wrotationAngleZ;
-    float crotationAngleZ;
+    float wantedUIRotationAngleZ;
+    float currentUIRotationAngleZ;
     float yzVelocity;
     float uiZVelocity;
 
