@@ -273,7 +273,7 @@ public class XCarCamera : MonoBehaviour
 
         // Full steer at full speed factor rolls the camera by up to 10 degrees.
         wantedRotationAngleZ = -10f * sign * steerAmount * factor;
-        currentRotationAngleZ = Mathf.SmoothDampAngle(currRotationAngleZ, wantedRotationAngleZ, ref yzVelocity, 0.3f);
+        currentRotationAngleZ = Mathf.SmoothDampAngle(currRotationAngleZ, wantedRotationAngleZ, ref rotationZVelocity, 0.3f);
 
         // If SmoothDampAngle returns NaN, the roll from the previous frame is kept.
         if (float.IsNaN(currentRotationAngleZ))
@@ -318,7 +318,7 @@ public class XCarCamera : MonoBehaviour
     Vector3 currentVelocity;
     float wantedUIRotationAngleZ;
     float currentUIRotationAngleZ;
-    float yzVelocity;
+    float rotationZVelocity;
     float uiZVelocity;
 
     private float GetFactor(float velo)
