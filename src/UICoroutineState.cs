@@ -9,15 +9,15 @@ public abstract class UICoroutineState : UIState
     /// </summary>
     /// <param name="preState">Pre state.</param>
     /// <param name="isBack">If set to <c>true</c> used to return to the PreState</param>
-    public override void InternalEnter (UIState preState, bool isBack, System.Action onStart, System.Action onFinsih, params object[] objects) 
+    public override void InternalEnter (UIState preState, bool isBack, System.Action onStart, System.Action onFinish, params object[] objects) 
     {
-		Singleton<UIEventManager>.Instance.StartCoroutine(EnterCoroutine(preState, isBack, onStart, onFinsih, objects));
+		Singleton<UIEventManager>.Instance.StartCoroutine(EnterCoroutine(preState, isBack, onStart, onFinish, objects));
     }
 
     /// <summary>
     /// Enter finishes over two frames: Enable stays false until the frame after Enter runs.
     /// </summary>
-    IEnumerator EnterCoroutine(UIState preState, bool isBack, System.Action onStart, System.Action onFinsih, params object[] objects)
+    IEnumerator EnterCoroutine(UIState preState, bool isBack, System.Action onStart, System.Action onFinish, params object[] objects)
     {
         if (onStart != null)
             onStart();
@@ -31,8 +31,8 @@ public abstract class UICoroutineState : UIState
         yield return null;
         Enable = true;
 
-        if (onFinsih != null)
-            onFinsih();
+        if (onFinish != null)
+            onFinish();
     }
 
     /// <summary>
@@ -40,12 +40,12 @@ public abstract class UICoroutineState : UIState
     /// </summary>
     /// <param name="nextState">Next.</param>
     /// <param name="isBack">If set to <c>true</c> used to return this State.</param>
-    public override void InternalExit (UIState nextState, bool isBack, System.Action onStart, System.Action onFinsih, params object[] objects) 
+    public override void InternalExit (UIState nextState, bool isBack, System.Action onStart, System.Action onFinish, params object[] objects) 
     {
-		Singleton<UIEventManager>.Instance.StartCoroutine(ExitCoroutine(nextState, isBack, onStart, onFinsih, objects));
+		Singleton<UIEventManager>.Instance.StartCoroutine(ExitCoroutine(nextState, isBack, onStart, onFinish, objects));
     }
 
-    IEnumerator ExitCoroutine(UIState nextState, bool isBack,  System.Action onStart,System.Action onFinsih, params object[] objects)
+    IEnumerator ExitCoroutine(UIState nextState, bool isBack,  System.Action onStart,System.Action onFinish, params object[] objects)
     {
 		if (onStart != null)
 			onStart();
@@ -64,7 +64,7 @@ public abstract class UICoroutineState : UIState
         Exit (nextState, isBack, objects);
         Enable = true;
 
-		if (onFinsih != null)
-			onFinsih();
+		if (onFinish != null)
+			onFinish();
     }
 }

@@ -8,9 +8,9 @@ public abstract class UINormalState : UIState
     /// </summary>
     /// <param name="preState">Pre state.</param>
     /// <param name="isBack">If set to <c>true</c> used to return to the PreState</param>
-    public override void InternalEnter (UIState preState, bool isBack, System.Action onStart, System.Action onFinsih, params object[] objects) 
+    public override void InternalEnter (UIState preState, bool isBack, System.Action onStart, System.Action onFinish, params object[] objects) 
     {
-		// Enter and exit both complete in the same call, so onFinsih runs before this method
+		// Enter and exit both complete in the same call, so onFinish runs before this method
 		// returns.
 		if (onStart != null)
 			onStart ();
@@ -22,22 +22,22 @@ public abstract class UINormalState : UIState
 		Enter (preState,isBack, objects);
         Singleton<UIStateManager>.Instance.NotifyStateChange (preState);
 		Enable = true;
-		if (onFinsih != null)
-			onFinsih ();
+		if (onFinish != null)
+			onFinish ();
     }
     /// <summary>
     /// Internal Exit State
     /// </summary>
     /// <param name="nextState">Next.</param>
     /// <param name="isBack">If set to <c>true</c> used to return this State.</param>
-    public override void InternalExit (UIState nextState, bool isBack, System.Action onStart, System.Action onFinsih, params object[] objects) 
+    public override void InternalExit (UIState nextState, bool isBack, System.Action onStart, System.Action onFinish, params object[] objects) 
     {
 		if (onStart != null)
 			onStart ();
         Enable = false;
 		Exit (nextState,isBack, objects);
         Enable = true;
-		if (onFinsih != null)
-			onFinsih ();
+		if (onFinish != null)
+			onFinish ();
     }
 }

@@ -16,9 +16,9 @@ public abstract class UIState : MonoBehaviour
 
 	public abstract string Key();
 
-	public abstract void InternalEnter(UIState preState, bool isBack, System.Action onStart, System.Action onFinsih, params object[] objects);
+	public abstract void InternalEnter(UIState preState, bool isBack, System.Action onStart, System.Action onFinish, params object[] objects);
 
-	public abstract void InternalExit(UIState nextState, bool isBack, System.Action onStart, System.Action onFinsih, params object[] objects);
+	public abstract void InternalExit(UIState nextState, bool isBack, System.Action onStart, System.Action onFinish, params object[] objects);
 
 	/// <summary>
 	/// A state shows its object while it is current.
