@@ -213,7 +213,7 @@ public class XCarController : MonoBehaviour
 	private float nitroTopSpeed;
 	private float lastFloatingEulerX;
 	private Transform carBodyShadow;
-	private bool isShowingDestoryEffect;
+	private bool isShowingDestroyEffect;
 	private Quaternion tempQuaternion;
 	private float tempAngle;
 	private float tempFloat;
@@ -294,7 +294,7 @@ public class XCarController : MonoBehaviour
 	}
 	
 	public void InitData() {
-		isShowingDestoryEffect = false;
+		isShowingDestroyEffect = false;
 		currentTargetIndex = 0;
 		timeTotal = 0;
 		driftCarAngleBody = 0;
@@ -587,7 +587,7 @@ public class XCarController : MonoBehaviour
 		}
 
 		tempAngle = Vector3.Angle(transform.up, Vector3.up);
-		if(isShowingDestoryEffect) {
+		if(isShowingDestroyEffect) {
 			GameHelper.SetActive(shadowProjector, tempAngle > 50f? false : bodyVisible);
 		} else {
 			CheckException(tempAngle);
@@ -600,7 +600,7 @@ public class XCarController : MonoBehaviour
 	public void LateUpdate() {
 		carBodyTransform.localEulerAngles = new Vector3(0f, driftCarAngleBody, 0f);
 
-		if(carBodyShadow != null && !isShowingDestoryEffect) {
+		if(carBodyShadow != null && !isShowingDestroyEffect) {
 			// The ray starts 2 m above the body and reaches 10 m down on road layers. The shadow
 			// sits 0.1 above the hit point.
 			if(Physics.Raycast(carBodyTransform.position + shadowCameraUp, -Vector3.up, out hitGround, 10.0f, Var.LAYER_Road_Mask)) {
@@ -663,10 +663,10 @@ public class XCarController : MonoBehaviour
 		carAngle = CalcCarAngle();
 		carAngleABS = Mathf.Abs(carAngle);
 
-		if(!isShowingDestoryEffect)
+		if(!isShowingDestroyEffect)
 			Steering(fixedDeltaTime);
 
-		if(!isShowingDestoryEffect)
+		if(!isShowingDestroyEffect)
 			Drift(fixedDeltaTime);
 
 		// The player's target node is the nearest one. AI cars advance their own in AIUpdateNew.
@@ -677,12 +677,12 @@ public class XCarController : MonoBehaviour
 			AIUpdateNew();
 		}
 		
-		if(!isShowingDestoryEffect)
+		if(!isShowingDestroyEffect)
 			Driving(fixedDeltaTime);
 		
 		if(!gameOver) {
 			if(isAICar == false) {		// player
-				if(!isShowingDestoryEffect) {
+				if(!isShowingDestroyEffect) {
 					if(state == CarState.Drift || state == CarState.DriftOver) {
 						// The skid volume follows the body angle: 12.5 degrees gives half volume.
 						float skidVol = Mathf.Lerp(0, 1, Mathf.Abs(driftCarAngleBody) / MAX_DRIFT_BODY_ANGLE);
@@ -920,7 +920,7 @@ public class XCarController : MonoBehaviour
 		if(floating) {
 			steerDirection = SteerDirection.None;
 			steering = false;
-			if(!isShowingDestoryEffect) {
+			if(!isShowingDestroyEffect) {
 				ResetAngularVel();
 			}
 			return;
@@ -1544,7 +1544,7 @@ public class XCarController : MonoBehaviour
 	}
 
 	void OnCollisionStay(Collision co) {
-		if(isShowingDestoryEffect || gameOver) {
+		if(isShowingDestroyEffect || gameOver) {
 			return;
 		}
 
@@ -1671,7 +1671,7 @@ public class XCarController : MonoBehaviour
 	}
 
 	public bool CheckReverse() {
-		if(isShowingDestoryEffect) {
+		if(isShowingDestroyEffect) {
 			return false;
 		}
 		Transform t = roadSystem.pathNodes[roadSystem.GetNextIndex(currentTargetIndex)].transform;
@@ -1709,7 +1709,7 @@ public class XCarController : MonoBehaviour
 	}
 
 	private void ResetInput() {
-		isShowingDestoryEffect = false;
+		isShowingDestroyEffect = false;
 		if(inputSteerL != null) {
 			inputSteerL.ClearValue();
 		}
@@ -1740,7 +1740,7 @@ public class XCarController : MonoBehaviour
 	/// </summary>
 	public void ResetCar()
 	{
-		if(roadSystem == null || isShowingDestoryEffect) {
+		if(roadSystem == null || isShowingDestroyEffect) {
 			return;
 		}
 
@@ -1961,14 +1961,14 @@ public class XCarController : MonoBehaviour
 	}
 
 	void ShowPlayerSelfDestroyScene(int type) {
-		if(isAICar || isShowingDestoryEffect || gameOver) {
+		if(isAICar || isShowingDestroyEffect || gameOver) {
 			return;
 		}
-		isShowingDestoryEffect = true;
+		isShowingDestroyEffect = true;
 		ItemManager.Instance.UpdateTask(Var.TASK_CRASH, 1);
 		ItemManager.Instance.UpdateTask(Var.TASK_NO_CRASH, 1);
 		GamePreferences.Instance.AddAchievementCountBoth(Var.ACHIEVEMENT_CrashTimes);
-		StartCoroutine(XShowDestoryScene(type));
+		StartCoroutine(XShowDestroyScene(type));
 	}
 
 	/// <summary>
@@ -1978,10 +1978,10 @@ public class XCarController : MonoBehaviour
 		if(!isAICar) {
 			return;
 		}
-		isShowingDestoryEffect = true;
+		isShowingDestroyEffect = true;
 		ItemManager.Instance.UpdateTask(Var.TASK_DESTROY, 1);
 		GamePreferences.Instance.AddAchievementCountBoth(Var.ACHIEVEMENT_Destroy);
-		StartCoroutine(XShowDestoryScene(type));
+		StartCoroutine(XShowDestroyScene(type));
 	}
 	
 	/// <summary>
@@ -1989,7 +1989,7 @@ public class XCarController : MonoBehaviour
 	/// crash with no animation. Only the big flips and the roll-over hide the shadow projector and
 	/// rank tag.
 	/// </summary>
-	IEnumerator XShowDestoryScene(int type) {
+	IEnumerator XShowDestroyScene(int type) {
 		if(type == Var.CAR_ANIMATION_FLIP_LEFT_OVER || type == Var.CAR_ANIMATION_FLIP_RIGHT_OVER || type == Var.CAR_ANIMATION_FLIP_OVER) {
 			GameHelper.SetActive(shadowProjector, false);
 			GameHelper.SetActive(carRank, false);
@@ -2070,7 +2070,7 @@ public class XCarController : MonoBehaviour
 		}
 		// The flag must be cleared before ResetCar, which returns early while a destroy effect is
 		// showing.
-		isShowingDestoryEffect = false;
+		isShowingDestroyEffect = false;
 		ResetCar();
 	}
 }
