@@ -69,7 +69,7 @@ public class GamePreferences
     private int userCoin = 0;
     private int userGold = 0;
     private long timeStart = 0;
-    private bool initiliazed = false;
+    private bool initialized = false;
     private bool isFirstOpen = false;
     /// <summary>
     /// Init replaces this with the current short date. Every key that appends dateString is a
@@ -329,7 +329,7 @@ public class GamePreferences
     /// </summary>
     private void Init()
     {
-        if (initiliazed)
+        if (initialized)
         {
             return;
         }
@@ -337,7 +337,7 @@ public class GamePreferences
         SceneMainMenu.isFeatureViewShowed = false;
         // Set before loading, so any nested Init call returns at once instead of adding the stored
         // cars to the list a second time.
-        initiliazed = true;
+        initialized = true;
         GameHelper.STATE_MENU = 0;
         dateString = System.DateTime.Now.ToShortDateString();
         timeStart = DateTime.Now.Ticks;
@@ -676,7 +676,7 @@ public class GamePreferences
     /// </summary>
     public void SaveMoney(int type, int count)
     {
-        if (!initiliazed)
+        if (!initialized)
         {
             Init();
         }
@@ -705,7 +705,7 @@ public class GamePreferences
     }
     public int GetMoney(int type)
     {
-        if (!initiliazed)
+        if (!initialized)
         {
             Init();
         }
