@@ -93,7 +93,7 @@ public class DataCar
         return this.topSpeed + (this.upgradeTopSpeed[engineLevel] + this.upgradeTopSpeed[Var.TRANSMISSION_BASE + transmissionLevel]);
     }
 
-    public float GetMaxAccleration(int engineLevel, int transmissionLevel)
+    public float GetMaxAcceleration(int engineLevel, int transmissionLevel)
     {
         engineLevel = Mathf.Clamp(engineLevel, 0, Var.MAX_UPGRADE_LEVEL);
         transmissionLevel = Mathf.Clamp(transmissionLevel, 0, Var.MAX_UPGRADE_LEVEL);

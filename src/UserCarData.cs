@@ -185,7 +185,7 @@ public class UserCarData
 			{
 				return 1;
 			}
-            return carData.GetMaxAccleration(engineLevel, transmissionLevel);
+            return carData.GetMaxAcceleration(engineLevel, transmissionLevel);
 		}
 	}
 
@@ -201,7 +201,7 @@ public class UserCarData
 			{
 				return 1;
 			}
-			return carData.GetMaxAccleration(engineLevel+1, transmissionLevel+1);
+			return carData.GetMaxAcceleration(engineLevel+1, transmissionLevel+1);
 		}
 	}
 
@@ -217,7 +217,7 @@ public class UserCarData
 			{
 				return 1;
 			}
-            return carData.GetMaxAccleration(Var.MAX_UPGRADE_LEVEL, Var.MAX_UPGRADE_LEVEL);
+            return carData.GetMaxAcceleration(Var.MAX_UPGRADE_LEVEL, Var.MAX_UPGRADE_LEVEL);
 		}
 	}
 
