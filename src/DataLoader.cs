@@ -700,7 +700,7 @@ public class DataLoader
 		}
 	}
 	
-    private static void ExportLeafItem(string nameValue, XmlDocument xmlDoc, XmlElement item, GameObject gameObject, bool saveScale, bool saveBoxCollderSize)
+    private static void ExportLeafItem(string nameValue, XmlDocument xmlDoc, XmlElement item, GameObject gameObject, bool saveScale, bool saveBoxColliderSize)
     {
         item.SetAttribute("name", nameValue);
 
@@ -717,7 +717,7 @@ public class DataLoader
         rot.SetAttribute("z", gameObject.transform.rotation.eulerAngles.z + "");
         item.AppendChild(rot);
 
-        if (saveBoxCollderSize)
+        if (saveBoxColliderSize)
         {
 			BoxCollider bcl=gameObject.GetComponent<BoxCollider>();
 			if(bcl!=null){

@@ -98,7 +98,7 @@ public class GamePreferences
     private int _maxDriftAngle = 30;
     private int _maxSteerAngle = 30;
     private int _topSpeed = 120;
-    private int _controType = 0;
+    private int _controlType = 0;
     private int _userCarIndex = 0;
     private int _seasonIndex = 0;
     private int _missionIndex = 0;
@@ -176,14 +176,14 @@ public class GamePreferences
     /// <summary>
     /// The count lives under a date-suffixed key, so it starts from 0 on a new date.
     /// </summary>
-    public int GetFreeVideoTimesToday(int keySurfix)
+    public int GetFreeVideoTimesToday(int keySuffix)
     {
-        return PlayerPrefs.GetInt("freeVideo" + keySurfix + dateString, 0);
+        return PlayerPrefs.GetInt("freeVideo" + keySuffix + dateString, 0);
     }
-    public int SetFreeVideoTimesToday(int keySurfix)
+    public int SetFreeVideoTimesToday(int keySuffix)
     {
-        int count = GetFreeVideoTimesToday(keySurfix) + 1;
-        PlayerPrefs.SetInt("freeVideo" + keySurfix + dateString, count);
+        int count = GetFreeVideoTimesToday(keySuffix) + 1;
+        PlayerPrefs.SetInt("freeVideo" + keySuffix + dateString, count);
         return count;
     }
 
@@ -315,11 +315,11 @@ public class GamePreferences
         get
         {
             Init();
-            return _controType;
+            return _controlType;
         }
         set
         {
-            this._controType = value;
+            this._controlType = value;
             PlayerPrefs.SetInt("ControlType", value);
         }
     }
@@ -356,7 +356,7 @@ public class GamePreferences
         _maxSteerAngle = PlayerPrefs.GetInt("maxSteerAngle", 30);
         _maxDriftAngle = PlayerPrefs.GetInt("maxDriftAngle", 30);
         _topSpeed = PlayerPrefs.GetInt("topSpeed", 120);
-        _controType = PlayerPrefs.GetInt("ControlType", 0);
+        _controlType = PlayerPrefs.GetInt("ControlType", 0);
         _userCarIndex = PlayerPrefs.GetInt("UserCarIndex", 0);
 
         _seasonIndex = PlayerPrefs.GetInt("LevelSeasonIndex", 0);
