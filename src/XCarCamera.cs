@@ -123,9 +123,9 @@ public class XCarCamera : MonoBehaviour
         this.carTransform = carController.transform;
     }
 
-    public void SetHeightOffset(float carOffetY)
+    public void SetHeightOffset(float carOffsetY)
     {
-        this.heightOffset = carOffetY;
+        this.heightOffset = carOffsetY;
     }
 
     public void ResetInitDistance()
