@@ -1454,7 +1454,7 @@ public class XCarController : MonoBehaviour
 			bool hitEnemy = false;
 			// A stopped NPC, or a player who is invincible (nitro included), never crashes into
 			// traffic. Otherwise a front hit on oncoming traffic, or any hit on a Trunk, crashes.
-			if(!npc.isStoped && !IsInvincible()) {
+			if(!npc.isStopped && !IsInvincible()) {
 				if ((Mathf.Abs(tempAngle) < 35 && Mathf.Abs(npcAngle) > 90) || npc.npcType == NPCType.Trunk) {
 					tempVector3 = transform.InverseTransformPoint(co.contacts[0].point);
 					if(Mathf.Abs(currentSpeedKPH) > 135) {
@@ -1489,7 +1489,7 @@ public class XCarController : MonoBehaviour
 			
 			if(npc) {
 				// Marks the NPC as stopped so it cannot cause a second crash.
-				npc.isStoped = true;
+				npc.isStopped = true;
 			}
 		} else if(co.gameObject.layer == Var.LAYER_Car) {
 			// Only the player resolves car-on-car hits, and only above 50 m/s (180 kph).

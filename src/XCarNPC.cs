@@ -10,7 +10,7 @@ public class XCarNPC : MonoBehaviour {
 	public bool isAvailable;
 
 	[HideInInspector]
-	public bool isStoped;
+	public bool isStopped;
 
 	// npc type
 	// can only has one bigcar, but can has multiple all others
@@ -125,7 +125,7 @@ public class XCarNPC : MonoBehaviour {
 		gameTime.Init(0f, 1f, nodeNPC.timeSection);
 		
 		// default stop flag to false
-		isStoped = false;
+		isStopped = false;
 	}
 
 	/// <summary>
@@ -160,7 +160,7 @@ public class XCarNPC : MonoBehaviour {
 		}
 		
 		// return and remain idle
-		if (targetCount <= 0 || isStoped || !GameScene.isGameStarted) return;
+		if (targetCount <= 0 || isStopped || !GameScene.isGameStarted) return;
 		
 		// add time delta
 		gameTime.Update (Time.deltaTime);

@@ -574,7 +574,7 @@ public class RaceTests : GameTest
 		npc.transform.position = car.transform.position + new Vector3(0, 0, 5);
 		float speed = car.currentSpeedKPH;
 		Run(0.1f);
-		Assert.True(npc.isStoped);
+		Assert.True(npc.isStopped);
 		Assert.True(car.currentSpeedKPH < speed * 0.9f);
 		Assert.Equal(1f, Time.timeScale);
 
