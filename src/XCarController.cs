@@ -163,7 +163,7 @@ public class XCarController : MonoBehaviour
 	public int checkPointCount;
 	public bool startUp;
 
-	public bool aiNitroingActivited = true;
+	public bool aiNitroingActivated = true;
 	public float maxFloatTime = 5f;
 	public float maxUpAngle = 50f;
 	public string playerName = "123";
@@ -733,7 +733,7 @@ public class XCarController : MonoBehaviour
 			inputBrakeL.pressed = false;
 		}
 
-		if(!gameOver && autoGas && aiNitroingActivited) {
+		if(!gameOver && autoGas && aiNitroingActivated) {
 			// Rubber banding, once the race runs. A larger rank number is further back, so an AI
 			// behind the player boosts. Two or more places behind, its tank is raised to at least
 			// 20% (1.32 s); one place behind, it boosts only with fuel left. It stops boosting once
