@@ -354,8 +354,8 @@ public static class RaceSceneBuilder
 		Mesh quad = new Mesh();
 		quad.uv = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
 		map.mapBgX.AddComponent<MeshFilter>().sharedMesh = quad;
-		map.worldCornorLeftUpperObject = Child(road.transform, "cornerLeftUpper", new Vector3(-20, 0, RoadLength + 20)).gameObject;
-		map.worldCornorRightDownObject = Child(road.transform, "cornerRightDown", new Vector3(80, 0, -20)).gameObject;
+		map.worldCornerLeftUpperObject = Child(road.transform, "cornerLeftUpper", new Vector3(-20, 0, RoadLength + 20)).gameObject;
+		map.worldCornerRightDownObject = Child(road.transform, "cornerRightDown", new Vector3(80, 0, -20)).gameObject;
 		map.playerFlag = new GameObject[6];
 		for (int i = 0; i < map.playerFlag.Length; i++)
 			map.playerFlag[i] = Painted(go.transform, "flag" + i);

@@ -10,17 +10,17 @@ public class MiniMap : MonoBehaviour {
    Material mapBgMaterial;
    
    public UISprite[] player;
-   public GameObject worldCornorLeftUpperObject;
-   public GameObject worldCornorRightDownObject;
+   public GameObject worldCornerLeftUpperObject;
+   public GameObject worldCornerRightDownObject;
    public GameObject[] playerFlag;
    public GameObject finishLine;
    
    float width;
    float height;
    
-   Vector3 worldCornorLeftUpper;
-   Vector3 worldCornorLeftDown;
-   Vector3 worldCornorRightDown;
+   Vector3 worldCornerLeftUpper;
+   Vector3 worldCornerLeftDown;
+   Vector3 worldCornerRightDown;
    
    public float scale = 0.05f;
    float scaleX;
@@ -38,33 +38,33 @@ public class MiniMap : MonoBehaviour {
    		
    		// Without assigned corners, the first two objects tagged "Cornor" are used. The one named
    		// "cornerLeftUpper" is upper-left and the other is lower-right.
-   		if(worldCornorLeftUpperObject == null)
+   		if(worldCornerLeftUpperObject == null)
    		{
-   			GameObject[] cornors = GameObject.FindGameObjectsWithTag("Cornor");
-   			if(cornors != null && cornors.Length >= 2){
-   				if(cornors[0].name.Equals("cornerLeftUpper"))
+   			GameObject[] corners = GameObject.FindGameObjectsWithTag("Cornor");
+   			if(corners != null && corners.Length >= 2){
+   				if(corners[0].name.Equals("cornerLeftUpper"))
    				{
-	   				worldCornorLeftUpperObject = cornors[0];
-	   				worldCornorRightDownObject = cornors[1];
+	   				worldCornerLeftUpperObject = corners[0];
+	   				worldCornerRightDownObject = corners[1];
    				}
    				else
    				{
-	   				worldCornorLeftUpperObject = cornors[1];
-	   				worldCornorRightDownObject = cornors[0];
+	   				worldCornerLeftUpperObject = corners[1];
+	   				worldCornerRightDownObject = corners[0];
    				}
    				
-   				Debug.Log("========leftUpper: " + worldCornorLeftUpper + "  rightdown: " + worldCornorRightDown);
+   				Debug.Log("========leftUpper: " + worldCornerLeftUpper + "  rightdown: " + worldCornerRightDown);
    			}
    		}
    		 
-   		if(worldCornorLeftUpperObject != null && worldCornorRightDownObject!=null)
+   		if(worldCornerLeftUpperObject != null && worldCornerRightDownObject!=null)
    		{
-   			worldCornorLeftUpper = worldCornorLeftUpperObject.transform.position;
-   			worldCornorRightDown = worldCornorRightDownObject.transform.position;
-   			sizeDirection= worldCornorRightDown - worldCornorLeftUpper;
+   			worldCornerLeftUpper = worldCornerLeftUpperObject.transform.position;
+   			worldCornerRightDown = worldCornerRightDownObject.transform.position;
+   			sizeDirection= worldCornerRightDown - worldCornerLeftUpper;
     		// Lower-left corner is the origin for map coordinates. Only x and z are used, so its y
     		// is set to 0.
-    		worldCornorLeftDown = new Vector3(worldCornorLeftUpper.x, 0, worldCornorRightDown.z);
+    		worldCornerLeftDown = new Vector3(worldCornerLeftUpper.x, 0, worldCornerRightDown.z);
     	}else{
    			Debug.Log(" minimap no cornor found!");
     	}
@@ -73,7 +73,7 @@ public class MiniMap : MonoBehaviour {
 		// position divides by zero.
 		width = Mathf.Abs(sizeDirection.x);
    		height = Mathf.Abs(sizeDirection.z);
-   		Debug.Log("-----miniMap: " + width + "  " + height + "  [" + worldCornorLeftDown + "]");
+   		Debug.Log("-----miniMap: " + width + "  " + height + "  [" + worldCornerLeftDown + "]");
    		
    		// This keeps the window square in world units. A 400 by 200 box gives ratio 2, so scale
    		// 0.05 yields scaleY 0.1: 20 units each way.
@@ -135,7 +135,7 @@ public class MiniMap : MonoBehaviour {
    {
    		if(cars == null || cars.Length < 1 || cars[0] == null || !gameObject.active)return;
    		
-   		Vector3 position =  cars[0].transform.position - worldCornorLeftDown;
+   		Vector3 position =  cars[0].transform.position - worldCornerLeftDown;
    		
    		// x and y are fractions of the corner box measured from its lower-left corner.
    		float x = Mathf.Abs(position.x)/width; 
@@ -181,7 +181,7 @@ public class MiniMap : MonoBehaviour {
    		{
    			if(i < aiCars.Length && aiCars[i] != null)
    			{
-	   			Vector3 position =  aiCars[i].transform.position - worldCornorLeftDown;
+	   			Vector3 position =  aiCars[i].transform.position - worldCornerLeftDown;
 		   		float x = Mathf.Abs(position.x)/width; 
 		   		float y = Mathf.Abs(position.z)/height;
 		   		
@@ -224,7 +224,7 @@ public class MiniMap : MonoBehaviour {
    		Vector3 v = transform.forward;
    		float angle = angle_360(new Vector3(v.x, v.z, 0), new Vector3(0,1,0));
    		
-   		Vector3 position =  transform.position - worldCornorLeftDown;
+   		Vector3 position =  transform.position - worldCornerLeftDown;
    		float x = Mathf.Abs(position.x)/width; 
    		float y = Mathf.Abs(position.z)/height;
    		
