@@ -150,9 +150,9 @@ public class CameraMove : MonoBehaviour {
 		Vector3 backLocalPos=backGroundSprite.transform.localPosition;
 		Vector3 backXLocalPos=backGroundX.transform.localPosition;
 		
-		float ratioScreen=(float)Screen.height/referenceHeight;
+		float ratioScreen=Screen.height/referenceHeight;
 		
-		float currentWidth=(float)Screen.width/ratioScreen;
+		float currentWidth=Screen.width/ratioScreen;
 
 		float reX=(backXLocalPos.x+backLocalPos.x-spriteWidth/2)/currentWidth+0.5f;
 		float reY=(backLocalPos.y+backXLocalPos.y-spriteHeight/2)/referenceHeight+0.5f;
